@@ -1,0 +1,71 @@
+using UnityEngine;
+
+public class Scene_CI : Scene
+{
+	private void initialize()
+	{
+		_type = UtilitySetting.E_SCENE_TYPE.CI;
+		_loadScenePanelCnt = 0;
+		initializeScenePanelObj ();
+	}
+
+	private void onLoadPanelCompleteCallback( int loadCnt )
+	{
+		if(_loadScenePanelCnt <= loadCnt)
+		{
+			if(null != _ActivateSceneCompleteCallback )
+			{
+				_ActivateSceneCompleteCallback();
+			}
+		}
+	}
+
+	/// <summary>
+	/// 해당 씬에서 필요한 프리팹들을 로드
+	/// </summary>
+	protected override void initializeScenePanelObj()
+	{
+		string filePath = string.Format(UtilitySetting.SCENE_ROOT_PREFABS_PATH,_type,_type);
+		UnityEngine.Object loadObj = Resources.Load(filePath) as GameObject;	
+		_loadScenePanelCnt += 1;
+		if(null != UIManager.Instance)
+		{
+			UIManager.Instance.SetVisibleObj(_type, loadObj as GameObject,onLoadPanelCompleteCallback);
+		}
+	}
+
+	/// <summary>
+	/// 씬이 활성화 될 경우
+	/// </summary>
+	public override void ActivateScene (System.Action activeCompletecCllBack)
+	{
+		_ActivateSceneCompleteCallback = activeCompletecCllBack;
+
+		UtilitySetting.SetDebugLog (" !!!!! SCENE CI ACTIVATE ");
+
+		initialize ();
+	}
+
+	/// <summary>
+	/// 씬이 비활성화 될 경우
+	/// </summary>
+	public override void DeActiveScene (System.Action deActiveCompletecCllBack)
+	{
+		_DeActivateSceneCompleteCallback = deActiveCompletecCllBack;
+
+		if(null != UIManager.Instance)
+		{
+			UIManager.Instance.DeActivateScenePanel (_type, onDeActivateScenePanelObjComplete);
+		}
+	}
+
+	private void onDeActivateScenePanelObjComplete()
+	{
+		UtilitySetting.SetDebugLog (" !!!!! SCENE CI DEACTIVATE ");
+
+		if(null != _DeActivateSceneCompleteCallback )
+		{
+			_DeActivateSceneCompleteCallback();
+		}
+	}
+}
