@@ -32,6 +32,9 @@ namespace BackEnd
         protected delegate BackendReturnObject ResultDelegate(RequestArgument args, string accessToken);
         protected delegate BackendReturnObject ResultDelegate2(RequestArgument args);
         protected delegate BackendReturnObject ResultDelegate3(string email, string pw);
+        protected delegate BackendReturnObject OFO(RequestArgument args, string accessToken);
+        protected delegate BackendReturnObject OFO2(RequestArgument args);
+        protected delegate BackendReturnObject LOF(string accessToken, string refreshToken);
 
         protected void login(IAsyncResult ar, isCompleted isComplete)
         {
@@ -42,16 +45,16 @@ namespace BackEnd
 
         protected void resultCheck(IAsyncResult ar, isCompleted isComplete)
         {
-            var del = (ResultDelegate)((System.Runtime.Remoting.Messaging.AsyncResult)ar).AsyncDelegate;
+            var del = ((System.Runtime.Remoting.Messaging.AsyncResult)ar).AsyncDelegate;
 
-            isComplete(del.EndInvoke(ar));
+            isComplete((BackendReturnObject)del.GetType().GetMethod("EndInvoke").Invoke(del, new object[] { ar }));
         }
 
         protected void resultCheck2(IAsyncResult ar, isCompleted isComplete)
         {
-            var del = (ResultDelegate2)((System.Runtime.Remoting.Messaging.AsyncResult)ar).AsyncDelegate;
+            var del = ((System.Runtime.Remoting.Messaging.AsyncResult)ar).AsyncDelegate;
 
-            isComplete(del.EndInvoke(ar));
+            isComplete((BackendReturnObject)del.GetType().GetMethod("EndInvoke").Invoke(del, new object[] { ar }));
         }
     }
 }
