@@ -51,6 +51,7 @@ public class MOVEATTACKOrder : ActionOrderBase
             Debug.LogError(" MAX PATTERN INDEX IS OUT OF RANGE !!!!! ");
         }
 
+        _missilePatternIndexs.Clear();
         if (minPatternIndex == maxPatternIndex)
         {
             for (int i = minPatternIndex; i < maxPatternIndex + 1; i++)
@@ -135,6 +136,7 @@ public class MOVEATTACKOrder : ActionOrderBase
     void setNextMissilePatternIndex()
     {
         _shoot = false;
+        _isShootOnce = false;
 
         int type = GetComponent<Enemy>().GetEnemyType();
 

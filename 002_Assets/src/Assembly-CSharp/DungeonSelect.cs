@@ -570,7 +570,7 @@ public class DungeonSelect : MonoBehaviour
         if( baseOrganIndex < UtilitySetting.MAX_STAGE_INDEX )
         {
             //오늘 장기를 이미 클리어 했을 때 클리어한 장기를 보여준다.
-            if(ServerUserData.Instance.ServerNOWDateDateTime.Day == ServerUserData.Instance.LSD.Day)
+            if(ServerUserData.Instance.ServerNOWDateDateTime.Date == ServerUserData.Instance.LSD.Date)
             {            
                 playOrganSpine(UtilitySetting.GetCurrActiveSpineName(baseOrganIndex), true);
             }

@@ -8,7 +8,7 @@ using UnityEngine.Purchasing;
 
 using LitJson;
 
-using Backend;
+using BackEnd;
 
 
 // 상점에서 구매한 특수미사일 종류를 선택해주는 팝업.
@@ -31,7 +31,7 @@ public class SetMissilePopup : MonoBehaviour
 	// -public	
 
 
-    public void ResetActive(int currGoodsMissileIndex, bool isActive)
+    public void ResetActive(int currGoodsMissileIndex = -1, bool isActive = false)
     {
         if (isActive)
         {

@@ -261,8 +261,9 @@ public class GameManager
         }
         return false;
     }
-    public void ReBirth(int rebirthType)
+    public void ReBirth(bool isAds = true)
     {
+        int rebirthType = isAds ? 1 : 0;
         if (null != UIManager.Instance)
         {
             UIManager.Instance.SetActiveServerLoading(true);
@@ -714,7 +715,7 @@ public class GameManager
         Transform c = _currentScenePanelObj.GetComponent<GAMEPanel>()._rootTransform[0];
         if (null != c)
         {
-            for (int itr = 0; itr < c.childCount; ++itr)
+            for (int itr = c.childCount - 1; itr >= 0; --itr)
             {
                 GameObject.DestroyImmediate(c.GetChild(itr).gameObject);
             }
@@ -726,7 +727,7 @@ public class GameManager
         Transform m = _currentScenePanelObj.GetComponent<GAMEPanel>()._rootTransform[1];
         if (null != m)
         {
-            for (int itr = 0; itr < m.childCount; ++itr)
+            for (int itr = m.childCount - 1; itr >= 0; --itr)
             {
                 GameObject.DestroyImmediate(m.GetChild(itr).gameObject);
             }
@@ -743,7 +744,7 @@ public class GameManager
         Transform h = _currentScenePanelObj.GetComponent<GAMEPanel>()._rootTransform[2];
         if (null != h)
         {
-            for (int itr1 = 0; itr1 < h.childCount; ++itr1)
+            for (int itr1 = h.childCount - 1; itr1 >= 0; --itr1)
             {
                 if (h.GetChild(itr1).gameObject.name.Contains("Manager"))
                 {
@@ -775,7 +776,7 @@ public class GameManager
         Transform b = _currentScenePanelObj.GetComponent<GAMEPanel>()._rootTransform[3];
         if (null != b)
         {
-            for (int itr1 = 0; itr1 < b.childCount; ++itr1)
+            for (int itr1 = b.childCount - 1; itr1 >= 0; --itr1)
             {
                 if (b.GetChild(itr1).gameObject.name.Contains("Manager"))
                 {

@@ -55,7 +55,7 @@ public class SkeletonAnimManager
         return Vector3.zero;
     }
 
-    public void PlaySpineAnimation(SkeletonAnimation spineAnimation, string aniName, bool isLoop, float timeScale, Action onEndCallback) {
+    public void PlaySpineAnimation(SkeletonAnimation spineAnimation, string aniName, bool isLoop, float timescale, Action onEndCallback = null) {
         if(null != onEndCallback) {
             _onSpineAnimEndCallback = onEndCallback;
         }
@@ -63,7 +63,7 @@ public class SkeletonAnimManager
         if(null != spineAnimation) {
             spineAnimation.AnimationName = findSpineAnimationName(spineAnimation, aniName);
             spineAnimation.loop = isLoop;
-            spineAnimation.timeScale = timeScale;
+            spineAnimation.timeScale = timescale;
             spineAnimation.Initialize(true);
             spineAnimation.state.Event += OnEvent;
         }

@@ -156,3 +156,28 @@ public class Popup : MonoBehaviour
 		gameObject.SetActive (isActive);
 	}
 }
+
+// 씬 전환 로딩 화면 (UI/Prefabs/LOADING/LOADING)
+public class LoadingPanel : MonoBehaviour
+{
+	public UISlider		_progressSlider;
+	public UILabel		_progressLabel;
+
+	public void Initialize()
+	{
+		StartLoading(0f);
+	}
+
+	// 로딩 진행도 (0 ~ 1) 표시
+	public void StartLoading(float progress)
+	{
+		if(null != _progressSlider)
+		{
+			_progressSlider.value = progress;
+		}
+		if(null != _progressLabel)
+		{
+			_progressLabel.text = string.Format("{0}%", Mathf.CeilToInt(progress * 100f));
+		}
+	}
+}

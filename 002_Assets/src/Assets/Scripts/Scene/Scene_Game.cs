@@ -6,7 +6,7 @@ public class Scene_Game : Scene
 	private void initialize()
 	{
 		_type = UtilitySetting.E_SCENE_TYPE.GAME;
-		_loadScenePanelCnt = 0;
+		_loadScenePanelCnt = 2;
 		initializeScenePanelObj();
 	}
 
@@ -28,7 +28,6 @@ public class Scene_Game : Scene
 	{
 		string filePath = string.Format(UtilitySetting.SCENE_ROOT_PREFABS_PATH,_type,"InGameUI");
 		UnityEngine.Object loadObj = Resources.Load(filePath) as GameObject;	
-		_loadScenePanelCnt += 1;
 		if(null != UIManager.Instance)
 		{
 			UIManager.Instance.SetVisibleObj(_type, loadObj as GameObject,onLoadPanelCompleteCallback);
@@ -36,7 +35,6 @@ public class Scene_Game : Scene
 
 		filePath = string.Format(UtilitySetting.SCENE_ROOT_PREFABS_PATH,_type,_type);
 		loadObj = Resources.Load(filePath) as GameObject;	
-		_loadScenePanelCnt += 1;
 		if(null != UIManager.Instance)
 		{
 			UIManager.Instance.SetVisibleObj(_type, loadObj as GameObject,onLoadPanelCompleteCallback);

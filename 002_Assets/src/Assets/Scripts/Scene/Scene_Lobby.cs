@@ -6,7 +6,7 @@ public class Scene_Lobby : Scene
 	private void initialize()
 	{
 		_type = UtilitySetting.E_SCENE_TYPE.LOBBY;
-		_loadScenePanelCnt = 0;
+		_loadScenePanelCnt = 5;
 		initializeScenePanelObj();
 	}
 
@@ -28,7 +28,6 @@ public class Scene_Lobby : Scene
 	{
 		string filePath = string.Format(UtilitySetting.SCENE_ROOT_PREFABS_PATH,_type,"STORY");
 		UnityEngine.Object loadObj = Resources.Load(filePath) as GameObject;	
-		_loadScenePanelCnt += 1;
 		if(null != UIManager.Instance)
 		{
 			UIManager.Instance.SetVisibleObj(_type, loadObj as GameObject, onLoadPanelCompleteCallback);
@@ -36,7 +35,6 @@ public class Scene_Lobby : Scene
 
 		filePath = string.Format(UtilitySetting.SCENE_ROOT_PREFABS_PATH,_type,"SHOP");
 		loadObj = Resources.Load(filePath) as GameObject;	
-		_loadScenePanelCnt += 1;
 		if(null != UIManager.Instance)
 		{
 			UIManager.Instance.SetVisibleObj(_type, loadObj as GameObject,onLoadPanelCompleteCallback);
@@ -44,7 +42,6 @@ public class Scene_Lobby : Scene
 
 		filePath = string.Format(UtilitySetting.SCENE_ROOT_PREFABS_PATH,_type,"RANKING");
 		loadObj = Resources.Load(filePath) as GameObject;	
-		_loadScenePanelCnt += 1;
 		if(null != UIManager.Instance)
 		{
 			UIManager.Instance.SetVisibleObj(_type, loadObj as GameObject,onLoadPanelCompleteCallback);
@@ -52,7 +49,6 @@ public class Scene_Lobby : Scene
 
 		filePath = string.Format(UtilitySetting.SCENE_ROOT_PREFABS_PATH,_type,"DONATION");
 		loadObj = Resources.Load(filePath) as GameObject;	
-		_loadScenePanelCnt += 1;
 		if(null != UIManager.Instance)
 		{
 			UIManager.Instance.SetVisibleObj(_type, loadObj as GameObject,onLoadPanelCompleteCallback);
@@ -60,7 +56,6 @@ public class Scene_Lobby : Scene
 			
 		filePath = string.Format(UtilitySetting.SCENE_ROOT_PREFABS_PATH,_type,_type);
 		loadObj = Resources.Load(filePath) as GameObject;	
-		_loadScenePanelCnt += 1;
 		if(null != UIManager.Instance)
 		{
 			UIManager.Instance.SetVisibleObj(_type, loadObj as GameObject,onLoadPanelCompleteCallback);

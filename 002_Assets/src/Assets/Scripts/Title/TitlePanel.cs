@@ -165,6 +165,7 @@ public class TitlePanel : ScenePanelObject
         if (null != SoundManager.Instance) { SoundManager.Instance.PlayBGM("LostHeart_Title", 1.0f); }
 
         if (UtilitySetting.RE_LOGINSTATE) { this.InitializeEffect(); }
+        else if (null != NetworkManager.Instance) { NetworkManager.Instance.Login(this.InitializeEffect); }
 
         this.gameObject.SetActive(true);
     }

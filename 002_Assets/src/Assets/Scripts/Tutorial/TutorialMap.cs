@@ -18,7 +18,7 @@ public class TutorialMap : Map
 	//=================================================================================================
 	void Update()
 	{
-		if( GetAliveTutorialMonsterCnt() == 0 && TutorialManger.Instance.TutorialStep == 2 )
+		if( GetAliveTutorialMonsterCnt() == 0 && null != TutorialManger.Instance && TutorialManger.Instance.TutorialStep == 2 )
 		{
 			if( null != TutorialManger.Instance )
 				TutorialManger.Instance.ChangeState( UtilitySetting.E_TUTORIAL_STATE.RESULT );

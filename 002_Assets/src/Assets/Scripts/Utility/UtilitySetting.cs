@@ -3,15 +3,9 @@ using LitJson;
 using UnityEngine.UI;
  
 
-using MaxStructData;
-using MaxStructDB;
 using System;
 using System.Security.Cryptography;
  
-using MemberDataContainer;
-using MaxStruct;
-using MaxStruct.Past;
-using Network;
 
 public class UtilitySetting {
  
@@ -54,6 +48,92 @@ public class UtilitySetting {
 		STOP,
 		RESULT,
 		MAX,	
+	};
+
+	// 상점 상품 키 (ShopLowData Index_b)
+	public enum E_GOODS {
+		CP = 1,
+		CS,
+		MS,
+		MD,
+		CH,
+		KEY = 9,
+		ADS,
+		LEAF_1,
+		LEAF_2,
+		LEAF_3,
+		COIN_NORMAL_1,
+		COIN_NORMAL_2,
+		COIN_NORMAL_3,
+		COIN_NORMAL_4,
+		COIN_NORMAL_5,
+		COIN_NORMAL_6,
+		COIN_SPECIAL = 25,
+	};
+
+	public static class GoodsIndex {
+		public const int SHOP_CHARACTERPOWER = 1;
+		public const int SHOP_CHARACTERSPEED = 2;
+		public const int SHOP_MISSILESPEED = 3;
+		public const int SHOP_MISSILEDELAY = 4;
+		public const int SHOP_CHARACTERHEART = 5;
+		public const int SHOP_3WAYMISSILE = 6;
+		public const int SHOP_CANNONMISSILE = 7;
+	};
+
+	// ShopLowData ConsumableType_b
+	public enum E_ITEM_BUYING_TYPE {
+		COIN = 0,
+		LEAF,
+		STRAW,
+	};
+
+	public enum E_CONTROLLER_TYPE {
+		LEFT = 0,
+		RIGHT,
+	};
+
+	public enum E_PAUSEOPTIONBTN_TYPE {
+		VIBRATE = 0,
+		MUSIC,
+	};
+
+	public enum E_LANDING {
+		ENTERED = 0,
+		STAY,
+	};
+
+	public enum E_HIT {
+		ENTERED = 0,
+		STAY,
+	};
+
+	// MissilePatternLowData Direction_b
+	public enum E_MISSILE_SHOOT_DIR {
+		HORIZON = 1,
+		VERTICAL,
+	};
+
+	// CharacterLowData CharType_b
+	public enum E_CHARACTER_TYPE {
+		NORMAL = 1,
+	};
+
+	public static class E_ACHIVEMENT_UPDATE_TYPE {
+		public const int ACH_SPECIAL_MISSILE = 2;
+	};
+
+	public static class E_STAT_TYPE {
+		public const int LOBBY_POPUP = 0;
+	};
+
+	public static class E_REVIEW_OPEN_TYPE {
+		public const int REVIEW = 0;
+		public const int DONATION = 1;
+	};
+
+	public enum E_AVOIDTIMER_TYPE {
+		BACK_INTERSTITIAL = 1,
 	};
 	
 	// 1) NonEssential
@@ -100,6 +180,8 @@ public class UtilitySetting {
 	
 	public static bool isActiveDaySpine = true;
 	public static bool IsPossibleToRise = true;	
+	
+	public static float MAX_COLOR_SCALE = 255f;
 	
 	public static int BossClearScore = 100;
 	public static int MonsterClearScore = 10;
@@ -813,9 +895,9 @@ public class UtilitySetting {
 				}	
 				else {
 					System.DateTime dt = ServerUserData.Instance.ServerNOWDateDateTime;
-					var strdate = dt.Day;
+					var strdate = dt.Date;
 					
-					if(strdate.Equals(ServerUserData.Instance.LSD.Day)) // 날짜가 안 지났을때는 아이템 키로 체크
+					if(strdate.Equals(ServerUserData.Instance.LSD.Date)) // 날짜가 안 지났을때는 아이템 키로 체크
 					{	
 						if(currSelectStageIndex == currClearScenarioStageIndex + 1)
 						{
@@ -900,9 +982,9 @@ public class UtilitySetting {
 		if(preBuildClearStageIndex <= 0)
 			preBuildClearStageIndex = 0;
 		System.DateTime dt = ServerUserData.Instance.ServerNOWDateDateTime;
-		var strdate = dt.Day;
+		var strdate = dt.Date;
 		
-		if(strdate.Equals(ServerUserData.Instance.LSD.Day)) 
+		if(strdate.Equals(ServerUserData.Instance.LSD.Date)) 
 		{	
 			if(preBuildClearStageIndex == 0)
 			{

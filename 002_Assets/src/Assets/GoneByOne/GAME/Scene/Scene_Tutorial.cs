@@ -6,7 +6,7 @@ public class Scene_Tutorial : Scene
 	private void initialize()
 	{
 		_type = UtilitySetting.E_SCENE_TYPE.TUTORIAL;
-		_loadScenePanelCnt = 0;
+		_loadScenePanelCnt = 2;
 		UtilitySetting.CURRENT_STAGE_INDEX = 1;
 		initializeScenePanelObj();
 	}
@@ -36,7 +36,6 @@ public class Scene_Tutorial : Scene
 	{
 		var obj = Resources.Load("UI/Prefabs/GAME/InGameUI") as GameObject;
 
-		_loadScenePanelCnt += 1;
 		if(null != UIManager.Instance)
 		{
 			UIManager.Instance.SetVisibleObj(_type, obj, onLoadPanelCompleteCallback);
@@ -44,7 +43,6 @@ public class Scene_Tutorial : Scene
 
 		obj = Resources.Load("UI/Prefabs/GAME/GAME") as GameObject;
 
-		_loadScenePanelCnt += 1;
 		if(null != UIManager.Instance)
 		{
 			UIManager.Instance.SetVisibleObj(_type, obj, onLoadPanelCompleteCallback);

@@ -86,8 +86,8 @@ public class UIManager : MonoBehaviour
         return this._serverLoader.activeSelf;
     }
 
-    public void SetActiveGlobalPopup(bool isActive, UtilitySetting.E_POPUP_BTNTYPE type, string titleText, string messageText, int popupType = 0,
- System.Action callbackOk = null, System.Action callbackNo = null
+    public void SetActiveGlobalPopup(bool isActive, UtilitySetting.E_POPUP_BTNTYPE type, string titleText = null, string messageText = null, int popupType = 0,
+ System.Action onCallback = null, System.Action callbackNo = null
 , string btnText = null, string closeText = null)
     {
         if (isActive)
@@ -105,7 +105,7 @@ public class UIManager : MonoBehaviour
 
             this.loadGlobalInstancePopup();
 
-            this._popup.GetComponent<Popup>().SetActivePopup(type, titleText, messageText, popupType, btnText, closeText, callbackOk, callbackNo);
+            this._popup.GetComponent<Popup>().SetActivePopup(type, titleText, messageText, popupType, btnText, closeText, onCallback, callbackNo);
         }
         else
         {
@@ -220,7 +220,7 @@ public class UIManager : MonoBehaviour
 
     public void SetEliminateObj(UtilitySetting.E_SCENE_TYPE type, System.Action onDestoryComplete)
     {
-        int deadObjCnt = this.getChildCnt();
+        int deadObjCnt = this._bottomCamera.transform.childCount - this._systemChildcnt;
         for (int i = 0; i < deadObjCnt; i++)
         {
             GameObject obj = this._bottomCamera.transform.GetChild(this._systemChildcnt).gameObject;

@@ -65,7 +65,7 @@ public class SoundManager : MonoBehaviour
     }
 
     // play effect
-    public void PlayEFFECT(string nameKey, bool isLoop, float volume = 1.0f) {
+    public void PlayEFFECT(string nameKey, bool isLoop = false, float volume = 1.0f) {
         if(null == _effects) {
             return;
         }
@@ -91,7 +91,7 @@ public class SoundManager : MonoBehaviour
     }
 
     // play effect sound 2nd
-    public void PlayEffectChannelSecond(string nameKey, bool isLoop, float volume = 1.0f) {
+    public void PlayEffectChannelSecond(string nameKey, bool isLoop = false, float volume = 1.0f) {
         if (null == _effects) {
             return;
         }

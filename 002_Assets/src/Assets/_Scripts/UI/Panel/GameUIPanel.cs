@@ -93,7 +93,7 @@ public class GameUIPanel : ScenePanelObject
 
         for (int i = _maxHeartCnt; i >= 0; i--)
         {
-            if (i == (cnt +1))
+            if (i > cnt)
             {
                 UISprite sprite = _energyRoot.GetChild(i - 1).GetComponent<UISprite>();
                 if (null != sprite)
@@ -402,7 +402,7 @@ public class GameUIPanel : ScenePanelObject
         }
     }
 
-    public void SetNextFLowMoveType(int nextFlowType, bool isSuccess)
+    public void SetNextFLowMoveType(int nextFlowType, bool isSuccess = false)
     {
         if (null != UIManager.Instance)
         {

@@ -562,8 +562,8 @@ public class SHOPPanel : ScenePanelObject
             if (ServerUserData.Instance.IK == true)
             {
                 var lastSavedDate = ServerUserData.Instance.LSD;
-                var lastSavedDay = lastSavedDate.Day;
-                bool isSameDay = lastSavedDay.Equals(ServerUserData.Instance.ServerNOWDateDateTime.Day);
+                var lastSavedDay = lastSavedDate.Date;
+                bool isSameDay = lastSavedDay.Equals(ServerUserData.Instance.ServerNOWDateDateTime.Date);
 
                 if ((false == isSameDay) && (ServerUserData.Instance.IKUC > 0))
                 {

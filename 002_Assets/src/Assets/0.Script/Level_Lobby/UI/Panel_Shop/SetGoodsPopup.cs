@@ -25,7 +25,7 @@ public class SetGoodsPopup : MonoBehaviour
     private string  _productID;
 
 
-    public void ResetActive(int currGoodsIndex, bool isActive)
+    public void ResetActive(int currGoodsIndex = -1, bool isActive = false)
     {
         if (isActive)
         {
@@ -793,12 +793,13 @@ public class SetGoodsPopup : MonoBehaviour
         // Buying Item
         if (null != IAPManager.Instance)
         {
-            IAPManager.Instance.PurchaseItem(_productID, onPurchaseSuccess);
+            IAPManager.Instance.PurchaseItem(_productID, onPurchaseSuccess, setResultFailPopup);
         }
     }
 
     private void onPurchaseSuccess(string receipt, string productID)
     {
+        _productID = productID;
         if (null != UIManager.Instance)
         {
             UIManager.Instance.SetActiveServerLoading(true, false);

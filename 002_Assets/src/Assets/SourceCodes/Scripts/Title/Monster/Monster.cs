@@ -291,8 +291,8 @@ public class Monster : Enemy
     {
         Vector3 position = transform.localPosition;
         // 도착 지점과의 차이 값
-        float destinyDirX = Mathf.Abs(_destinyPos.x) - Mathf.Abs(position.x);
-        float destinyDirY = Mathf.Abs(_destinyPos.y) - Mathf.Abs(position.y);
+        float destinyDirX = _destinyPos.x - position.x;
+        float destinyDirY = _destinyPos.y - position.y;
         // 이동 2방향 처리
         if (_destinyPos.x > position.x)
         {

@@ -1,0 +1,70 @@
+// The start: does Unity's part and no more. It makes the boot scene, registers the scenes the game loads by
+// name, and drives the player loop with typed commands (tap, press, release, key, keyup, wait, show, quit).
+using System;
+using UnityEngine;
+
+public static class Game
+{
+    public static void Boot()
+    {
+        Player.Reset();
+        registerScene<Scene_CI>("CI");
+        registerScene<Scene_Patch>("PATCH");
+        registerScene<Scene_Title>("TITLE");
+        registerScene<Scene_Tutorial>("TUTORIAL");
+        registerScene<Scene_Lobby>("LOBBY");
+        registerScene<Scene_Game>("GAME");
+
+        // The boot scene: serialized fields are set while the objects are inactive, then they wake up.
+        GameObject ui = new GameObject("UIManager");
+        ui.SetActive(false);
+        Camera bottom = new GameObject("BottomCamera").AddComponent<Camera>();
+        Camera upper = new GameObject("UpperCamera").AddComponent<Camera>();
+        bottom.transform.SetParent(ui.transform);
+        upper.transform.SetParent(ui.transform);
+        UIManager uiManager = ui.AddComponent<UIManager>();
+        uiManager._bottomCamera = bottom;
+        uiManager._UpperCamera = upper;
+
+        GameObject main = new GameObject("SceneManager");
+        main.SetActive(false);
+        main.AddComponent<DataManager>();
+        main.AddComponent<NativeManager>();
+        SoundManager sound = main.AddComponent<SoundManager>();
+        sound._sourceBGM = main.AddComponent<AudioSource>();
+        sound._sourceEffectChannel = main.AddComponent<AudioSource>();
+        sound._sourceEffectChannelSecond = main.AddComponent<AudioSource>();
+        main.AddComponent<SceneManager>();
+
+        ui.SetActive(true);
+        main.SetActive(true);
+        Player.Frame();
+    }
+
+    static void registerScene<T>(string sceneName) where T : Scene
+    {
+        Player.RegisterScene(sceneName, () => new GameObject(sceneName + "Root").AddComponent<T>());
+    }
+
+    /// Runs one typed command; returns what it prints (the screen for `show`), or null to quit.
+    public static string Command(string line)
+    {
+        string[] words = line.Trim().Split(new[] { ' ' }, 2);
+        string arg = words.Length > 1 ? words[1].Trim() : "";
+        switch (words[0])
+        {
+            case "": return "";
+            case "tap": Player.Tap(arg); break;
+            case "press": Player.Press(arg); break;
+            case "release": Player.Release(arg); break;
+            case "key": Player.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+            case "keyup": Player.KeyUp((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+            case "wait": Player.Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); return "";
+            case "show": return Player.Show();
+            case "quit": return null;
+            default: return "unknown command: " + words[0];
+        }
+        Player.Frame();
+        return "";
+    }
+}
