@@ -19,6 +19,7 @@ public static class Game
         GameObject ui = new GameObject("UIManager");
         ui.SetActive(false);
         Camera bottom = new GameObject("BottomCamera").AddComponent<Camera>();
+        bottom.tag = "MainCamera";
         Camera upper = new GameObject("UpperCamera").AddComponent<Camera>();
         bottom.transform.SetParent(ui.transform);
         upper.transform.SetParent(ui.transform);
@@ -30,6 +31,8 @@ public static class Game
         main.SetActive(false);
         main.AddComponent<DataManager>();
         main.AddComponent<NativeManager>();
+        main.AddComponent<NetworkManager>();
+        main.AddComponent<IAPManager>();
         SoundManager sound = main.AddComponent<SoundManager>();
         sound._sourceBGM = main.AddComponent<AudioSource>();
         sound._sourceEffectChannel = main.AddComponent<AudioSource>();
@@ -60,7 +63,7 @@ public static class Game
             case "key": Player.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
             case "keyup": Player.KeyUp((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
             case "wait": Player.Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); return "";
-            case "show": return Player.Show();
+            case "show": return Player.Show() + "\n";
             case "quit": return null;
             default: return "unknown command: " + words[0];
         }

@@ -28,7 +28,9 @@ public static class Program
             }
             if (output.Length > 0)
             {
-                Console.WriteLine(output);
+                // the screen of a `show`, then a blank line
+                Console.WriteLine(output.TrimEnd());
+                Console.WriteLine();
             }
         }
         PlayerPrefs.Save();

@@ -1,10 +1,10 @@
-// Stand-in for UnityEngine.Debug: writes to the console.
+// Stand-in for UnityEngine.Debug: writes to the console's error stream (standard output is the screen of `show`).
 namespace UnityEngine
 {
     public static class Debug
     {
-        public static void Log(object message) { System.Console.WriteLine(message); }
-        public static void LogWarning(object message) { System.Console.WriteLine("Warning: " + message); }
+        public static void Log(object message) { System.Console.Error.WriteLine(message); }
+        public static void LogWarning(object message) { System.Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { System.Console.Error.WriteLine("Error: " + message); }
         public static void LogException(System.Exception exception) { System.Console.Error.WriteLine("Exception: " + exception); }
     }

@@ -201,16 +201,17 @@ namespace UnityEngine
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
-            collect(includeInactive, results, true);
+            collect(includeInactive, results);
         }
 
-        void collect<T>(bool includeInactive, List<T> results, bool top)
+        // skips objects that are inactive themselves; an inactive parent above the search root does not count
+        void collect<T>(bool includeInactive, List<T> results)
         {
-            if (!includeInactive && !(top ? activeChain : _activeSelf)) return;
+            if (!includeInactive && !_activeSelf) return;
             foreach (Component c in _components)
                 if (!c._destroyed && c is T t) results.Add(t);
             foreach (Transform child in _transform._children)
-                child._gameObject.collect(includeInactive, results, false);
+                child._gameObject.collect(includeInactive, results);
         }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null); }

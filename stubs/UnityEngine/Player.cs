@@ -72,15 +72,19 @@ namespace UnityEngine
         // the newest active object whose name, or end of path ("Play/Label"), matches
         internal static GameObject findObject(string path, bool newest)
         {
-            string end = "/" + path.TrimStart('/');
             GameObject found = null;
             foreach (GameObject go in _objects)
             {
-                if (!go.activeInHierarchy || (go.name != path && !("/" + pathOf(go)).EndsWith(end, StringComparison.Ordinal))) continue;
+                if (!matches(go, path)) continue;
                 if (!newest) return go;
                 found = go;
             }
             return found;
+        }
+
+        static bool matches(GameObject go, string path)
+        {
+            return go.activeInHierarchy && (go.name == path || ("/" + pathOf(go)).EndsWith("/" + path.TrimStart('/'), StringComparison.Ordinal));
         }
         #endregion
 
@@ -211,7 +215,17 @@ namespace UnityEngine
         #endregion
 
         #region playing
-        public static GameObject Find(string path) { return findObject(path, true); }
+        // The newest active object whose name or end of path matches; "PATH#N" is the Nth of them, oldest first.
+        public static GameObject Find(string path)
+        {
+            int hash = path.LastIndexOf('#');
+            if (hash < 0) return findObject(path, true);
+            string name = path.Substring(0, hash);
+            int nth = int.Parse(path.Substring(hash + 1));
+            foreach (GameObject go in _objects)
+                if (matches(go, name) && --nth == 0) return go;
+            return null;
+        }
 
         public static bool Tap(string path)
         {

@@ -14,6 +14,7 @@ namespace Tests
     public static class Sdk
     {
         public static readonly Backend Backend;
+        public static readonly string Url;
 
         static Sdk()
         {
@@ -24,7 +25,8 @@ namespace Tests
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             new BackendServer.Server().Start(port);
-            Environment.SetEnvironmentVariable("BACKEND_URL", "http://127.0.0.1:" + port + "/");
+            Url = "http://127.0.0.1:" + port + "/";
+            Environment.SetEnvironmentVariable("BACKEND_URL", Url);
             Backend = Backend.Initialize("test-app", "test-signature-key", "test-hash");
         }
 

@@ -1,0 +1,84 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class TitleTests
+    {
+        [Fact]
+        public void Boot_ShowsCiThenTitleWithLanguage_AndTheLanguageButtonChangesIt()
+        {
+            string[] screens = new Play().Screens("wait 0.2", "show", "wait 2", "show", "tap Lang", "show");
+
+            Assert.Contains("[sprite ci_logo]", screens[0]);
+            Assert.Contains("TITLE", screens[1]);
+            Assert.Contains("Label: English", screens[1]);
+            Assert.Contains("Label: Korean", screens[2]);
+        }
+
+        [Fact]
+        public void SignedIn_TouchToPlayAppearsAfterLogin_AndAFirstRunGoesToTheTutorial()
+        {
+            string[] screens = new Play().Screens("wait 2", "show", "wait 2", "show", "tap Play", "wait 3", "show");
+
+            Assert.DoesNotContain("TOUCH TO PLAY", screens[0]);
+            Assert.Contains("TOUCH TO PLAY", screens[1]);
+            Assert.Contains("TutorialPopup", screens[2]);
+        }
+
+        [Fact]
+        public void Guest_PlaysOffline_AndGoesToTheLobbyOnceTheTutorialFlagIsOff()
+        {
+            Play play = new Play { SignedOut = true };
+            Directory.CreateDirectory(play.PrefsDir);
+            File.WriteAllText(Path.Combine(play.PrefsDir, "PlayerPrefs.json"), "{\"OptionSetting_IsTutorialShow\":\"0\"}");
+
+            string[] screens = play.Screens("wait 4", "show", "tap Play", "wait 6", "show");
+
+            Assert.Contains("TOUCH TO PLAY", screens[0]);
+            Assert.Contains("LOBBY", screens[1]);
+            Assert.DoesNotContain("TutorialPopup", screens[1]);
+        }
+    }
+
+    public class LowDataTests
+    {
+        [Fact]
+        public void EveryStageReachesItsCharactersPatternsAndMissiles()
+        {
+            Assert.Equal(Enumerable.Range(1, 33).Select(i => (byte)i), LowData._stageLowData.DataInfoDic.Keys.OrderBy(k => k));
+            Assert.Equal(Enumerable.Range(1, 25).Select(i => (byte)i), LowData._shopLowData.DataInfoDic.Keys.OrderBy(k => k));
+            foreach (StageLowData.DataInfo stage in LowData._stageLowData.DataInfoDic.Values.Where(s => s.BossIndex_b != 0))
+            {
+                foreach (byte index in new[] { stage.BossIndex_b, stage.MonsterIndex_b })
+                {
+                    CharacterLowData.DataInfo character = LowData._characterLowData.DataInfoDic[index];
+                    for (int pattern = character.MissilePatternSTARTIndex_i; pattern <= character.MissilePatternENDIndex_i; pattern++)
+                    {
+                        Assert.True(LowData._missileLowData.DataInfoDic.ContainsKey(LowData._missilePatternLowData.DataInfoDic[pattern].MissileIndex_i));
+                    }
+                }
+            }
+        }
+    }
+
+    public class SavedDataTests
+    {
+        [Fact]
+        public void GuestDataAndOptionsSurviveARestart_UnsavedGuestDataDoesNot()
+        {
+            new OptionSetting().SetEnableBGM(false);
+            new LocalUserData().SetCoinCnt(7);
+            LocalUserData.Instance.UpdateLocalUserData();
+            LocalUserData.Instance.SetLeafCnt(99);
+
+            PlayerPrefs.Reload();
+
+            Assert.Equal(7, new LocalUserData().CoinCnt);
+            Assert.NotEqual(99, LocalUserData.Instance.LeafCnt);
+            Assert.False(new OptionSetting().GetBGMEnable());
+        }
+    }
+}
