@@ -1,5 +1,5 @@
 // Stand-in for NGUI's event wiring: EventDelegate (a method by name on a target component, as the prefabs wire
-// it), UIButton (runs its onClick list on the OnClick message) and UIEventTrigger (runs its lists on the
+// it), UIButton (runs its onClick list on the OnClick message; shown "[dimmed]" when its defaultColor is not white) and UIEventTrigger (runs its lists on the
 // OnPress/OnClick/OnDragStart/OnDrag/OnDragEnd messages). Like NGUI, an object whose collider is disabled
 // takes no touch.
 using System;
@@ -47,6 +47,8 @@ public class UIButton : MonoBehaviour
     public List<EventDelegate> onClick = new List<EventDelegate>();
     public Color defaultColor = Color.white;
     public Color hover = new Color(0.88f, 0.78f, 0.59f, 1f);
+
+    internal override string ScreenText { get { return defaultColor.r < 1f || defaultColor.g < 1f || defaultColor.b < 1f ? "[dimmed]" : null; } }
 
     void OnClick()
     {

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's widgets: UIRect (alpha), UIWidget (color, depth), UILabel (text), UISprite (spriteName),
-// UIPanel (clipOffset), UISlider (value). Nothing is drawn; labels, sprites and sliders give the text screen
+// UIPanel (clipOffset, shown when scrolled), UISlider (value). Nothing is drawn; labels, sprites and sliders give the text screen
 // (Player.Show) what a player would read through Component.ScreenText.
 using UnityEngine;
 
@@ -33,6 +33,8 @@ public class UISprite : UIWidget
 public class UIPanel : UIRect
 {
     public Vector2 clipOffset;
+
+    internal override string ScreenText { get { return clipOffset.x != 0f || clipOffset.y != 0f ? "[scroll " + clipOffset.x + "," + clipOffset.y + "]" : null; } }
 }
 
 public class UISlider : MonoBehaviour

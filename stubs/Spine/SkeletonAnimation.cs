@@ -60,6 +60,9 @@ namespace Spine.Unity
 
         public AnimationState state { get { return _state; } }
 
+        // the screen shows which animation a character plays (running, jumping, dying...)
+        internal override string ScreenText { get { return enabled && !string.IsNullOrEmpty(AnimationName) ? "[spine " + AnimationName + "]" : null; } }
+
         public void Initialize(bool overwrite)
         {
             if (_state != null && !overwrite) return;

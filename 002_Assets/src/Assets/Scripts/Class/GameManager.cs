@@ -62,6 +62,7 @@ public class GameManager
         Resources.UnloadUnusedAssets();
         System.GC.Collect(System.GC.MaxGeneration, System.GCCollectionMode.Forced);
 
+        _gameTimer = 0f;
         changeState(global::UtilitySetting.E_GAME_STATE.INITIALIZE);
     }
 

@@ -614,9 +614,9 @@ public class STORYPanel : ScenePanelObject
         }
         else if (_currActiveStoryIndex == 1)
         {
-            if (null != _epOneSpine)
+            if (null != _epTwoSpine)
             {
-                SkeletonAnimManager.Instance.PlaySpineAnimation(_epOneSpine, "cut_2", false, UtilitySetting.TimeScale, null);
+                SkeletonAnimManager.Instance.PlaySpineAnimation(_epTwoSpine, "cut_2", false, UtilitySetting.TimeScale, null);
             }
         }
 

@@ -100,7 +100,7 @@ public class CharacterStatInfo : MonoBehaviour
 		{
 			if( ServerUserData.Instance.M2 )
 			{
-				setSelectMissile( 2 );
+				setSelectMissile( 3 );
 			}
 			else
 			{
@@ -113,7 +113,7 @@ public class CharacterStatInfo : MonoBehaviour
 		{
 			if( LocalUserData.Instance.IsMissileGuidedBuying )
 			{
-				setSelectMissile( 2 );
+				setSelectMissile( 3 );
 			}
 			else
 			{

@@ -1,0 +1,124 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    // Issue 9: the first run's tutorial, from touch to play through its steps and the next stage to the lobby.
+    public class TutorialTests
+    {
+        static readonly string[] Steps =
+        {
+            "wait 4", "tap Play", "wait 4", "show",
+            "tap btn_Next", "tap btn_Next", "press btn_Right", "wait 2.5", "show",
+            "release btn_Right", "tap btn_Next", "tap btn_Next", "tap btn_Next", "press btn_Right", "wait 1.7", "release btn_Right", "tap btn_Jump", "wait 1", "show",
+            "tap btn_Next", "tap btn_Next", "tap btn_Next", "press btn_Shoot", "wait 3", "release btn_Shoot", "wait 0.5", "show",
+            "tap btn_Next", "wait 3", "show",
+        };
+
+        [Fact]
+        public void FirstRun_TutorialStepsThenTheNextStageThenTheLobby_AndTheNextTouchGoesStraightToTheLobby()
+        {
+            Play play = new Play { SignedOut = true };
+            string[] s = play.Screens(Steps.Concat(new[] { "key X", "wait 8", "keyup X", "wait 3", "tap btn_Lobby", "wait 4", "tap StoryExit", "wait 2", "show" }).ToArray());
+
+            Assert.Contains("Text0: Welcome!", s[0]);
+            Assert.Contains("bottom_2", s[0]);
+            Assert.Contains("Text2: Well done!", s[1]);
+            Assert.Contains("Text5: Great jump!", s[2]);
+            Assert.Contains("Text8: All clear!", s[3]);
+            Assert.DoesNotContain("TutorialMonster", s[3]);
+            Assert.Contains("Map_01", s[4]);
+            Assert.Contains("Boss_01(Clone)", s[4]);
+            Assert.DoesNotContain("TutorialPopup", s[4]);
+            Assert.Contains("MainLobby", s[5]);
+
+            string again = play.Screens("wait 4", "tap Play", "wait 6", "show")[0];
+            Assert.Contains("MainLobby", again);
+            Assert.DoesNotContain("TutorialPopup", again);
+        }
+    }
+
+    // The step rules, in-process on a first run's tutorial.
+    public class TutorialRuleTests : IDisposable
+    {
+        public TutorialRuleTests()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "tutorial-rules-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("BACKEND_URL", Sdk.Url);
+            Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", dir);
+            Environment.SetEnvironmentVariable("SIGNED_OUT", "1");
+            PlayerPrefs.Reload();
+            Game.Boot();
+            run("wait 4", "tap Play", "wait 4");
+        }
+
+        public void Dispose()
+        {
+            Player.Reset();
+            GameManager.Instance = null;
+            TutorialManger.Instance = null;
+            Environment.SetEnvironmentVariable("SIGNED_OUT", null);
+        }
+
+        static void run(params string[] commands)
+        {
+            foreach (string command in commands)
+            {
+                Game.Command(command);
+            }
+        }
+
+        static UtilitySetting.E_GAME_STATE state { get { return GameManager.Instance.GetCurrentGameState(); } }
+
+        static string popup { get { return string.Join("", GameManager.Instance.GAMEUI._tutorialPopup.GetComponentsInChildren<UILabel>().Where(l => l.gameObject.activeInHierarchy && l.name.StartsWith("Text")).Select(l => l.name)); } }
+
+        [Fact]
+        public void EachStepPausesWithItsTexts_PlaysAfterTheThirdOfEach_AndEndsOnlyAtItsGoal()
+        {
+            Assert.Equal(1, UtilitySetting.CURRENT_STAGE_INDEX);
+            Assert.Equal(UtilitySetting.E_GAME_STATE.PAUSE, state);
+            Assert.Equal("Text0", popup);
+            run("tap btn_Next");
+            Assert.Equal("Text1", popup);
+            Assert.Equal(UtilitySetting.E_GAME_STATE.PAUSE, state);
+            run("tap btn_Next");
+            Assert.Equal(UtilitySetting.E_GAME_STATE.PLAY, state);
+
+            run("press btn_Left", "wait 1", "release btn_Left");
+            Assert.Equal(UtilitySetting.E_GAME_STATE.PLAY, state);
+            Assert.Equal(0, TutorialManger.Instance.TutorialStep);
+
+            run("press btn_Right", "wait 4");
+            Assert.Equal(UtilitySetting.E_GAME_STATE.PAUSE, state);
+            Assert.Equal("Text2", popup);
+            run("release btn_Right", "tap btn_Next");
+            Assert.Equal(1, TutorialManger.Instance.TutorialStep);
+            Assert.Equal("Text3", popup);
+        }
+
+        [Fact]
+        public void TheShootingStepEndsWhenEveryTutorialMonsterIsDown_ThenTheLastTextLeadsToStageTwo()
+        {
+            run("tap btn_Next", "tap btn_Next", "press btn_Right", "wait 2.5", "release btn_Right", "tap btn_Next",
+                "tap btn_Next", "tap btn_Next", "press btn_Right", "wait 1.7", "release btn_Right", "tap btn_Jump", "wait 1", "tap btn_Next",
+                "tap btn_Next", "tap btn_Next");
+            Assert.Equal(2, TutorialManger.Instance.TutorialStep);
+            TutorialMonster[] monsters = GameManager.Instance.MAP.GetComponentsInChildren<TutorialMonster>();
+            Assert.NotEmpty(monsters);
+
+            run("wait 2");
+            Assert.Equal(monsters.Length, ((TutorialMap)GameManager.Instance.MAP.GetComponent<Map>()).GetAliveTutorialMonsterCnt());
+            Assert.Equal(UtilitySetting.E_GAME_STATE.PLAY, state);
+
+            run("press btn_Shoot", "wait 3", "release btn_Shoot", "wait 0.5");
+            Assert.Equal("Text8", popup);
+            run("tap btn_Next", "wait 1");
+            Assert.Equal(2, UtilitySetting.CURRENT_STAGE_INDEX);
+            Assert.Equal("Map_01", GameManager.Instance.MAP.name);
+            Assert.NotNull(GameManager.Instance.BOSS);
+        }
+    }
+}
