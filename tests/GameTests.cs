@@ -9,16 +9,7 @@ namespace Tests
     // Issue 8: a stage played from the dungeon select to its result, as typed, then the rules it rests on.
     public class GameTests
     {
-        static readonly string[] EnterPrologue = { "wait 4", "tap Play", "wait 6", "tap BtnDungeon", "wait 1", "tap StageRight", "wait 1", "tap BtnStart", "wait 1" };
-
-        // A guest with the tutorial done and these extra PlayerPrefs values.
-        static Play guest(string prefs = "")
-        {
-            Play play = new Play { SignedOut = true };
-            Directory.CreateDirectory(play.PrefsDir);
-            File.WriteAllText(Path.Combine(play.PrefsDir, "PlayerPrefs.json"), "{\"OptionSetting_IsTutorialShow\":\"0\"" + prefs + "}");
-            return play;
-        }
+        internal static readonly string[] EnterPrologue = { "wait 4", "tap Play", "wait 6", "tap BtnDungeon", "wait 1", "tap StageRight", "wait 1", "tap BtnStart", "wait 1" };
 
         static string[] cmds(params object[] parts)
         {
@@ -28,7 +19,7 @@ namespace Tests
         [Fact]
         public void Play_StageLoads_KeysAndButtonsDriveTheHero_HitsTakeHeartsAndCandles()
         {
-            string[] s = guest().Screens(cmds(EnterPrologue, "show", "key RightArrow", "wait 0.3", "show", "keyup RightArrow",
+            string[] s = Play.Guest().Screens(cmds(EnterPrologue, "show", "key RightArrow", "wait 0.3", "show", "keyup RightArrow",
                 "tap btn_Jump", "wait 0.1", "show", "wait 1", "press btn_Shoot", "wait 0.3", "show", "release btn_Shoot",
                 "key X", "wait 3", "keyup X", "wait 14", "show"));
 
@@ -48,7 +39,7 @@ namespace Tests
         [Fact]
         public void Win_BossDies_SuccessWithScoreRewardAndStory_ProgressKept()
         {
-            Play play = guest(",\"LocalUserData_LastClearScenarioStageIndex\":\"4\"");
+            Play play = Play.Guest(",\"LocalUserData_LastClearScenarioStageIndex\":\"4\"");
             string[] s = play.Screens(cmds(EnterPrologue, "key X", "wait 8", "keyup X", "wait 3", "show", "tap btn_Lobby", "wait 3", "show"));
 
             Assert.Contains("STAGE CLEAR", s[0]);
@@ -61,7 +52,7 @@ namespace Tests
         [Fact]
         public void Lose_FailResult_CoinRebirthRefusedWhenShort_AdRebirthContinues_ThenTheMap()
         {
-            string[] s = guest().Screens(cmds(EnterPrologue, "wait 20", "show", "tap btn_Yes", "tap btn_Coin", "wait 0.5", "show",
+            string[] s = Play.Guest().Screens(cmds(EnterPrologue, "wait 20", "show", "tap btn_Yes", "tap btn_Coin", "wait 0.5", "show",
                 "tap BtnOk", "tap btn_Ads", "wait 1", "show", "wait 25", "show", "tap btn_Yes", "wait 3", "show"));
 
             Assert.Contains("STAGE FAILED", s[0]);
@@ -77,7 +68,7 @@ namespace Tests
         [Fact]
         public void Pause_TogglesKept_ContinueResumes_RetryRestartsClean_LobbyLeaves()
         {
-            Play play = guest();
+            Play play = Play.Guest();
             string[] s = play.Screens(cmds(EnterPrologue, "key X", "wait 1.5", "keyup X", "tap btn_Pause", "wait 2", "tap btn_Vibrate", "tap btn_Music", "show",
                 "tap btn_Continue", "wait 2", "show", "tap btn_Pause", "tap btn_Retry", "wait 1", "show", "tap btn_Pause", "tap PausePopup/btn_Lobby", "wait 3", "show"));
 
@@ -98,33 +89,14 @@ namespace Tests
     }
 
     // The rules, in-process: the game booted on the stand-ins' player loop and brought into the Prologue stage.
-    public class GameRuleTests : IDisposable
+    public class GameRuleTests
     {
         readonly GameManager _game;
 
         public GameRuleTests()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "game-rules-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"OptionSetting_IsTutorialShow\":\"0\",\"LocalUserData_CoinCnt\":\"150\"}");
-            Environment.SetEnvironmentVariable("BACKEND_URL", Sdk.Url);
-            Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", dir);
-            Environment.SetEnvironmentVariable("SIGNED_OUT", "1");
-            PlayerPrefs.Reload();
-            Game.Boot();
-            foreach (string command in new[] { "wait 4", "tap Play", "wait 6", "tap BtnDungeon", "wait 1", "tap StageRight", "wait 1", "tap BtnStart", "wait 1" })
-            {
-                Game.Command(command);
-            }
+            Play.Guest(",\"LocalUserData_CoinCnt\":\"150\"").Boot(GameTests.EnterPrologue);
             _game = GameManager.Instance;
-        }
-
-        public void Dispose()
-        {
-            Player.Reset();
-            GameManager.Instance = null;
-            TutorialManger.Instance = null;
-            Environment.SetEnvironmentVariable("SIGNED_OUT", null);
         }
 
         string heartIcon(int i)

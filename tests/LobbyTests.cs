@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -14,15 +12,6 @@ namespace Tests
         // One trip into the tutorial stage and back to the lobby through the pause popup.
         const string Trip = "tap BtnDungeon\nwait 1\ntap StageBtn(Clone)#1\nwait 0.5\ntap BtnStart\nwait 5\ntap btn_Pause\nwait 0.5\ntap btn_Lobby\nwait 6";
 
-        // A guest whose saved data (PlayerPrefs) skips the tutorial and holds these keys.
-        static Play guest(string prefs = "")
-        {
-            Play play = new Play { SignedOut = true };
-            Directory.CreateDirectory(play.PrefsDir);
-            File.WriteAllText(Path.Combine(play.PrefsDir, "PlayerPrefs.json"), "{\"OptionSetting_IsTutorialShow\":\"0\"" + prefs + "}");
-            return play;
-        }
-
         static string[] screens(Play play, params string[] commands)
         {
             return play.Screens(string.Join("\n", commands).Split('\n'));
@@ -32,7 +21,7 @@ namespace Tests
         [Fact]
         public void Entry_FirstVisitPlaysTheDayAnimationWithItsDayNumber_ThenTheMainLobby()
         {
-            string[] s = screens(guest(",\"LocalUserData_LastClearScenarioStageIndex\":\"7\""), "wait 4", "tap Play", "wait 2", "show", "wait 5", "show");
+            string[] s = screens(Play.Guest(",\"LocalUserData_LastClearScenarioStageIndex\":\"7\""), "wait 4", "tap Play", "wait 2", "show", "wait 5", "show");
 
             Assert.Contains("DayNum: 5", s[0]);
             Assert.DoesNotContain("MainLobby", s[0]);
@@ -43,7 +32,7 @@ namespace Tests
         [Fact]
         public void TopBar_ShowsTheSavedCounts_AndItsButtonsOpenTheShopTabsAndTheLoginPopup()
         {
-            string[] s = screens(guest(",\"LocalUserData_CharacterHeartCnt\":\"4\",\"LocalUserData_LeafCnt\":\"12\",\"LocalUserData_CoinCnt\":\"1234\""),
+            string[] s = screens(Play.Guest(",\"LocalUserData_CharacterHeartCnt\":\"4\",\"LocalUserData_LeafCnt\":\"12\",\"LocalUserData_CoinCnt\":\"1234\""),
                 Enter, "show", "tap BtnHearts", "show", "tap ShopExit", "tap BtnLeaf", "show", "tap ShopExit", "tap BtnCoin", "show", "tap ShopExit", "tap BtnLogin", "show");
 
             Assert.Contains("Heart3: [sprite icon_hp_full]", s[0]);
@@ -60,7 +49,7 @@ namespace Tests
         [Fact]
         public void Options_ChangeAndAreKeptAfterARestart()
         {
-            Play play = guest();
+            Play play = Play.Guest();
             string[] before = screens(play, Enter, "tap BtnOption", "show", "tap BtnKorean", "tap BtnVibrate", "tap BtnMusic", "tap BtnPush", "tap BtnRight", "tap BtnClose", "show");
             string[] after = screens(play, Enter, "tap BtnOption", "show");
 
@@ -79,7 +68,7 @@ namespace Tests
         [Fact]
         public void Story_ListsMove_ALockedStoryWarns_AnUnlockedOnePlaysAndCloses()
         {
-            string[] s = screens(guest(",\"OptionSetting_EpisodeState_1\":\"1\",\"OptionSetting_OrganState_0\":\"1\""),
+            string[] s = screens(Play.Guest(",\"OptionSetting_EpisodeState_1\":\"1\",\"OptionSetting_OrganState_0\":\"1\""),
                 Enter, "tap BtnStory", "show", "tap StoryRight", "show", "tap StoryLeft", "show", "tap StoryBtn(Clone)#1", "wait 1", "show", "tap BtnOk",
                 "tap StoryBtn(Clone)#2", "wait 1", "show", "wait 5", "show", "tap BtnOrgan", "wait 0.1", "show", "tap StoryExit", "show");
 
@@ -100,7 +89,7 @@ namespace Tests
         [Fact]
         public void Donation_OpensWithItsProgress_AndCloses()
         {
-            string[] s = screens(guest(",\"LocalUserData_LastClearScenarioStageIndex\":\"9\""), Enter, "tap BtnDonation", "show", "tap DonationExit", "show");
+            string[] s = screens(Play.Guest(",\"LocalUserData_LastClearScenarioStageIndex\":\"9\""), Enter, "tap BtnDonation", "show", "tap DonationExit", "show");
 
             Assert.Contains("DONATION\n    Title: DONATION\n    Progress: [slider 0.40]", s[0]);
             Assert.DoesNotContain("DonationExit", s[1]);
@@ -110,7 +99,7 @@ namespace Tests
         [Fact]
         public void Guide_TheInfoButtonShowsTheTranslatedGuide_AndATapHidesIt()
         {
-            string[] s = screens(guest(",\"I2 Language\":\"Korean\""), Enter, "tap BtnInfo", "show", "tap Guide", "show");
+            string[] s = screens(Play.Guest(",\"I2 Language\":\"Korean\""), Enter, "tap BtnInfo", "show", "tap Guide", "show");
 
             Assert.Contains("Guide\n        Energy: 에너지", s[0]);
             Assert.DoesNotContain("Guide", s[1]);
@@ -120,7 +109,7 @@ namespace Tests
         public void EventPopup_ShowsAtMostThreeTimes_AndGoToStoreOpensItsShopTab_CancelClosesIt()
         {
             string[] commands = Enumerable.Range(0, 8).SelectMany(i => new[] { Trip, "show", i % 2 == 0 ? "tap BtnGoStore" : "tap BtnEventCancel", "wait 0.5", "show", "tap ShopExit" }).ToArray();
-            string[] s = screens(guest(), new[] { Enter }.Concat(commands).ToArray());
+            string[] s = screens(Play.Guest(), new[] { Enter }.Concat(commands).ToArray());
 
             int shown = 0;
             for (int i = 0; i < 8; i++)
@@ -149,7 +138,7 @@ namespace Tests
         public void BackKey_ClosesThePopupFirstThenThePanel_AndOnTheBareLobbyAsksToQuit()
         {
             string back = "key Escape\nwait 0.1\nkeyup Escape";
-            string[] s = screens(guest(), "wait 4", "tap Play", "wait 2", back, "show", "wait 7",
+            string[] s = screens(Play.Guest(), "wait 4", "tap Play", "wait 2", back, "show", "wait 7",
                 "tap BtnStory", "tap StoryBtn(Clone)#1", "wait 1", back, "show", back, "show", "tap BtnOption", back, "show", back, "show", back, "show");
 
             Assert.Contains("DayNum", s[0]);
@@ -165,66 +154,38 @@ namespace Tests
         #endregion
 
         #region Rules
-        // The start run in this process, so that a test can set what a finished stage leaves behind before the
-        // lobby is entered; `check` gets the screens of each `show` while the game's data is still loaded.
-        static void inProcess(Action beforeLobby, Action<string[]> check, params string[] commands)
-        {
-            Environment.SetEnvironmentVariable("BACKEND_URL", Sdk.Url);
-            string dir = guest().PrefsDir, oldDir = Environment.GetEnvironmentVariable("PLAYERPREFS_DIR");
-            Environment.SetEnvironmentVariable("SIGNED_OUT", "1");
-            Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", dir);
-            PlayerPrefs.Reload();
-            try
-            {
-                // as a fresh start has them
-                UtilitySetting.isActiveDaySpine = true;
-                UtilitySetting.GameEndNextFlowIndex = -1;
-                GameManager.Instance = null;
-                Game.Boot();
-                Game.Command("wait 4");
-                Game.Command("tap Play");
-                beforeLobby();
-                check(commands.Select(Game.Command).Where(o => o.Length > 0).ToArray());
-            }
-            finally
-            {
-                UtilitySetting.openStoryObjName = string.Empty;
-                Player.Reset();
-                Environment.SetEnvironmentVariable("SIGNED_OUT", null);
-                Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", oldDir);
-                PlayerPrefs.Reload();
-            }
-        }
-
+        // In this process, so that a test can set what a finished stage leaves behind before the lobby is entered.
         [Fact]
         public void NextFlow_AStoryUnlockedByAStageOpensByForceOnItsOwnSkeleton_UnlocksIt_AndThenDungeonSelectOpens()
         {
-            inProcess(() => UtilitySetting.openStoryObjName = "organ_03", s =>
-            {
-                Assert.Contains("organ_03\n        Cut: [sprite organ_03]", s[0]);
-                Assert.DoesNotContain("Scroll", s[0]);
-                Assert.Equal((int)STORY_STATE.OPEN, DataManager.Instance._optionSetting.GetOrganState(2));
-                Assert.Equal((int)STORY_STATE.LOCK, DataManager.Instance._optionSetting.GetEpsideState(0));
-                Assert.Contains("DungeonSelect", s[1]);
-                Assert.DoesNotContain("STORY", s[1]);
-            }, "wait 4", "show", "wait 5", "show");
-            inProcess(() => UtilitySetting.openStoryObjName = "episode_02", s =>
-            {
-                Assert.Contains("episode_02\n        Cut: [sprite episode_02]", s[0]);
-                Assert.Equal("cut_2", Player.Find("episode_02/Spine").GetComponent<Spine.Unity.SkeletonAnimation>().AnimationName);
-                Assert.Equal((int)STORY_STATE.OPEN, DataManager.Instance._optionSetting.GetEpsideState(1));
-            }, "wait 4", "show");
+            Play play = Play.Guest();
+            play.Boot("wait 4", "tap Play");
+            UtilitySetting.openStoryObjName = "organ_03";
+            string story = play.Do("wait 4", "show"), next = play.Do("wait 5", "show");
+            Assert.Contains("organ_03\n        Cut: [sprite organ_03]", story);
+            Assert.DoesNotContain("Scroll", story);
+            Assert.Equal((int)STORY_STATE.OPEN, DataManager.Instance._optionSetting.GetOrganState(2));
+            Assert.Equal((int)STORY_STATE.LOCK, DataManager.Instance._optionSetting.GetEpsideState(0));
+            Assert.Contains("DungeonSelect", next);
+            Assert.DoesNotContain("STORY", next);
+
+            play = Play.Guest();
+            play.Boot("wait 4", "tap Play");
+            UtilitySetting.openStoryObjName = "episode_02";
+            Assert.Contains("episode_02\n        Cut: [sprite episode_02]", play.Do("wait 4", "show"));
+            Assert.Equal("cut_2", Player.Find("episode_02/Spine").GetComponent<Spine.Unity.SkeletonAnimation>().AnimationName);
+            Assert.Equal((int)STORY_STATE.OPEN, DataManager.Instance._optionSetting.GetEpsideState(1));
         }
 
         [Fact]
         public void NextFlow_TheGuideOpensOnceWhileTheTutorialFlagIsOn_AndAGameLeftForTheMapOpensDungeonSelect()
         {
-            inProcess(() => DataManager.Instance._optionSetting.SetIsTutorialShow(true), s =>
-            {
-                Assert.Contains("Guide\n        Energy: Energy", s[0]);
-                Assert.False(DataManager.Instance._optionSetting.GetIsTutorialShow());
-            }, "wait 9", "show");
-            string[] map = screens(guest(), Enter, Trip.Replace("btn_Lobby", "btn_Map"), "show", "tap DungeonExit", "show");
+            Play play = Play.Guest();
+            play.Boot("wait 4", "tap Play");
+            DataManager.Instance._optionSetting.SetIsTutorialShow(true);
+            Assert.Contains("Guide\n        Energy: Energy", play.Do("wait 9", "show"));
+            Assert.False(DataManager.Instance._optionSetting.GetIsTutorialShow());
+            string[] map = screens(Play.Guest(), Enter, Trip.Replace("btn_Lobby", "btn_Map"), "show", "tap DungeonExit", "show");
 
             Assert.Contains("DungeonSelect", map[0]);
             Assert.DoesNotContain("BtnStory", map[0]);
@@ -234,24 +195,16 @@ namespace Tests
         [Fact]
         public void EventPopup_TheSessionLimitCountsDown_AndAnEmptyLimitHidesThePopup()
         {
-            int limit = UtilitySetting.MAX_EVENTPOPUP_ACTIVECNT;
-            try
-            {
-                UtilitySetting.MAX_EVENTPOPUP_ACTIVECNT = 2;
-                EventShopPopup popup = new GameObject("EventPopup").AddComponent<EventShopPopup>();
+            new Play().Reset();
+            UtilitySetting.MAX_EVENTPOPUP_ACTIVECNT = 2;
+            EventShopPopup popup = new GameObject("EventPopup").AddComponent<EventShopPopup>();
 
-                Assert.True(popup.GetIsActiveEventPopup(1));
-                Assert.True(popup.GetIsActiveEventPopup(2));
-                Assert.Equal(2, popup._currActiveContentIndex);
-                Assert.False(popup.GetIsActiveEventPopup(0));
-                Assert.Equal(2, popup._currActiveContentIndex);
-                Assert.False(popup.gameObject.activeSelf);
-            }
-            finally
-            {
-                UtilitySetting.MAX_EVENTPOPUP_ACTIVECNT = limit;
-                Player.Reset();
-            }
+            Assert.True(popup.GetIsActiveEventPopup(1));
+            Assert.True(popup.GetIsActiveEventPopup(2));
+            Assert.Equal(2, popup._currActiveContentIndex);
+            Assert.False(popup.GetIsActiveEventPopup(0));
+            Assert.Equal(2, popup._currActiveContentIndex);
+            Assert.False(popup.gameObject.activeSelf);
         }
         #endregion
     }

@@ -17,18 +17,15 @@ namespace Tests
     [Collection("BackEnd")]
     public class OnlineTests : IDisposable
     {
-        private readonly Backend _backend = Sdk.Backend;
+        private static readonly Backend _backend = Sdk.Backend;
 
-        public OnlineTests() { clearLocalPlayer(); }
-
-        public void Dispose()
+        public OnlineTests()
         {
-            clearLocalPlayer();
-            Player.Reset();
-            NativeManager.Instance = null;
-            NetworkManager.Instance = null;
-            ServerUserData.Instance = null;
+            new Play().Reset();
+            ClearLocalPlayer();
         }
+
+        public void Dispose() { ClearLocalPlayer(); }
 
         [Fact]
         public void SignedIn_TheLobbyShowsThePlayersName_AndAPurchaseComesBackFromTheServerAfterARestart()
@@ -216,14 +213,14 @@ namespace Tests
             return play;
         }
 
-        private void signInAsLocalPlayer()
+        private static void signInAsLocalPlayer()
         {
             GooglePlayGames.PlayGamesLocalUser user = new GooglePlayGames.PlayGamesLocalUser();
             user.Authenticate(null);
             Assert.True(_backend.BMember.SignUp(user.GetIdToken(), "google").IsSuccess());
         }
 
-        private void clearLocalPlayer()
+        internal static void ClearLocalPlayer()
         {
             signInAsLocalPlayer();
             foreach (string table in new[] { "character", "item", "stage", "score" })

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,6 +15,64 @@ namespace Tests
     {
         public readonly string PrefsDir = Path.Combine(Path.GetTempPath(), "play-" + Guid.NewGuid().ToString("N"));
         public bool SignedOut;
+
+        // A guest past the tutorial whose saved data (PlayerPrefs) also holds these pairs, e.g. ",\"LocalUserData_CoinCnt\":\"150\"".
+        public static Play Guest(string prefs = "")
+        {
+            Play play = new Play { SignedOut = true };
+            Directory.CreateDirectory(play.PrefsDir);
+            File.WriteAllText(Path.Combine(play.PrefsDir, "PlayerPrefs.json"), "{\"OptionSetting_IsTutorialShow\":\"0\"" + prefs + "}");
+            return play;
+        }
+
+        // Puts this process back as a new run of the program finds it, for tests that call into the game in-process:
+        // this run's settings and saved data, no objects, and the statics the game changes as it runs as they start.
+        public void Reset()
+        {
+            Environment.SetEnvironmentVariable("BACKEND_URL", Sdk.Url);
+            Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", PrefsDir);
+            Environment.SetEnvironmentVariable("SIGNED_OUT", SignedOut ? "1" : "");
+            PlayerPrefs.Reload();
+            Player.Reset();
+            UtilitySetting.CURRENT_STAGE_INDEX = 1;
+            UtilitySetting.GameEndNextFlowIndex = -1;
+            UtilitySetting.openStoryObjName = string.Empty;
+            UtilitySetting.isActiveDaySpine = true;
+            UtilitySetting.IsPossibleToRise = true;
+            UtilitySetting.MonsterClearCnt = 0;
+            UtilitySetting.MAX_EVENTPOPUP_ACTIVECNT = 3;
+            UtilitySetting.IS_STAGE_CLEAR = false;
+            UtilitySetting.TRY_LOGIN_CNT = 3;
+            UtilitySetting.PLAY_GAME_CNT = 0;
+            UtilitySetting.RE_LOGINSTATE = false;
+            UIManager.Instance = null;
+            SceneManager.Instance = null;
+            DataManager.Instance = null;
+            NativeManager.Instance = null;
+            NetworkManager.Instance = null;
+            IAPManager.Instance = null;
+            SoundManager.Instance = null;
+            SkeletonAnimManager.Instance = null;
+            LocalUserData.Instance = null;
+            ServerUserData.Instance = null;
+            GameManager.Instance = null;
+            InputManager.Instance = null;
+            TutorialManger.Instance = null;
+        }
+
+        // Starts the program in this process (see Reset) and runs these commands; returns what they printed.
+        public string Boot(params string[] commands)
+        {
+            Reset();
+            Game.Boot();
+            return Do(commands);
+        }
+
+        // Runs more commands on the game booted in this process; returns what they printed.
+        public string Do(params string[] commands)
+        {
+            return string.Concat(commands.Select(Game.Command));
+        }
 
         // Runs one start of the program with these commands; returns what `show` printed, a blank line after each.
         public string Run(params string[] commands)

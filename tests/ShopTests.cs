@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
@@ -14,15 +13,6 @@ namespace Tests
     {
         static readonly string Today = string.Format("{0}_{1}_{2}", DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day);
         static readonly string[] ToLobby = { "wait 4", "tap Play", "wait 6" };
-
-        // A guest past the tutorial whose saved data holds these LocalUserData_/OptionSetting_ keys.
-        static Play guest(string prefs = "")
-        {
-            Play play = new Play { SignedOut = true };
-            Directory.CreateDirectory(play.PrefsDir);
-            File.WriteAllText(Path.Combine(play.PrefsDir, "PlayerPrefs.json"), "{\"OptionSetting_IsTutorialShow\":\"0\"" + prefs + "}");
-            return play;
-        }
 
         static string[] screens(Play play, params string[] commands)
         {
@@ -39,7 +29,7 @@ namespace Tests
         public void DungeonSelect_ShowsStageStates_AndStartAsksSelectsOrStartsByTodaysGoal()
         {
             // dungeons 01-02 cleared today, hell 01 cleared
-            Play play = guest(",\"OptionSetting_LastPlayDate\":\"" + Today + "\",\"LocalUserData_LastClearScenarioStageIndex\":\"5\",\"LocalUserData_LastClearBossStageIndex\":\"19\"");
+            Play play = Play.Guest(",\"OptionSetting_LastPlayDate\":\"" + Today + "\",\"LocalUserData_LastClearScenarioStageIndex\":\"5\",\"LocalUserData_LastClearBossStageIndex\":\"19\"");
 
             string[] s = screens(play, "tap BtnDungeon", "wait 1", "show", "tap BtnStart", "show", "tap BtnOk",
                 "tap BtnStageInfo", "show", "tap StageInfo",
@@ -62,7 +52,7 @@ namespace Tests
         [Fact]
         public void CharacterStats_ShowsHeartsAndBars_EquipsAnOwnedMissileAndKeepsIt_OffersTheShopForOneNotOwned()
         {
-            Play play = guest(",\"LocalUserData_IsMissileGuidedBuying\":\"1\",\"LocalUserData_CharacterPower\":\"6\"");
+            Play play = Play.Guest(",\"LocalUserData_IsMissileGuidedBuying\":\"1\",\"LocalUserData_CharacterPower\":\"6\"");
 
             string[] s = screens(play, "tap BtnDungeon", "wait 1", "tap BtnEquip", "show", "tap MissileGuided", "show",
                 "tap MissileCannon", "show", "tap BtnOk", "wait 1", "show");
@@ -80,7 +70,7 @@ namespace Tests
         [Fact]
         public void Shop_ListsTabsWithPricesAndOwnedMarks_BuysWithCoinsOrLeaves_RefusesWhenShortOrAtTheLimit()
         {
-            Play play = guest(",\"LocalUserData_CoinCnt\":\"5000\",\"LocalUserData_LeafCnt\":\"2\",\"LocalUserData_CharacterPower\":\"7\",\"LocalUserData_IsMissile3WayBuying\":\"1\"");
+            Play play = Play.Guest(",\"LocalUserData_CoinCnt\":\"5000\",\"LocalUserData_LeafCnt\":\"2\",\"LocalUserData_CharacterPower\":\"7\",\"LocalUserData_IsMissile3WayBuying\":\"1\"");
 
             string[] s = screens(play, "tap BtnShop", "wait 1", "show",
                 "tap Goods4", "tap GoodsBuyOk", "show", "tap BtnOk",
@@ -107,10 +97,10 @@ namespace Tests
         [Fact]
         public void Shop_SellsTheKeyOnlyOnceTodaysGoalIsReached_AndAUsedKeyIsResetOnANewDay()
         {
-            string[] early = screens(guest(",\"LocalUserData_CoinCnt\":\"1000\""), "tap BtnShop", "tap TabItem", "tap Goods0", "show");
-            string[] reached = screens(guest(",\"LocalUserData_CoinCnt\":\"1000\",\"LocalUserData_LastClearScenarioStageIndex\":\"5\",\"OptionSetting_LastPlayDate\":\"" + Today + "\""),
+            string[] early = screens(Play.Guest(",\"LocalUserData_CoinCnt\":\"1000\""), "tap BtnShop", "tap TabItem", "tap Goods0", "show");
+            string[] reached = screens(Play.Guest(",\"LocalUserData_CoinCnt\":\"1000\",\"LocalUserData_LastClearScenarioStageIndex\":\"5\",\"OptionSetting_LastPlayDate\":\"" + Today + "\""),
                 "tap BtnShop", "tap TabItem", "tap Goods0", "tap GoodsBuyOk", "wait 2", "show");
-            string[] newDay = screens(guest(",\"LocalUserData_IsItemKeyBuying\":\"1\",\"LocalUserData_UseKeyCnt\":\"1\",\"OptionSetting_LastPlayDate\":\"2000_1_1\""),
+            string[] newDay = screens(Play.Guest(",\"LocalUserData_IsItemKeyBuying\":\"1\",\"LocalUserData_UseKeyCnt\":\"1\",\"OptionSetting_LastPlayDate\":\"2000_1_1\""),
                 "tap BtnShop", "tap TabItem", "show");
 
             Assert.Contains("Message: The key can be bought after today's goal is reached.", early[0]);
@@ -122,7 +112,7 @@ namespace Tests
         [Fact]
         public void Shop_ACoinPackGoesThroughBillingAndFailsUnpaid_WithTheFailPopupAndNoOverlay()
         {
-            string[] s = screens(guest(",\"LocalUserData_CoinCnt\":\"700\""), "tap BtnShop", "tap TabCoin", "show", "tap Goods0", "tap GoodsBuyOk", "wait 3", "show");
+            string[] s = screens(Play.Guest(",\"LocalUserData_CoinCnt\":\"700\""), "tap BtnShop", "tap TabCoin", "show", "tap Goods0", "tap GoodsBuyOk", "wait 3", "show");
 
             Assert.Contains("Name: 1,000 COIN\n          CostIcon: [sprite icon_doller]\n          Cost: 1,100", s[0]);
             Assert.Contains("PURCHASE FAILED", s[1]);
@@ -133,21 +123,12 @@ namespace Tests
 
     // The rules behind those screens, called in-process with the guest's or the signed-in player's data.
     [Collection("BackEnd")]
-    public class ShopRuleTests : IDisposable
+    public class ShopRuleTests
     {
         public ShopRuleTests()
         {
-            Assert.NotNull(Sdk.Url);
-            Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", Path.Combine(Path.GetTempPath(), "shop-tests-" + Guid.NewGuid().ToString("N")));
-            PlayerPrefs.Reload();
-            ServerUserData.Instance = null;
-            Player.Reset();
+            new Play().Reset();
             new GameObject("DataManager").AddComponent<DataManager>();
-        }
-
-        public void Dispose()
-        {
-            ServerUserData.Instance = null;
         }
 
         [Fact]
@@ -234,19 +215,6 @@ namespace Tests
             Assert.True(UtilitySetting.IsEnoughBuying(0, 500));
         }
 
-        // signed in, in-process: boots the game, skips the tutorial flag, opens the coin tab
-        static string play(params string[] commands)
-        {
-            string screen = "";
-            foreach (string command in commands)
-            {
-                string output = Game.Command(command);
-                if (command == "show")
-                    screen = output;
-            }
-            return screen;
-        }
-
         static string purchaseToken(string receipt)
         {
             return (string)JObject.Parse((string)JObject.Parse((string)JObject.Parse(receipt)["Payload"])["json"])["purchaseToken"];
@@ -255,24 +223,24 @@ namespace Tests
         [Fact]
         public void ACoinPack_IsCreditedOnce_AndOnlyAfterTheServerValidatesItsReceipt()
         {
-            Game.Boot();
-            play("wait 4");
+            // signed in, in-process: boots the game, skips the tutorial flag, opens the coin tab
+            Play play = new Play();
+            play.Boot("wait 4");
             ServerUserData.Instance.SetIsTutorialShow(false);
             int coins = ServerUserData.Instance.Coin;
-            play("tap Play", "wait 6", "tap BtnShop", "tap TabCoin");
+            play.Do("tap Play", "wait 6", "tap BtnShop", "tap TabCoin");
 
             StandInStore.SetPaid("coin_1000");                    // paid, but the server never saw that purchase
-            string invalid = play("tap Goods0", "tap GoodsBuyOk", "wait 2", "show", "tap BuyFailClose");
+            string invalid = play.Do("tap Goods0", "tap GoodsBuyOk", "wait 2", "show", "tap BuyFailClose");
             string receipt = StandInStore.SetPaid("coin_1000");
             BackendServer.Server.RegisterPurchase(purchaseToken(receipt));
-            string valid = play("tap Goods0", "tap GoodsBuyOk", "wait 2", "show", "tap BuySuccessOk");
-            string unpaid = play("tap TabCoin", "tap Goods0", "tap GoodsBuyOk", "wait 2", "show");
+            string valid = play.Do("tap Goods0", "tap GoodsBuyOk", "wait 2", "show", "tap BuySuccessOk");
+            string unpaid = play.Do("tap TabCoin", "tap Goods0", "tap GoodsBuyOk", "wait 2", "show");
 
             Assert.Contains("PURCHASE FAILED", invalid);
             Assert.Contains("PURCHASE SUCCESSFUL", valid);
             Assert.Contains("PURCHASE FAILED", unpaid);
             Assert.Equal(coins + 1000, ServerUserData.Instance.Coin);
-            Player.Reset();
         }
     }
 }

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -21,6 +20,7 @@ namespace Tests
         [Fact]
         public void SignedIn_TouchToPlayAppearsAfterLogin_AndAFirstRunGoesToTheTutorial()
         {
+            OnlineTests.ClearLocalPlayer();
             string[] screens = new Play().Screens("wait 2", "show", "wait 2", "show", "tap Play", "wait 3", "show");
 
             Assert.DoesNotContain("TOUCH TO PLAY", screens[0]);
@@ -31,11 +31,7 @@ namespace Tests
         [Fact]
         public void Guest_PlaysOffline_AndGoesToTheLobbyOnceTheTutorialFlagIsOff()
         {
-            Play play = new Play { SignedOut = true };
-            Directory.CreateDirectory(play.PrefsDir);
-            File.WriteAllText(Path.Combine(play.PrefsDir, "PlayerPrefs.json"), "{\"OptionSetting_IsTutorialShow\":\"0\"}");
-
-            string[] screens = play.Screens("wait 4", "show", "tap Play", "wait 6", "show");
+            string[] screens = Play.Guest().Screens("wait 4", "show", "tap Play", "wait 6", "show");
 
             Assert.Contains("TOUCH TO PLAY", screens[0]);
             Assert.Contains("LOBBY", screens[1]);

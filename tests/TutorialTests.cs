@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -42,33 +40,13 @@ namespace Tests
     }
 
     // The step rules, in-process on a first run's tutorial.
-    public class TutorialRuleTests : IDisposable
+    public class TutorialRuleTests
     {
+        readonly Play _play = new Play { SignedOut = true };
+
         public TutorialRuleTests()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "tutorial-rules-" + Guid.NewGuid().ToString("N"));
-            Environment.SetEnvironmentVariable("BACKEND_URL", Sdk.Url);
-            Environment.SetEnvironmentVariable("PLAYERPREFS_DIR", dir);
-            Environment.SetEnvironmentVariable("SIGNED_OUT", "1");
-            PlayerPrefs.Reload();
-            Game.Boot();
-            run("wait 4", "tap Play", "wait 4");
-        }
-
-        public void Dispose()
-        {
-            Player.Reset();
-            GameManager.Instance = null;
-            TutorialManger.Instance = null;
-            Environment.SetEnvironmentVariable("SIGNED_OUT", null);
-        }
-
-        static void run(params string[] commands)
-        {
-            foreach (string command in commands)
-            {
-                Game.Command(command);
-            }
+            _play.Boot("wait 4", "tap Play", "wait 4");
         }
 
         static UtilitySetting.E_GAME_STATE state { get { return GameManager.Instance.GetCurrentGameState(); } }
@@ -81,20 +59,20 @@ namespace Tests
             Assert.Equal(1, UtilitySetting.CURRENT_STAGE_INDEX);
             Assert.Equal(UtilitySetting.E_GAME_STATE.PAUSE, state);
             Assert.Equal("Text0", popup);
-            run("tap btn_Next");
+            _play.Do("tap btn_Next");
             Assert.Equal("Text1", popup);
             Assert.Equal(UtilitySetting.E_GAME_STATE.PAUSE, state);
-            run("tap btn_Next");
+            _play.Do("tap btn_Next");
             Assert.Equal(UtilitySetting.E_GAME_STATE.PLAY, state);
 
-            run("press btn_Left", "wait 1", "release btn_Left");
+            _play.Do("press btn_Left", "wait 1", "release btn_Left");
             Assert.Equal(UtilitySetting.E_GAME_STATE.PLAY, state);
             Assert.Equal(0, TutorialManger.Instance.TutorialStep);
 
-            run("press btn_Right", "wait 4");
+            _play.Do("press btn_Right", "wait 4");
             Assert.Equal(UtilitySetting.E_GAME_STATE.PAUSE, state);
             Assert.Equal("Text2", popup);
-            run("release btn_Right", "tap btn_Next");
+            _play.Do("release btn_Right", "tap btn_Next");
             Assert.Equal(1, TutorialManger.Instance.TutorialStep);
             Assert.Equal("Text3", popup);
         }
@@ -102,20 +80,20 @@ namespace Tests
         [Fact]
         public void TheShootingStepEndsWhenEveryTutorialMonsterIsDown_ThenTheLastTextLeadsToStageTwo()
         {
-            run("tap btn_Next", "tap btn_Next", "press btn_Right", "wait 2.5", "release btn_Right", "tap btn_Next",
+            _play.Do("tap btn_Next", "tap btn_Next", "press btn_Right", "wait 2.5", "release btn_Right", "tap btn_Next",
                 "tap btn_Next", "tap btn_Next", "press btn_Right", "wait 1.7", "release btn_Right", "tap btn_Jump", "wait 1", "tap btn_Next",
                 "tap btn_Next", "tap btn_Next");
             Assert.Equal(2, TutorialManger.Instance.TutorialStep);
             TutorialMonster[] monsters = GameManager.Instance.MAP.GetComponentsInChildren<TutorialMonster>();
             Assert.NotEmpty(monsters);
 
-            run("wait 2");
+            _play.Do("wait 2");
             Assert.Equal(monsters.Length, ((TutorialMap)GameManager.Instance.MAP.GetComponent<Map>()).GetAliveTutorialMonsterCnt());
             Assert.Equal(UtilitySetting.E_GAME_STATE.PLAY, state);
 
-            run("press btn_Shoot", "wait 3", "release btn_Shoot", "wait 0.5");
+            _play.Do("press btn_Shoot", "wait 3", "release btn_Shoot", "wait 0.5");
             Assert.Equal("Text8", popup);
-            run("tap btn_Next", "wait 1");
+            _play.Do("tap btn_Next", "wait 1");
             Assert.Equal(2, UtilitySetting.CURRENT_STAGE_INDEX);
             Assert.Equal("Map_01", GameManager.Instance.MAP.name);
             Assert.NotNull(GameManager.Instance.BOSS);
