@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -21,7 +22,7 @@ namespace Tests
         {
             string[] s = Play.Guest().Screens(cmds(EnterPrologue, "show", "key RightArrow", "wait 0.3", "show", "keyup RightArrow",
                 "tap btn_Jump", "wait 0.1", "show", "wait 1", "press btn_Shoot", "wait 0.3", "show", "release btn_Shoot",
-                "key X", "wait 3", "keyup X", "wait 14", "show"));
+                "key X", "wait 1", "keyup X", "wait 14", "show"));
 
             Assert.Contains("Name: Boss-01", s[0]);
             Assert.Contains("Map_01", s[0]);
@@ -52,7 +53,7 @@ namespace Tests
         [Fact]
         public void Lose_FailResult_CoinRebirthRefusedWhenShort_AdRebirthContinues_ThenTheMap()
         {
-            string[] s = Play.Guest().Screens(cmds(EnterPrologue, "wait 20", "show", "tap btn_Yes", "tap btn_Coin", "wait 0.5", "show",
+            string[] s = Play.Guest().Screens(cmds(EnterPrologue, "wait 25", "show", "tap btn_Yes", "tap btn_Coin", "wait 0.5", "show",
                 "tap BtnOk", "tap btn_Ads", "wait 1", "show", "wait 25", "show", "tap btn_Yes", "wait 3", "show"));
 
             Assert.Contains("STAGE FAILED", s[0]);
@@ -182,6 +183,164 @@ namespace Tests
             Assert.InRange(top, -200f + 40f, -200f + 90f);
             Assert.True(jumpTop(2) > top + 30f);
             Assert.Equal(-200f, _game.HERO.transform.localPosition.y, 0);
+        }
+
+        [Fact]
+        public void AttackOrders_ShootEachPatternOnceInRandomOrder_MaxCntShotsDelayApart_APauseBetween_AlsoAfterARestart()
+        {
+            _game.BOSS.EndOfGame();
+            Monster monster = _game.BOSS._monsters[0];
+            monster.gameObject.SetActive(true);
+            MOVEATTACKOrder moveAttack = monster.gameObject.AddComponent<MOVEATTACKOrder>();
+            moveAttack.Initialize(0f);
+            var orders = new List<string>();
+            foreach (MOVEATTACKOrder o in new[] { monster.GetComponent<ATTACKOrder>(), moveAttack })
+            {
+                o.minPatternIndex = 101;
+                o.maxPatternIndex = 103;
+                o.limitPatternDelayTime = 1f;
+                for (int run = 0; run < 4; run++)
+                {
+                    if (run == 1)
+                    {
+                        o.InitiateACTION();
+                        Player.Wait(1.5f);
+                    }
+                    List<KeyValuePair<int, float>> shots = schedule(o);
+                    int[] order = shots.Select(s => s.Key).Distinct().ToArray();
+                    Assert.Equal(new[] { 101, 102, 103 }, order.OrderBy(p => p));
+                    Assert.All(order, p => Assert.Equal(once(p) ? 1 : LowData._missilePatternLowData.DataInfoDic[p].MaxCnt_s, shots.Count(s => s.Key == p)));
+                    for (int i = 0; i < shots.Count; i++)
+                    {
+                        int p = shots[i].Key, prev = i > 0 ? shots[i - 1].Key : 0;
+                        float delay = once(p) ? 1 / 60f : LowData._missilePatternLowData.DataInfoDic[p].DelayTime_i * 0.01f;
+                        float gap = prev == p || prev == 0 || once(prev) ? delay : 1f + delay;
+                        Assert.InRange(shots[i].Value - (i > 0 ? shots[i - 1].Value : 0f), gap - 0.02f, gap + 0.04f);
+                    }
+                    orders.Add(string.Join(",", order));
+                }
+            }
+            Assert.Contains(orders, o => !o.EndsWith("103"));
+            Assert.True(orders.Distinct().Count() > 1);
+        }
+
+        [Fact]
+        public void StraightMissiles_FlyTheirLinesAtTheirSpeed_TheGuidedOneHomesUntilItsDeadTime_AllResetOffScreen()
+        {
+            _game.BOSS.EndOfGame();
+            Vector3 hero = _game.HERO.transform.localPosition;
+            Missile horizon = shoot<MissileHorizon>(101, 0, 100), heroForm = shoot<MissileHorizon>(101, 0, 0), vertical = shoot<MissileVertical>(201, 100, 300);
+            Missile target = shoot<MissileTarget>(102, 0, 0), arch = shoot<MissileArch>(103, 0, 0, 1f, 1), follow = shoot<MissileTargetFollow>(301, 600, 300);
+            heroForm.Shoot(new Vector3(0f, -50f, 0f), new Vector2(0.6f, 0.8f), 300f);
+            Player.Wait(0.5f);
+            near(new Vector3(-150f, 100f), horizon);
+            near(new Vector3(-90f, -170f), heroForm);
+            near(new Vector3(100f, 200f), vertical);
+            near(100f * (hero - Vector3.zero).normalized, target);
+            near(new Vector3(70.71f, 70.71f), arch);
+            near(new Vector3(600f, 300f) + 100f * (hero - new Vector3(600f, 300f)).normalized, follow);
+
+            _game.HERO.transform.localPosition = hero + new Vector3(200f, 0f);
+            Vector3 at = follow.transform.localPosition;
+            Player.Frame();
+            near(at + 200f / 60f * (hero + new Vector3(200f, 0f) - at).normalized, follow);
+            Player.Wait(2.5f);
+            at = follow.transform.localPosition;
+            Player.Frame();
+            Vector3 step = follow.transform.localPosition - at;
+            _game.HERO.transform.localPosition = hero;
+            Player.Frame();
+            near(at + 2 * step, follow);
+
+            Player.Wait(4f);
+            Assert.All(new[] { horizon, heroForm, vertical, target, arch, follow }, m => Assert.False(m.gameObject.activeSelf || m.IsShoot() || m.transform.localPosition != Vector3.zero));
+        }
+
+        [Fact]
+        public void CurvedMissiles_TheLobPeaksAHundredAboveAndLands500Ahead_TheCurveBendsDownToItsEnd_TheArchBouncesUntilItsDeadTime()
+        {
+            _game.BOSS.EndOfGame();
+            Missile lob = shoot<MissileParabola>(202, 300, -100), curve = shoot<MissileCurve>(203, 200, 0), bounce = shoot<MissileArch>(302, 0, 0);
+            bounce.gameObject.AddComponent<CircleCollider2D>().radius = 20f;
+            foreach (float[] w in new[] { new[] { 0f, -300f, 1200f, 20f }, new[] { 0f, 300f, 1200f, 20f }, new[] { -560f, 0f, 20f, 700f }, new[] { 560f, 0f, 20f, 700f } })
+            {
+                GameObject wall = new GameObject(w[1] < 0f ? "bottom" : "reflect");
+                wall.transform.localPosition = new Vector3(w[0], w[1]);
+                wall.AddComponent<BoxCollider2D>().size = new Vector2(w[2], w[3]);
+            }
+            float top = float.MinValue, landX = 0f, curveMidY = 0f, curveMidX = 0f;
+            Vector3 last = Vector3.zero, lastStep = Vector3.zero;
+            int bounces = 0;
+            for (int f = 1; f <= 1200; f++)
+            {
+                Vector3 lobAt = lob.transform.localPosition, curveAt = curve.transform.localPosition, bounceAt = bounce.transform.localPosition;
+                Player.Frame();
+                top = Math.Max(top, lob.transform.localPosition.y);
+                landX = lobAt.y >= -100f && lob.transform.localPosition.y < -100f ? lobAt.x : landX;
+                if (f == 150) { curveMidX = curve.transform.localPosition.x; curveMidY = curve.transform.localPosition.y; }
+                if (f == 299) { last = curve.transform.localPosition; }
+                if (f <= 180)
+                {
+                    Vector3 step = bounce.transform.localPosition - bounceAt;
+                    Assert.Equal(200f / 60f, step.magnitude, 1);
+                    Assert.InRange(bounce.transform.localPosition.x, -560f, 560f);
+                    Assert.InRange(bounce.transform.localPosition.y, -300f, 300f);
+                    bounces += f > 1 && Vector3.Dot(step, lastStep) < 0.99f * step.sqrMagnitude ? 1 : 0;
+                    lastStep = step;
+                }
+                if (f == 60) near(new Vector3(300f - 500f / 15.65f, -100f + 76.68f - 4.9f), lob);
+                if (f == 310) Assert.False(curve.gameObject.activeSelf);
+            }
+            Assert.Equal(200f, top, 0);
+            Assert.InRange(landX, -201f, -199f);
+            Assert.InRange(last.y, -100f, -97f);
+            Assert.InRange(last.x, 0f, 400f);
+            Assert.Equal(75f, curveMidY, 0);
+            Assert.Equal(200f + 0.75f * (last.x - 200f), curveMidX, 0);
+            Assert.InRange(bounces, 1, 4);
+            Assert.All(new[] { lob, bounce }, m => Assert.False(m.gameObject.activeSelf));
+        }
+
+        static void near(Vector3 expected, Missile m)
+        {
+            Assert.True((m.transform.localPosition - expected).magnitude < 1f, "at " + m.transform.localPosition + ", expected " + expected);
+        }
+
+        // An enemy missile of this kind and pattern, shot at the hero as Enemy.ShootMissile shoots it through its missile manager.
+        static Missile shoot<T>(int pattern, float x, float y, float hostDir = 1f, int index = 0) where T : Missile
+        {
+            GameObject go = new GameObject("Shot");
+            new GameObject("Effect").transform.SetParent(go.transform);
+            LowData.MissilePatternLowData.DataInfo p = LowData._missilePatternLowData.DataInfoDic[pattern];
+            LowData.MissileLowData.DataInfo m = LowData._missileLowData.DataInfoDic[p.MissileIndex_i];
+            T missile = go.AddComponent<T>();
+            missile.Initialize(E_HOST_TYPE.BOSS, m.MissileSpeed_i * 100, pattern, 1f, false, 0, m.MissileType_b);
+            missile.Shoot(index, new Vector3(x, y, 0f), GameManager.Instance.HERO.transform.localPosition, hostDir, m.MissileSpeed_i * 100, p.Direction_b);
+            return missile;
+        }
+
+        static bool once(int pattern)
+        {
+            LowData.MissilePatternLowData.DataInfo p = LowData._missilePatternLowData.DataInfoDic[pattern];
+            return p.Direction_b == 4 && LowData._missileLowData.DataInfoDic[p.MissileIndex_i].MissileType_b != 1;
+        }
+
+        // Runs an attack order from its start until done; each shot as (pattern, seconds after the one before), read as Boss.updateBossShoot reads it.
+        static List<KeyValuePair<int, float>> schedule(MOVEATTACKOrder o)
+        {
+            var shots = new List<KeyValuePair<int, float>>();
+            o.InitiateACTION();
+            for (int f = 1; !o.GetIsShootingDone() && f < 3000; f++)
+            {
+                bool shootOnce = o.GetIsShootOnce();
+                int p = o.GetCurrentMissilePatternIndex();
+                Player.Frame();
+                if (shootOnce || o.GetIsCurrShootNow())
+                {
+                    shots.Add(new KeyValuePair<int, float>(shootOnce ? p : (int)o.GetCurrentMissilePatternIndex(), f / 60f));
+                }
+            }
+            return shots;
         }
 
         float jumpTop(int presses)
