@@ -128,6 +128,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ThePadDraggedSidewaysMovesTheHero_AndLettingGoStopsIt()
+        {
+            float start = _game.HERO.transform.localPosition.x;
+            Player.Press("Joystick");
+            Player.Drag("Joystick", new Vector2(80f, 0f));
+            Player.Wait(0.5f);
+            float moved = _game.HERO.transform.localPosition.x;
+            Player.Release("Joystick");
+            Player.Wait(0.1f);
+            float stopped = _game.HERO.transform.localPosition.x;
+            Player.Wait(0.5f);
+
+            Assert.True(moved > start + 50f);
+            Assert.Equal(stopped, _game.HERO.transform.localPosition.x);
+        }
+
+        [Fact]
         public void BossDeath_SuccessThenResult_ScoreIsBossAndHeartsTimesTimeScore()
         {
             while (_game.BOSS.GetHp() > 0f)

@@ -32,7 +32,7 @@ namespace IgaworksUnityAOS
 
         public static class Adbrix
         {
-            public enum Currency { KR_KRW, US_USD }
+            public enum Currency { KR_KRW }
 
             public static void firstTimeExperience(string activity) { log("Adbrix.firstTimeExperience " + activity); }
             public static void retention(string activity) { log("Adbrix.retention " + activity); }

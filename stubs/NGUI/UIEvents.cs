@@ -1,6 +1,6 @@
 // Stand-in for NGUI's event wiring: EventDelegate (a method by name on a target component, as the prefabs wire
 // it), UIButton (runs its onClick list on the OnClick message; shown "[dimmed]" when its defaultColor is not white) and UIEventTrigger (runs its lists on the
-// OnPress/OnClick/OnDragStart/OnDrag/OnDragEnd messages). Like NGUI, an object whose collider is disabled
+// OnPress/OnClick messages). Like NGUI, an object whose collider is disabled
 // takes no touch.
 using System;
 using System.Collections.Generic;
@@ -61,13 +61,7 @@ public class UIEventTrigger : MonoBehaviour
     public List<EventDelegate> onPress = new List<EventDelegate>();
     public List<EventDelegate> onRelease = new List<EventDelegate>();
     public List<EventDelegate> onClick = new List<EventDelegate>();
-    public List<EventDelegate> onDragStart = new List<EventDelegate>();
-    public List<EventDelegate> onDrag = new List<EventDelegate>();
-    public List<EventDelegate> onDragEnd = new List<EventDelegate>();
 
     void OnPress(bool pressed) { if (EventDelegate.Touchable(this)) EventDelegate.Execute(pressed ? onPress : onRelease); }
     void OnClick() { if (EventDelegate.Touchable(this)) EventDelegate.Execute(onClick); }
-    void OnDragStart() { if (EventDelegate.Touchable(this)) EventDelegate.Execute(onDragStart); }
-    void OnDrag(Vector2 delta) { if (EventDelegate.Touchable(this)) EventDelegate.Execute(onDrag); }
-    void OnDragEnd() { if (EventDelegate.Touchable(this)) EventDelegate.Execute(onDragEnd); }
 }

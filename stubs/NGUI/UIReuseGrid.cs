@@ -7,7 +7,6 @@ using UnityEngine;
 
 public interface IReuseCellData
 {
-    int Index { get; set; }
 }
 
 public class ItemCellData : IReuseCellData

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's widgets: UIRect (alpha), UIWidget (color, depth), UILabel (text), UISprite (spriteName),
+// Stand-in for NGUI's widgets: UIRect (alpha), UIWidget (color), UILabel (text), UISprite (spriteName),
 // UIPanel (clipOffset, shown when scrolled), UISlider (value). Nothing is drawn; labels, sprites and sliders give the text screen
 // (Player.Show) what a player would read through Component.ScreenText.
 using UnityEngine;
@@ -11,7 +11,6 @@ public abstract class UIRect : MonoBehaviour
 public class UIWidget : UIRect
 {
     public Color color = Color.white;
-    public int depth;
 }
 
 public class UILabel : UIWidget

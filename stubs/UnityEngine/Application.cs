@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Application and RuntimePlatform: the platform this stand-in plays, the app's id.
 namespace UnityEngine
 {
-    public enum RuntimePlatform { Android, IPhonePlayer, LinuxPlayer }
+    public enum RuntimePlatform { Android }
 
     public enum SystemLanguage { English, Korean }
 

@@ -8,6 +8,5 @@ namespace UnityEngine
         static readonly JsonSerializerSettings settings = new JsonSerializerSettings { MissingMemberHandling = MissingMemberHandling.Ignore };
 
         public static T FromJson<T>(string json) { return JsonConvert.DeserializeObject<T>(json, settings); }
-        public static string ToJson(object obj) { return JsonConvert.SerializeObject(obj); }
     }
 }

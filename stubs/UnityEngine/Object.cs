@@ -17,8 +17,6 @@ namespace UnityEngine
 
         internal static bool alive(Object o) { return !ReferenceEquals(o, null) && !o._destroyed; }
 
-        public static implicit operator bool(Object o) { return alive(o); }
-
         public static bool operator ==(Object a, Object b)
         {
             bool aAlive = alive(a), bAlive = alive(b);
@@ -68,17 +66,6 @@ namespace UnityEngine
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null) go._keep = true;
-        }
-
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in Player.objects())
-            {
-                if (!go.activeInHierarchy) continue;
-                T c = go.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return null;
         }
     }
 
@@ -160,33 +147,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponents<T>()
-        {
-            var list = new List<T>();
-            foreach (Component c in _components)
-                if (!c._destroyed && c is T t) list.Add(t);
-            return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            GetComponentsInChildren(includeInactive, list);
-            return list.Count > 0 ? list[0] : default(T);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = _transform; t != null; t = t._parent)
-            {
-                T c = t._gameObject.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -262,17 +222,8 @@ namespace UnityEngine
 
         public bool CompareTag(string t) { return _gameObject.tag == t; }
         public T GetComponent<T>() { return _gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return _gameObject.GetComponent(type); }
-        public T[] GetComponents<T>() { return _gameObject.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return _gameObject.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return _gameObject.GetComponentInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(); }
         public T[] GetComponentsInChildren<T>() { return _gameObject.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return _gameObject.GetComponentsInChildren<T>(includeInactive); }
         public void GetComponentsInChildren<T>(List<T> results) { _gameObject.GetComponentsInChildren(results); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) { _gameObject.GetComponentsInChildren(includeInactive, results); }
-        public void SendMessage(string methodName) { _gameObject.SendMessage(methodName, null); }
-        public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
 
         internal bool isEnabled { get { return !(this is Behaviour b) || b.enabled; } }
 
@@ -329,8 +280,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled { get { return _enabled && _gameObject.activeInHierarchy; } }
-
         // set without Unity's OnEnable/OnDisable (a copy being built)
         internal bool enabledField { get { return _enabled; } set { _enabled = value; } }
     }
@@ -349,12 +298,6 @@ namespace UnityEngine
             co.step();
             return co;
         }
-
-        public void StopCoroutine(Coroutine routine) { routine?.finish(); }
-
-        public void StopCoroutine(IEnumerator routine) { Player.stopCoroutine(this, routine); }
-
-        public void StopAllCoroutines() { Player.stopCoroutines(this); }
     }
 
     // Finds Unity's messages (Awake, Update, OnClick, ...) by name, public or not, like Unity does.
@@ -372,8 +315,6 @@ namespace UnityEngine
             methods[name] = m;
             return m;
         }
-
-        internal static bool Has(Component c, string name) { return c is MonoBehaviour && Find(c.GetType(), name) != null; }
 
         // Calls the message if the component has it; exceptions are logged, as Unity does, and the loop goes on.
         internal static object Call(Component c, string name, object arg = null)

@@ -9,12 +9,12 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode2D { Force, Impulse }
+    public enum ForceMode2D { Force }
 
     [Flags]
     public enum RigidbodyConstraints2D
     {
-        None = 0, FreezePositionX = 1, FreezePositionY = 2, FreezePosition = 3, FreezeRotation = 4, FreezeAll = 7
+        FreezePositionX = 1, FreezePositionY = 2, FreezeRotation = 4, FreezeAll = 7
     }
 
     public class Rigidbody2D : Component
@@ -27,11 +27,7 @@ namespace UnityEngine
         public RigidbodyConstraints2D constraints;
         internal bool _sleeping;
 
-        public Vector2 position { get { return transform.position; } }
-
         // force / mass is taken as the change of velocity, in px/s
-        public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
             if (isKinematic) return;
@@ -46,8 +42,6 @@ namespace UnityEngine
         }
 
         public void WakeUp() { _sleeping = false; }
-
-        public bool IsSleeping() { return _sleeping; }
     }
 
     public abstract class Collider2D : Behaviour
@@ -115,10 +109,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
-        public Rigidbody2D otherRigidbody { get { return otherCollider.attachedRigidbody; } }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
         public ContactPoint2D[] contacts { get; internal set; }
     }
 

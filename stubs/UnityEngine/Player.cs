@@ -99,12 +99,6 @@ namespace UnityEngine
                 if (co._owner == (object)owner) co.finish();
         }
 
-        internal static void stopCoroutine(MonoBehaviour owner, System.Collections.IEnumerator routine)
-        {
-            foreach (Coroutine co in _coroutines.ToArray())
-                if (co._owner == (object)owner && co._routine == routine) co.finish();
-        }
-
         static void runCoroutines(int phase)
         {
             _phase = phase;

@@ -25,7 +25,7 @@ namespace UnityEngine
         }
     }
 
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2 }
 
     // An orthographic camera (NGUI style: half height 1 unit unless set).
     public class Camera : Behaviour
@@ -35,7 +35,6 @@ namespace UnityEngine
         public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public int cullingMask = -1;
         public float depth;
-        public bool orthographic = true;
         public float orthographicSize = 1f;
 
         public float aspect { get { return Screen.width * rect.width / (Screen.height * rect.height); } }
@@ -70,7 +69,6 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         public bool mute;
-        public bool playOnAwake = true;
         bool _playing;
         float _startTime;
 
@@ -90,8 +88,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Material(Material source) { name = source.name; }
-
         internal Material(string name) { this.name = name; }
     }
 
@@ -106,7 +102,6 @@ namespace UnityEngine
         public TextAsset(string text) { this.text = text; }
 
         public string text { get; private set; }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
     }
 
     public class Renderer : Behaviour
@@ -116,12 +111,6 @@ namespace UnityEngine
         public Material material
         {
             get { return _material ?? (_material = new Material("Default-Material")); }
-            set { _material = value; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return material; }
             set { _material = value; }
         }
     }

@@ -416,12 +416,11 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded { get { return !string.IsNullOrEmpty(name); } }
     }
 
     // Scenes are the ones the start registers (Player.RegisterScene). A load happens at the next frame.
@@ -429,15 +428,11 @@ namespace UnityEngine.SceneManagement
     {
         public static Scene GetActiveScene() { return new Scene { name = Player._activeScene }; }
 
-        public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-
         public static void LoadScene(string sceneName, LoadSceneMode mode)
         {
             if (!registered(sceneName)) return;
             Player._pendingScene = sceneName;
         }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {

@@ -3,5 +3,5 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { linear, spring }
+    public enum EaseType { spring }
 }

@@ -37,11 +37,7 @@ public class ActionOrderManager
     {
         _onCallbackChangeState = onCallbackChangeState;
 
-        if (_isPlaying && !_isWaiting && null != GetCurrentActionOrder())
-        {
-            GetCurrentActionOrder().DoneACTION();
-        }
-
+        AbandondActionOrder();
         reset();
 
         _isPlaying = true;
@@ -92,7 +88,7 @@ public class ActionOrderManager
         _isWaiting = true;
         _actionDelayTimer = 0f;
 
-        changeState(E_ENEMY_STATE.IDLE);
+        _onCallbackChangeState(E_ENEMY_STATE.IDLE);
     }
 
     public void AbandondActionOrder()
@@ -108,8 +104,6 @@ public class ActionOrderManager
 
     public void ReStartActionOrder()
     {
-        if (_orders.Count <= 0) return;
-
         if (null == _onCallbackChangeState) return;
 
         _isPlaying = true;
@@ -130,16 +124,16 @@ public class ActionOrderManager
         switch (o._type)
         {
             case E_ACTIONORDER_TYPE.ATTACK:
-                changeState(E_ENEMY_STATE.ATTACK);
+                _onCallbackChangeState(E_ENEMY_STATE.ATTACK);
                 break;
             case E_ACTIONORDER_TYPE.MOVE:
-                changeState(E_ENEMY_STATE.MOVE);
+                _onCallbackChangeState(E_ENEMY_STATE.MOVE);
                 break;
             case E_ACTIONORDER_TYPE.MOVEATTACK:
-                changeState(E_ENEMY_STATE.MOVEATTACK);
+                _onCallbackChangeState(E_ENEMY_STATE.MOVEATTACK);
                 break;
             case E_ACTIONORDER_TYPE.SUMMON:
-                changeState(E_ENEMY_STATE.SUMMON);
+                _onCallbackChangeState(E_ENEMY_STATE.SUMMON);
                 break;
         }
     }
@@ -175,14 +169,6 @@ public class ActionOrderManager
                 return ((SummonOrder)o).GetIsSummonningDone();
         }
         return false;
-    }
-
-    void changeState(E_ENEMY_STATE newState)
-    {
-        if (null != _onCallbackChangeState)
-        {
-            _onCallbackChangeState(newState);
-        }
     }
 
     void reset()

@@ -10,12 +10,7 @@ public class DungeonInfoHelper : MonoBehaviour
 
     public void Translation()
     {
-        if (null == _labels || null == _terms)
-        {
-            return;
-        }
-
-        for (int i = 0; i < _labels.Length && i < _terms.Length; ++i)
+        for (int i = 0; i < _labels.Length; ++i)
         {
             _labels[i].text = I2.Loc.LocalizationManager.GetTermTranslation(_terms[i]);
         }

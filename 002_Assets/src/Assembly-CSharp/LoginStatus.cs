@@ -15,7 +15,7 @@ public class LoginStatus : MonoBehaviour
 
     public void SetActive(bool isActive)
     {
-        if (isActive && null != _statusLabel && null != NetworkManager.Instance)
+        if (isActive && null != NetworkManager.Instance)
         {
             if (NetworkManager.Instance.LoginType.Equals("GUEST"))
             {

@@ -203,12 +203,4 @@ public class InputManager : MonoBehaviour
 
         return UtilitySetting.E_GAME_STATE.PLAY == GameManager.Instance.GetCurrentGameState();
     }
-
-    void OnDestroy()
-    {
-        if (Instance == this)
-        {
-            Instance = null;
-        }
-    }
 }

@@ -171,13 +171,7 @@ public class LoadingPanel : MonoBehaviour
 	// 로딩 진행도 (0 ~ 1) 표시
 	public void StartLoading(float progress)
 	{
-		if(null != _progressSlider)
-		{
-			_progressSlider.value = progress;
-		}
-		if(null != _progressLabel)
-		{
-			_progressLabel.text = string.Format("{0}%", Mathf.CeilToInt(progress * 100f));
-		}
+		_progressSlider.value = progress;
+		_progressLabel.text = string.Format("{0}%", Mathf.CeilToInt(progress * 100f));
 	}
 }

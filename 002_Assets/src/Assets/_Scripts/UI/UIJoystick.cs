@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class UIJoystick : MonoBehaviour
 {
-    // 움직이는 패드 손잡이 (없어도 된다).
+    // 움직이는 패드 손잡이.
     public Transform _thumb;
     public float _radius = 85.0f;
     public float _deadZone = 20.0f;
@@ -28,15 +28,7 @@ public class UIJoystick : MonoBehaviour
 
     public void Reset()
     {
-        isPressed = false;
-        _isMoving = false;
-        _dirIndex = -1;
-        _offset = Vector2.zero;
-
-        if (null != _thumb)
-        {
-            _thumb.localPosition = Vector3.zero;
-        }
+        release();
 
         if (null != GameManager.Instance && null != GameManager.Instance.GAMEUI)
         {
@@ -53,26 +45,11 @@ public class UIJoystick : MonoBehaviour
             return;
         }
 
-        isPressed = false;
-        _isMoving = false;
-        _dirIndex = -1;
-        _offset = Vector2.zero;
-
-        if (null != _thumb)
-        {
-            _thumb.localPosition = Vector3.zero;
-        }
+        release();
 
         if (null == InputManager.Instance || null == GameManager.Instance || null == GameManager.Instance.GAMEUI) return;
 
-        if (GameManager.Instance.GAMEUI.GetIsPressed())
-        {
-            InputManager.Instance.OnClickShoot();
-        }
-        else
-        {
-            InputManager.Instance.OnReleaseINPUT();
-        }
+        stand();
     }
 
     void OnDrag(Vector2 delta)
@@ -85,10 +62,7 @@ public class UIJoystick : MonoBehaviour
             _offset = _offset.normalized * _radius;
         }
 
-        if (null != _thumb)
-        {
-            _thumb.localPosition = new Vector3(_offset.x, _offset.y, 0f);
-        }
+        _thumb.localPosition = new Vector3(_offset.x, _offset.y, 0f);
 
         if (_offset.magnitude < _deadZone)
         {
@@ -144,14 +118,29 @@ public class UIJoystick : MonoBehaviour
         {
             // 위/아래는 조준만 한다.
             _isMoving = false;
-            if (GameManager.Instance.GAMEUI.GetIsPressed())
-            {
-                InputManager.Instance.OnClickShoot();
-            }
-            else
-            {
-                InputManager.Instance.OnReleaseINPUT();
-            }
+            stand();
         }
+    }
+
+    // 쏘기 버튼을 누르고 있으면 제자리 쏘기, 아니면 멈춤.
+    void stand()
+    {
+        if (GameManager.Instance.GAMEUI.GetIsPressed())
+        {
+            InputManager.Instance.OnClickShoot();
+        }
+        else
+        {
+            InputManager.Instance.OnReleaseINPUT();
+        }
+    }
+
+    void release()
+    {
+        isPressed = false;
+        _isMoving = false;
+        _dirIndex = -1;
+        _offset = Vector2.zero;
+        _thumb.localPosition = Vector3.zero;
     }
 }

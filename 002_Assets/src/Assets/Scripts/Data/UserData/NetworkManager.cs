@@ -85,10 +85,7 @@ public class NetworkManager : MonoBehaviour
 
         UtilitySetting.RE_LOGINSTATE = true;
 
-        if (null != _onLoginComplete)
-        {
-            _onLoginComplete();
-        }
+        _onLoginComplete();
     }
 
     private void loadUserData()
@@ -243,12 +240,7 @@ public class NetworkManager : MonoBehaviour
     #region IAP
     public void InValidateGooglePurchasing(string receipt, string productID, Action<BackendReturnObject> onCompleteValidate)
     {
-        BackendReturnObject BRO = _backend.Receipt.isValidateGooglePurchase(receipt, productID);
-
-        if (null != onCompleteValidate)
-        {
-            onCompleteValidate(BRO);
-        }
+        onCompleteValidate(_backend.Receipt.isValidateGooglePurchase(receipt, productID));
     }
 
     public void InsertLog(BackendReturnObject BRO, string productID, int type)

@@ -8,5 +8,4 @@ public enum StoryType
 public enum StoryState
 {
     LOCK = 0,
-    OPEN,
 }
