@@ -148,7 +148,7 @@ namespace Tests
             Assert.Contains("BtnStory", s[2]);
             Assert.DoesNotContain("OptionPopup", s[3]);
             Assert.Contains("Message: Do you want to quit the game?", s[4]);
-            Assert.Contains("BtnOk\n      Label: OK\n    BtnCancel\n      Label: CANCEL", s[4]);
+            Assert.Contains("BtnOk\n      Label: Yes\n    BtnCancel\n      Label: No", s[4]);
             Assert.DoesNotContain("GlobalPopup", s[5]);
         }
         #endregion

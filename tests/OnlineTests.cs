@@ -68,6 +68,16 @@ namespace Tests
         }
 
         [Fact]
+        public void Ranking_AGuestsPanelOpensOnTheLastClearedHellDungeon()
+        {
+            string fresh = Play.Guest().Screens("wait 4", "tap Play", "wait 8", "tap BtnRank", "wait 1", "show")[0];
+            string cleared = Play.Guest(",\"LocalUserData_LastClearBossStageIndex\":\"21\"").Screens("wait 4", "tap Play", "wait 8", "tap BtnRank", "wait 1", "show")[0];
+
+            Assert.Contains("Dungeon: Dungeon-01", fresh);
+            Assert.Contains("Dungeon: Dungeon-03", cleared);
+        }
+
+        [Fact]
         public void UnpaidCoinPurchase_CreditsNothing_AndShowsTheFailPopup()
         {
             Play play = startInTheLobby();

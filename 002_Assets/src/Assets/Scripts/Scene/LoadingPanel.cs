@@ -150,6 +150,8 @@ public class Popup : MonoBehaviour
 			_btns[1].transform.localPosition = new Vector3(105f,-211f,-10f);
 			break;
 		}
+		_descs[0].text = btnText;
+		_descs[1].text = closeBtnText;
 	}
 	private void setActive(bool isActive)
 	{

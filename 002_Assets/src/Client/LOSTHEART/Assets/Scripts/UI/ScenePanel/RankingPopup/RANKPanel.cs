@@ -273,7 +273,7 @@ public class RANKPanel : ScenePanelObject
         }
         else
         {
-            _currStageIndex = UtilitySetting.GetCurrBossStageRankingIndex();
+            _currStageIndex = UtilitySetting.GetCurrBossStageRankingIndex() - 1;
         }
         
         if (null != _rankingScrollView)
