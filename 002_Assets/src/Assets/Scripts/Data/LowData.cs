@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -64,15 +65,7 @@ public static class LowData
             public int      DelayTime_i;
         }
 
-        public Dictionary<int, DataInfo> DataInfoDic = new Dictionary<int, DataInfo>();
-
-        public MissilePatternLowData()
-        {
-            foreach (DataInfo info in LoadDataInfos<DataInfo>("MissilePatternLowData"))
-            {
-                DataInfoDic.Add(info.Index_i, info);
-            }
-        }
+        public Dictionary<int, DataInfo> DataInfoDic = LoadDataInfos<DataInfo>("MissilePatternLowData").ToDictionary(info => info.Index_i);
     }
 
     public class MissileLowData
@@ -96,15 +89,7 @@ public static class LowData
             public byte     MissileObjSize_b;
         }
 
-        public Dictionary<int, DataInfo> DataInfoDic = new Dictionary<int, DataInfo>();
-
-        public MissileLowData()
-        {
-            foreach (DataInfo info in LoadDataInfos<DataInfo>("MissileLowData"))
-            {
-                DataInfoDic.Add(info.Index_i, info);
-            }
-        }
+        public Dictionary<int, DataInfo> DataInfoDic = LoadDataInfos<DataInfo>("MissileLowData").ToDictionary(info => info.Index_i);
     }
 }
 
@@ -132,15 +117,7 @@ public class StageLowData
         public short    RiseCost_s;
     }
 
-    public Dictionary<byte, DataInfo> DataInfoDic = new Dictionary<byte, DataInfo>();
-
-    public StageLowData()
-    {
-        foreach (DataInfo info in LowData.LoadDataInfos<DataInfo>("StageLowData"))
-        {
-            DataInfoDic.Add(info.Index_b, info);
-        }
-    }
+    public Dictionary<byte, DataInfo> DataInfoDic = LowData.LoadDataInfos<DataInfo>("StageLowData").ToDictionary(info => info.Index_b);
 }
 
 public class CharacterLowData
@@ -165,15 +142,7 @@ public class CharacterLowData
         public int      MissilePatternENDIndex_i;
     }
 
-    public Dictionary<byte, DataInfo> DataInfoDic = new Dictionary<byte, DataInfo>();
-
-    public CharacterLowData()
-    {
-        foreach (DataInfo info in LowData.LoadDataInfos<DataInfo>("CharacterLowData"))
-        {
-            DataInfoDic.Add(info.Index_b, info);
-        }
-    }
+    public Dictionary<byte, DataInfo> DataInfoDic = LowData.LoadDataInfos<DataInfo>("CharacterLowData").ToDictionary(info => info.Index_b);
 }
 
 public class ShopLowData
@@ -189,13 +158,5 @@ public class ShopLowData
         public byte     GoodsType_b;        // 1 : missile (SHOP_MISSILE_TYPE.BOMB)
     }
 
-    public Dictionary<byte, DataInfo> DataInfoDic = new Dictionary<byte, DataInfo>();
-
-    public ShopLowData()
-    {
-        foreach (DataInfo info in LowData.LoadDataInfos<DataInfo>("ShopLowData"))
-        {
-            DataInfoDic.Add(info.Index_b, info);
-        }
-    }
+    public Dictionary<byte, DataInfo> DataInfoDic = LowData.LoadDataInfos<DataInfo>("ShopLowData").ToDictionary(info => info.Index_b);
 }
