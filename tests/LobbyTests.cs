@@ -66,6 +66,22 @@ namespace Tests
         }
 
         [Fact]
+        public void MusicOff_SilencesTheMusic_AndItStaysSilentUntilTurnedOn()
+        {
+            Play play = Play.Guest();
+            play.Boot("wait 4", "tap Play", "wait 8");
+            Assert.True(SoundManager.Instance._sourceBGM.isPlaying);
+
+            play.Do("tap BtnOption", "tap BtnMusic");
+            Assert.False(SoundManager.Instance._sourceBGM.isPlaying);
+            SoundManager.Instance.PlayBGM("LostHeart_Title");
+            Assert.False(SoundManager.Instance._sourceBGM.isPlaying);
+
+            play.Do("tap BtnMusic");
+            Assert.True(SoundManager.Instance._sourceBGM.isPlaying);
+        }
+
+        [Fact]
         public void Story_ListsMove_ALockedStoryWarns_AnUnlockedOnePlaysAndCloses()
         {
             string[] s = screens(Play.Guest(",\"OptionSetting_EpisodeState_1\":\"1\",\"OptionSetting_OrganState_0\":\"1\""),
