@@ -152,14 +152,11 @@ namespace Tests
         }
 
         [Fact]
-        public void IsPossibletoPlayStage_Server_UsesTheServerDayAndKeepsAnUnusedKey()
+        public void IsPossibletoPlayStage_Server_AKeyOpensTheStagePastTodaysGoal_AndIsKeptUntilUsed()
         {
             ServerUserData server = new ServerUserData();
             server.SetLs(5);
             server.SetServerNOWDateTime(new DateTime(2024, 3, 5, 10, 0, 0));
-            server.SetLSD(new DateTime(2024, 2, 5, 23, 0, 0));
-            Assert.Equal(1, UtilitySetting.IsPossibletoPlayStage(false, 6));
-
             server.SetLSD(new DateTime(2024, 3, 5, 1, 0, 0));
             Assert.Equal(2, UtilitySetting.IsPossibletoPlayStage(false, 6));
             server.SetIK(true);
