@@ -1,5 +1,5 @@
 // The start: does Unity's part and no more. It makes the boot scene, registers the scenes the game loads by
-// name, and drives the player loop with typed commands (tap, press, release, key, keyup, wait, show, quit).
+// name, and drives the player loop with typed commands (tap, press, release, drag, key, keyup, wait, show, quit).
 using System;
 using UnityEngine;
 
@@ -62,6 +62,10 @@ public static class Game
             case "release": Player.Release(arg); break;
             case "key": Player.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
             case "keyup": Player.KeyUp((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+            case "drag":
+                string[] d = arg.Split(' ');
+                Player.Drag(d[0], new Vector2(float.Parse(d[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(d[2], System.Globalization.CultureInfo.InvariantCulture)));
+                break;
             case "wait": Player.Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); return "";
             case "show": return Player.Show() + "\n";
             case "quit": return null;

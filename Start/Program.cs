@@ -1,5 +1,6 @@
 // The start's entry: runs the BackEnd server stand-in in-process and points the game at it (unless BACKEND_URL
-// names another server), boots the game, then runs the typed commands from standard input until `quit` or its end.
+// names another server), boots the game, then runs the typed commands from standard input until `quit`, the
+// game's own quit (Application.Quit) or its end.
 using System;
 using UnityEngine;
 
@@ -22,7 +23,7 @@ public static class Program
         while (null != (line = Console.ReadLine()))
         {
             string output = Game.Command(line);
-            if (null == output)
+            if (null == output || Application.isQuit)
             {
                 break;
             }

@@ -38,16 +38,23 @@ namespace Tests
         }
 
         [Fact]
-        public void Win_BossDies_SuccessWithScoreRewardAndStory_ProgressKept()
+        public void Win_BossDies_SuccessWithScoreRewardAndStory_ProgressKept_AHellWinOpensNoStory()
         {
-            Play play = Play.Guest(",\"LocalUserData_LastClearScenarioStageIndex\":\"4\"");
-            string[] s = play.Screens(cmds(EnterPrologue, "key X", "wait 8", "keyup X", "wait 3", "show", "tap btn_Lobby", "wait 3", "show"));
+            string[] win = cmds(EnterPrologue, "key X", "wait 8", "keyup X", "wait 3", "show", "tap btn_Lobby", "wait 3", "show");
+            Play play = Play.Guest();
+            string[] s = play.Screens(win);
+            Play hell = Play.Guest(",\"LocalUserData_LastClearScenarioStageIndex\":\"4\"");
+            string[] h = hell.Screens(win);
 
             Assert.Contains("STAGE CLEAR", s[0]);
-            Assert.Matches(@"Score: \d[\d,]*", s[0]);
-            Assert.Contains("Reward", s[0]);
             Assert.Contains("episode_01", s[1]);
-            Assert.Contains("\"LocalUserData_LastClearBossStageIndex\":\"19\"", File.ReadAllText(Path.Combine(play.PrefsDir, "PlayerPrefs.json")));
+            Assert.Contains("\"LocalUserData_LastClearScenarioStageIndex\":\"2\"", File.ReadAllText(Path.Combine(play.PrefsDir, "PlayerPrefs.json")));
+            Assert.Contains("STAGE CLEAR", h[0]);
+            Assert.Matches(@"Score: \d[\d,]*", h[0]);
+            Assert.Contains("Reward", h[0]);
+            Assert.Contains("MainLobby", h[1]);
+            Assert.DoesNotContain("Stories", h[1]);
+            Assert.Contains("\"LocalUserData_LastClearBossStageIndex\":\"19\"", File.ReadAllText(Path.Combine(hell.PrefsDir, "PlayerPrefs.json")));
         }
 
         [Fact]
@@ -59,7 +66,7 @@ namespace Tests
             Assert.Contains("STAGE FAILED", s[0]);
             Assert.Contains("Rise, if you would...", s[0]);
             Assert.Contains("100 \\n Coin", s[1]);
-            Assert.Contains("You don't have enough coins.", s[1]);
+            Assert.Contains("You don't have enough to pay for this.", s[1]);
             Assert.DoesNotContain("ResultFail", s[2]);
             Assert.Equal(1, s[2].Split('\n').Count(l => l.Contains("icon_hp_full")));
             Assert.Contains("The spirits carry on....", s[3]);

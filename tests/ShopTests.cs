@@ -80,14 +80,14 @@ namespace Tests
                 "tap TabMissile", "tap Goods1", "show", "tap MissileBuyOk", "wait 2", "tap BuySuccessOk", "show");
 
             Assert.Contains("Name: HEART\n          CostIcon: [sprite icon_leaf]\n          Cost: 3", s[0]);
-            Assert.Contains("Message: You don't have enough coins.", s[1]);
-            Assert.Contains("Message: You already own this item.", s[2]);
+            Assert.Contains("Message: You don't have enough to pay for this.", s[1]);
+            Assert.Contains("Message: You can't have any more of this.", s[2]);
             Assert.Contains("ShopLeaf\n      Icon: [sprite icon_leaf]\n      Label: 2", s[2]);
             Assert.Contains("PURCHASE SUCCESSFUL", s[3]);
             Assert.Contains("Label: 4,500", s[3]);
             Assert.Contains("ShopLeaf\n      Icon: [sprite icon_leaf]\n      Label: 12", s[3]);
             Assert.Contains("Name: AD REMOVE\n          Owned: PURCHASED", s[4]);
-            Assert.Contains("Message: You already own this item.", s[4]);
+            Assert.Contains("Message: You can't have any more of this.", s[4]);
             Assert.Contains("Name: 3WAY MISSILE\n          Owned: PURCHASED", s[5]);
             Assert.Contains("SetMissilePopup", s[5]);
             Assert.Contains("Name: CANNON MISSILE\n          Owned: PURCHASED", s[6]);

@@ -1006,7 +1006,7 @@ public class GameUIPanel : ScenePanelObject
     void moveLobbyPanel()
     {
         string openStoryObjName = LowData._stageLowData.DataInfoDic[(byte)UtilitySetting.CURRENT_STAGE_INDEX].OpenStoryObjName_c;
-        UtilitySetting.openStoryObjName = openStoryObjName;
+        UtilitySetting.openStoryObjName = openStoryObjName.Contains("null") ? string.Empty : openStoryObjName;
         if (null != SceneManager.Instance)
         {
             SceneManager.Instance.ChangeScene(UtilitySetting.E_SCENE_TYPE.LOBBY);
