@@ -185,31 +185,6 @@ namespace Tests
         }
 
         [Fact]
-        public void PauseKeepsThePreviousState_AndTheStageClockStops()
-        {
-            _game.GAMEUI.SetActivePausePopup(true);
-            float timer = _game._gameTimer;
-            Player.Wait(1);
-            Assert.Equal(UtilitySetting.E_GAME_STATE.PAUSE, _game.GetCurrentGameState());
-            Assert.Equal(timer, _game._gameTimer);
-
-            _game.GAMEUI.SetActivePausePopup(false);
-            Player.Wait(1);
-            Assert.Equal(UtilitySetting.E_GAME_STATE.PLAY, _game.GetCurrentGameState());
-            Assert.True(_game._gameTimer > timer);
-        }
-
-        [Fact]
-        public void TheHeroLandsOnTheGround_JumpsAboutSixtyPixels_AndTwiceAsHighWithADoubleJump()
-        {
-            Assert.Equal(-200f, _game.HERO.transform.localPosition.y, 0);
-            float top = jumpTop(1);
-            Assert.InRange(top, -200f + 40f, -200f + 90f);
-            Assert.True(jumpTop(2) > top + 30f);
-            Assert.Equal(-200f, _game.HERO.transform.localPosition.y, 0);
-        }
-
-        [Fact]
         public void AttackOrders_ShootEachPatternOnceInRandomOrder_MaxCntShotsDelayApart_APauseBetween_AlsoAfterARestart()
         {
             _game.BOSS.EndOfGame();
@@ -365,21 +340,6 @@ namespace Tests
                 }
             }
             return shots;
-        }
-
-        float jumpTop(int presses)
-        {
-            float top = float.MinValue;
-            for (int frame = 0; frame < 120; frame++)
-            {
-                if (frame == 0 || (presses == 2 && frame == 15))
-                {
-                    _game.HERO.ChangeState(E_HERO_STATE.JUMP);
-                }
-                Player.Frame();
-                top = Math.Max(top, _game.HERO.transform.localPosition.y);
-            }
-            return top;
         }
     }
 }

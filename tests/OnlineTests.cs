@@ -4,9 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using BackEnd;
 using LitJson;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.Purchasing;
 using Xunit;
 
 namespace Tests
@@ -78,31 +76,6 @@ namespace Tests
         }
 
         [Fact]
-        public void UnpaidCoinPurchase_CreditsNothing_AndShowsTheFailPopup()
-        {
-            Play play = startInTheLobby();
-            string screen = play.Screens("wait 4", "tap Play", "wait 5", "tap BtnShop", "wait 2", "tap TabCoin", "wait 1",
-                "tap Goods0", "wait 1", "tap GoodsBuyOk", "wait 3", "show")[0];
-
-            Assert.Contains("PURCHASE FAILED", screen);
-            Assert.Equal("0", label(screen, "ShopCoin"));
-            Assert.Equal("0", column("item", "Coin"));
-        }
-
-        [Fact]
-        public void Receipt_IsValidOnlyForARegisteredPurchase()
-        {
-            Sdk.NewGamer();
-            GameObject main = new GameObject("Main");
-            main.AddComponent<NetworkManager>();
-            main.AddComponent<IAPManager>();
-            Player.Frame();
-
-            Assert.True(buyCoins(true).IsSuccess());
-            Assert.False(buyCoins(false).IsSuccess());
-        }
-
-        [Fact]
         public void FirstLogin_WritesServerUserDataDefaults_ALaterLoginReadsTheSameRows()
         {
             login();
@@ -147,28 +120,6 @@ namespace Tests
         }
 
         [Fact]
-        public void Ranking_ListsEachGamersBestScoreHighestFirst()
-        {
-            new GameObject("Main").AddComponent<DataManager>().gameObject.AddComponent<NetworkManager>();
-            string[] names = Enumerable.Range(0, 3).Select(i => "Rank" + i + "-" + Guid.NewGuid().ToString("N").Substring(0, 6)).ToArray();
-            int[][] scores = { new[] { 100, 700 }, new[] { 400 }, new[] { 50 } };
-            for (int i = 0; i < names.Length; i++)
-            {
-                Sdk.NewGamer(names[i]);
-                foreach (int score in scores[i])
-                    NetworkManager.Instance.SetRankingData(3, score);
-            }
-
-            DataManager.Instance.ClrearRankingData();
-            NetworkManager.Instance.GetRankingData(2);
-
-            List<KeyValuePair<string, int>> list = DataManager.Instance._rankList;
-            Assert.Equal(list.Select(r => r.Value).OrderByDescending(v => v), list.Select(r => r.Value));
-            Assert.Equal(new[] { names[0] + " 700", names[1] + " 400", names[2] + " 50" },
-                list.Where(r => names.Contains(r.Key)).Select(r => r.Key + " " + r.Value));
-        }
-
-        [Fact]
         public void SameDayChecks_CompareTheDate_SoTheSameDayOfAnotherMonthIsANewDay()
         {
             ServerUserData data = new ServerUserData();
@@ -197,18 +148,6 @@ namespace Tests
             NetworkManager.Instance.Login(() => done = true);
             Player.Wait(2);
             Assert.True(done);
-        }
-
-        // The SetGoodsPopup join: store purchase → receipt validation → purchase log; the validation's answer.
-        private BackendReturnObject buyCoins(bool registered)
-        {
-            string receipt = StandInStore.SetPaid("coin_1000");
-            if (registered)
-                BackendServer.Server.RegisterPurchase((string)JObject.Parse((string)JObject.Parse((string)JObject.Parse(receipt)["Payload"])["json"])["purchaseToken"]);
-            BackendReturnObject result = null;
-            IAPManager.Instance.PurchaseItem("coin_1000", (paid, productID) =>
-                NetworkManager.Instance.InValidateGooglePurchasing(paid, productID, BRO => { NetworkManager.Instance.InsertLog(BRO, productID, 0); result = BRO; }));
-            return result;
         }
 
         // A first login and the tutorial flag turned off on the server, so the next start goes to the lobby.

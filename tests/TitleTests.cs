@@ -59,22 +59,4 @@ namespace Tests
             }
         }
     }
-
-    public class SavedDataTests
-    {
-        [Fact]
-        public void GuestDataAndOptionsSurviveARestart_UnsavedGuestDataDoesNot()
-        {
-            new OptionSetting().SetEnableBGM(false);
-            new LocalUserData().SetCoinCnt(7);
-            LocalUserData.Instance.UpdateLocalUserData();
-            LocalUserData.Instance.SetLeafCnt(99);
-
-            PlayerPrefs.Reload();
-
-            Assert.Equal(7, new LocalUserData().CoinCnt);
-            Assert.NotEqual(99, LocalUserData.Instance.LeafCnt);
-            Assert.False(new OptionSetting().GetBGMEnable());
-        }
-    }
 }

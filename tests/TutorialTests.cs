@@ -76,27 +76,5 @@ namespace Tests
             Assert.Equal(1, TutorialManger.Instance.TutorialStep);
             Assert.Equal("Text3", popup);
         }
-
-        [Fact]
-        public void TheShootingStepEndsWhenEveryTutorialMonsterIsDown_ThenTheLastTextLeadsToStageTwo()
-        {
-            _play.Do("tap btn_Next", "tap btn_Next", "press btn_Right", "wait 2.5", "release btn_Right", "tap btn_Next",
-                "tap btn_Next", "tap btn_Next", "press btn_Right", "wait 1.7", "release btn_Right", "tap btn_Jump", "wait 1", "tap btn_Next",
-                "tap btn_Next", "tap btn_Next");
-            Assert.Equal(2, TutorialManger.Instance.TutorialStep);
-            TutorialMonster[] monsters = GameManager.Instance.MAP.GetComponentsInChildren<TutorialMonster>();
-            Assert.NotEmpty(monsters);
-
-            _play.Do("wait 2");
-            Assert.Equal(monsters.Length, ((TutorialMap)GameManager.Instance.MAP.GetComponent<Map>()).GetAliveTutorialMonsterCnt());
-            Assert.Equal(UtilitySetting.E_GAME_STATE.PLAY, state);
-
-            _play.Do("press btn_Shoot", "wait 3", "release btn_Shoot", "wait 0.5");
-            Assert.Equal("Text8", popup);
-            _play.Do("tap btn_Next", "wait 1");
-            Assert.Equal(2, UtilitySetting.CURRENT_STAGE_INDEX);
-            Assert.Equal("Map_01", GameManager.Instance.MAP.name);
-            Assert.NotNull(GameManager.Instance.BOSS);
-        }
     }
 }

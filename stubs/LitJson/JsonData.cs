@@ -48,5 +48,10 @@ namespace LitJson
             using (JsonTextReader reader = new JsonTextReader(new StringReader(json)) { DateParseHandling = DateParseHandling.None })
                 return new JsonData(JToken.ReadFrom(reader));
         }
+
+        public static string ToJson(object obj)
+        {
+            return JsonConvert.SerializeObject(obj);
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -41,10 +40,15 @@ public static class LowData
         public T[] DataInfos;
     }
 
-    public static T[] LoadDataInfos<T>(string tableName)
+    public static Dictionary<TKey, T> LoadDataInfoDic<TKey, T>(string tableName, Func<T, TKey> getKey)
     {
         TextAsset textAsset = Resources.Load(string.Format("Data/{0}", tableName)) as TextAsset;
-        return JsonUtility.FromJson<DataInfoTable<T>>(textAsset.text).DataInfos;
+        Dictionary<TKey, T> dataInfoDic = new Dictionary<TKey, T>();
+        foreach (T dataInfo in JsonUtility.FromJson<DataInfoTable<T>>(textAsset.text).DataInfos)
+        {
+            dataInfoDic.Add(getKey(dataInfo), dataInfo);
+        }
+        return dataInfoDic;
     }
 
     public class MissilePatternLowData
@@ -65,7 +69,7 @@ public static class LowData
             public int      DelayTime_i;
         }
 
-        public Dictionary<int, DataInfo> DataInfoDic = LoadDataInfos<DataInfo>("MissilePatternLowData").ToDictionary(info => info.Index_i);
+        public Dictionary<int, DataInfo> DataInfoDic = LoadDataInfoDic<int, DataInfo>("MissilePatternLowData", info => info.Index_i);
     }
 
     public class MissileLowData
@@ -89,7 +93,7 @@ public static class LowData
             public byte     MissileObjSize_b;
         }
 
-        public Dictionary<int, DataInfo> DataInfoDic = LoadDataInfos<DataInfo>("MissileLowData").ToDictionary(info => info.Index_i);
+        public Dictionary<int, DataInfo> DataInfoDic = LoadDataInfoDic<int, DataInfo>("MissileLowData", info => info.Index_i);
     }
 }
 
@@ -117,7 +121,7 @@ public class StageLowData
         public short    RiseCost_s;
     }
 
-    public Dictionary<byte, DataInfo> DataInfoDic = LowData.LoadDataInfos<DataInfo>("StageLowData").ToDictionary(info => info.Index_b);
+    public Dictionary<byte, DataInfo> DataInfoDic = LowData.LoadDataInfoDic<byte, DataInfo>("StageLowData", info => info.Index_b);
 }
 
 public class CharacterLowData
@@ -142,7 +146,7 @@ public class CharacterLowData
         public int      MissilePatternENDIndex_i;
     }
 
-    public Dictionary<byte, DataInfo> DataInfoDic = LowData.LoadDataInfos<DataInfo>("CharacterLowData").ToDictionary(info => info.Index_b);
+    public Dictionary<byte, DataInfo> DataInfoDic = LowData.LoadDataInfoDic<byte, DataInfo>("CharacterLowData", info => info.Index_b);
 }
 
 public class ShopLowData
@@ -158,5 +162,5 @@ public class ShopLowData
         public byte     GoodsType_b;        // 1 : missile (SHOP_MISSILE_TYPE.BOMB)
     }
 
-    public Dictionary<byte, DataInfo> DataInfoDic = LowData.LoadDataInfos<DataInfo>("ShopLowData").ToDictionary(info => info.Index_b);
+    public Dictionary<byte, DataInfo> DataInfoDic = LowData.LoadDataInfoDic<byte, DataInfo>("ShopLowData", info => info.Index_b);
 }

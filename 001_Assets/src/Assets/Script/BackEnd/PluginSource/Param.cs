@@ -1,5 +1,5 @@
 using System.Collections;
-using Newtonsoft.Json;
+using LitJson;
 
 namespace BackEnd
 {
@@ -22,7 +22,7 @@ namespace BackEnd
 
         public string GetJson()
         {
-            return JsonConvert.SerializeObject(_values);
+            return JsonMapper.ToJson(_values);
         }
     }
 }

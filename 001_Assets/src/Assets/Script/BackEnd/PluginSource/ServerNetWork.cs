@@ -2,7 +2,6 @@ using System.IO;
 using System.Net;
 using System.Text;
 using LitJson;
-using Newtonsoft.Json;
 
 namespace BackEnd
 {
@@ -18,7 +17,7 @@ namespace BackEnd
 
         protected BackendReturnObject POST(RequestArgument req, string accessToken)
         {
-            return send("POST", req, accessToken, null, Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(req.List)));
+            return send("POST", req, accessToken, null, Encoding.UTF8.GetBytes(JsonMapper.ToJson(req.List)));
         }
 
         protected BackendReturnObject PUT(RequestArgument req, string accessToken)
