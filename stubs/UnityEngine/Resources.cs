@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.Resources, Instantiate's deep copy, UnityEngine.SceneManagement and AsyncOperation.
 // Resources.Load reads <program folder>/Resources/<path>.<ext>: .json is a prefab (built as a template outside the
-// world, which Instantiate copies), blank .wav/.mp3/.ogg an AudioClip, .mat a Material, .png/.jpg a Texture2D or
-// Sprite, .txt/.json/.bytes a TextAsset when one is asked for. Scenes are those the start registers with Player.
+// world, which Instantiate copies), blank .wav an AudioClip, .mat a Material, .txt a TextAsset. Scenes are those the
+// start registers with Player.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,9 +19,7 @@ namespace UnityEngine
 
         static readonly (string ext, Type type)[] _kinds =
         {
-            (".json", typeof(GameObject)), (".wav", typeof(AudioClip)), (".mp3", typeof(AudioClip)), (".ogg", typeof(AudioClip)),
-            (".mat", typeof(Material)), (".png", typeof(Texture2D)), (".jpg", typeof(Texture2D)), (".png", typeof(Sprite)),
-            (".jpg", typeof(Sprite)), (".txt", typeof(TextAsset)), (".json", typeof(TextAsset)), (".bytes", typeof(TextAsset))
+            (".json", typeof(GameObject)), (".wav", typeof(AudioClip)), (".mat", typeof(Material)), (".txt", typeof(TextAsset))
         };
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -40,7 +38,6 @@ namespace UnityEngine
                     || (kind.type == typeof(GameObject) && typeof(Component).IsAssignableFrom(systemTypeInstance));
                 if (!wanted || !File.Exists(basePath + kind.ext)) continue;
                 string file = basePath + kind.ext;
-                if (kind.type == typeof(GameObject) && !Prefabs.IsPrefab(file)) continue;
                 if (kind.type == typeof(GameObject))
                 {
                     GameObject prefab = Prefabs.Load(file);
@@ -61,17 +58,11 @@ namespace UnityEngine
         internal static void reset() { _cache.Clear(); }
     }
 
-    // Builds a prefab file into a template object tree (format in the project's DESIGN.md, "Prefabs").
+    // Builds a prefab file into a template object tree: an object with name, active, layer, tag, position, rotation,
+    // scale, components (type, enabled, fields) and children, each child such an object.
     internal static class Prefabs
     {
         static Dictionary<string, Type> _types;
-
-        // a prefab file is an object with a name, components or children (other .json files are TextAssets)
-        internal static bool IsPrefab(string file)
-        {
-            try { return JToken.Parse(File.ReadAllText(file)) is JObject o && (o["name"] != null || o["components"] != null || o["children"] != null); }
-            catch (Newtonsoft.Json.JsonException) { return false; }
-        }
 
         internal static GameObject Load(string file)
         {
