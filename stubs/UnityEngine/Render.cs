@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's screen, camera, audio and render parts: Screen, Resolution, Camera, AudioSource,
-// AudioClip, Material, Texture2D, Sprite, TextAsset, Renderer/MeshRenderer, Collider/BoxCollider, Gizmos, Handheld,
+// AudioClip, Material, TextAsset, Renderer/MeshRenderer, Collider/BoxCollider, Gizmos, Handheld,
 // EventSystems.EventSystem. Nothing is drawn or heard: Player.Show prints the screen as text.
 namespace UnityEngine
 {
@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     // The game's design screen: 1280 x 720, landscape.
@@ -16,7 +15,7 @@ namespace UnityEngine
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
 
-        public static Resolution currentResolution { get { return new Resolution { width = 1280, height = 720, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = 1280, height = 720 }; } }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -90,12 +89,6 @@ namespace UnityEngine
     {
         internal Material(string name) { this.name = name; }
     }
-
-    public class Texture : Object { }
-
-    public class Texture2D : Texture { }
-
-    public class Sprite : Object { }
 
     public class TextAsset : Object
     {
