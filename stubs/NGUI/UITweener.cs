@@ -1,44 +1,30 @@
 // Stand-in for NGUI's tweens: UITweener runs from its start (factor 0) to its end (factor 1) over `duration`
-// seconds while enabled (Once, Loop or PingPong), then runs onFinished; TweenAlpha fades the UIRect beside it.
+// seconds while enabled, then runs onFinished; TweenAlpha fades the UIRect beside it.
 using System.Collections.Generic;
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
-
-    public Style style = Style.Once;
     public float duration = 1f;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
     float _factor;
-    float _direction = 1f;
 
     public void ResetToBeginning()
     {
-        _factor = _direction < 0f ? 1f : 0f;
+        _factor = 0f;
         Sample(_factor);
     }
 
     public void PlayForward()
     {
-        _direction = 1f;
         enabled = true;
     }
 
     void Update()
     {
-        _factor += (duration > 0f ? Time.deltaTime / duration : 1f) * _direction;
-        if (style == Style.Loop && _factor > 1f)
-        {
-            _factor -= Mathf.Floor(_factor);
-        }
-        else if (style == Style.PingPong && (_factor > 1f || _factor < 0f))
-        {
-            _factor = _factor > 1f ? 2f - _factor : -_factor;
-            _direction = -_direction;
-        }
-        if (style == Style.Once && (_factor >= 1f || _factor <= 0f))
+        _factor += duration > 0f ? Time.deltaTime / duration : 1f;
+        if (_factor >= 1f || _factor <= 0f)
         {
             _factor = Mathf.Clamp01(_factor);
             Sample(_factor);
