@@ -20,18 +20,15 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float gravityScale = 1f;
-        public float mass = 1f;
         public bool isKinematic;
-        public bool simulated = true;
         public RigidbodyConstraints2D constraints;
         internal bool _sleeping;
 
-        // force / mass is taken as the change of velocity, in px/s
+        // force is taken as the change of velocity, in px/s
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
             if (isKinematic) return;
-            velocity += force / mass;
+            velocity += force;
             _sleeping = false;
         }
 
@@ -47,7 +44,6 @@ namespace UnityEngine
     public abstract class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
 
         public Rigidbody2D attachedRigidbody
         {
@@ -101,7 +97,6 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Collider2D otherCollider { get; internal set; }
         public Vector2 normal { get; internal set; }
-        public Vector2 point { get; internal set; }
     }
 
     // What a collision tells the object of otherCollider: collider is the one it met.
@@ -116,7 +111,7 @@ namespace UnityEngine
     {
         const float Touch = 0.01f;
 
-        // px/s², times each body's gravityScale
+        // px/s²
         public static Vector2 gravity = new Vector2(0f, -2000f);
 
         static HashSet<(Collider2D, Collider2D)> _contacts = new HashSet<(Collider2D, Collider2D)>();
@@ -153,12 +148,11 @@ namespace UnityEngine
         static void send(Collider2D self, Collider2D other, Vector2 normal, string message)
         {
             if (self._destroyed || other._destroyed) return;
-            Vector2 point = (self.center + other.center) / 2f;
             var collision = new Collision2D
             {
                 collider = other,
                 otherCollider = self,
-                contacts = new[] { new ContactPoint2D { collider = other, otherCollider = self, normal = normal, point = point } }
+                contacts = new[] { new ContactPoint2D { collider = other, otherCollider = self, normal = normal } }
             };
             GameObject go = self.gameObject;
             go.SendMessage(message, collision);
@@ -168,9 +162,9 @@ namespace UnityEngine
 
         static void move(Rigidbody2D body, float dt, List<Collider2D> colliders)
         {
-            if (body.isKinematic || body._sleeping || !body.simulated) return;
+            if (body.isKinematic || body._sleeping) return;
             RigidbodyConstraints2D c = body.constraints;
-            Vector2 v = body.velocity + gravity * body.gravityScale * dt;
+            Vector2 v = body.velocity + gravity * dt;
             if ((c & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0f;
             if ((c & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0f;
             body.velocity = v;
@@ -187,7 +181,7 @@ namespace UnityEngine
                 foreach (Collider2D ground in colliders)
                 {
                     Rigidbody2D gb = ground.attachedRigidbody;
-                    if (gb == body || (gb != null && !gb.isKinematic) || ground.isTrigger || own[k].isTrigger) continue;
+                    if (gb == body || (gb != null && !gb.isKinematic)) continue;
                     float top = ground.center.y + ground.halfExtents.y;
                     if (bottoms[k] < top - Touch || !overlap(own[k], ground, out _)) continue;
                     lift = Math.Max(lift, top - (own[k].center.y - own[k].halfExtents.y));
