@@ -1,6 +1,6 @@
 // Stand-in for NGUI's event wiring: EventDelegate (a method by name on a target component, as the prefabs wire
 // it), UIButton (runs its onClick list on the OnClick message; shown "[dimmed]" when its defaultColor is not white) and UIEventTrigger (runs its lists on the
-// OnPress/OnClick messages). Like NGUI, an object whose collider is disabled
+// OnPress message). Like NGUI, an object whose collider is disabled
 // takes no touch.
 using System;
 using System.Collections.Generic;
@@ -60,8 +60,6 @@ public class UIEventTrigger : MonoBehaviour
 {
     public List<EventDelegate> onPress = new List<EventDelegate>();
     public List<EventDelegate> onRelease = new List<EventDelegate>();
-    public List<EventDelegate> onClick = new List<EventDelegate>();
 
     void OnPress(bool pressed) { if (EventDelegate.Touchable(this)) EventDelegate.Execute(pressed ? onPress : onRelease); }
-    void OnClick() { if (EventDelegate.Touchable(this)) EventDelegate.Execute(onClick); }
 }
