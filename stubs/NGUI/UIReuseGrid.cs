@@ -1,7 +1,7 @@
 // Stand-in for the reuse-grid add-on to NGUI's scroll views, under the names this repo uses: UIReuseGrid keeps a
 // list of IReuseCellData and shows one copy of its cell template (`cellItem`, a GameObject in the prefab whose
-// component derives from UIReuseScrollViewCell) per item, laid out in a column `cellHeight` apart (a row
-// `cellWidth` apart if `horizontal`), each filled through UpdateData. ItemCellData is the add-on's sample item.
+// component derives from UIReuseScrollViewCell) per item, laid out in a column `cellHeight` apart, each filled
+// through UpdateData. ItemCellData is the add-on's sample item.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,8 +23,6 @@ public abstract class UIReuseScrollViewCell : MonoBehaviour
 public class UIReuseGrid : MonoBehaviour
 {
     public GameObject cellItem;
-    public bool horizontal;
-    public float cellWidth = 100f;
     public float cellHeight = 100f;
 
     readonly List<IReuseCellData> _datas = new List<IReuseCellData>();
@@ -72,7 +70,7 @@ public class UIReuseGrid : MonoBehaviour
         }
         for (int i = 0; i < _cells.Count; ++i)
         {
-            _cells[i].transform.localPosition = horizontal ? new Vector3(cellWidth * i, 0f, 0f) : new Vector3(0f, -cellHeight * i, 0f);
+            _cells[i].transform.localPosition = new Vector3(0f, -cellHeight * i, 0f);
             _cells[i].GetComponent<UIReuseScrollViewCell>().UpdateData(_datas[i]);
         }
     }

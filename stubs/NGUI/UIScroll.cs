@@ -11,24 +11,18 @@ public class UIGrid : MonoBehaviour
     public Arrangement arrangement = Arrangement.Horizontal;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
-    public int maxPerLine;
-    public bool hideInactive = true;
 
     public void Reposition()
     {
-        int x = 0, y = 0;
+        int x = 0;
         for (int i = 0; i < transform.childCount; ++i)
         {
             Transform child = transform.GetChild(i);
-            if (hideInactive && !child.gameObject.activeSelf) continue;
+            if (!child.gameObject.activeSelf) continue;
             child.localPosition = arrangement == Arrangement.Horizontal
-                ? new Vector3(cellWidth * x, -cellHeight * y, child.localPosition.z)
-                : new Vector3(cellWidth * y, -cellHeight * x, child.localPosition.z);
-            if (++x >= maxPerLine && maxPerLine > 0)
-            {
-                x = 0;
-                ++y;
-            }
+                ? new Vector3(cellWidth * x, 0f, child.localPosition.z)
+                : new Vector3(0f, -cellHeight * x, child.localPosition.z);
+            ++x;
         }
     }
 }
