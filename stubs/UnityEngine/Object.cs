@@ -80,8 +80,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, new Type[0]) { }
 
         public GameObject(string name, params Type[] components) : this(name, true)
@@ -346,8 +344,6 @@ namespace UnityEngine
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
-
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour _owner;
@@ -407,7 +403,6 @@ namespace UnityEngine
             if (_wait is Coroutine c) return c._done;
             if (_wait is AsyncOperation op) return op.isDone;
             if (_wait is WaitForEndOfFrame) return phase == Player.PhaseEndOfFrame && (Time.frameCount > _waitFrame || _waitPhase < Player.PhaseEndOfFrame);
-            if (_wait is WaitForFixedUpdate) return phase == Player.PhaseFixed && (Time.frameCount > _waitFrame || _waitPhase < Player.PhaseFixed);
             if (phase != Player.PhaseUpdate || Time.frameCount <= _waitFrame) return false;
             if (_wait is WaitForSeconds) return Time.time >= _waitUntil;
             return true;
