@@ -84,7 +84,7 @@ namespace Spine.Unity
             Animation played = _current;
             if (loop) _time -= played.duration;
             else _current = null;
-            _state.raise(new TrackEntry { Animation = played, Loop = loop }, played.eventName);
+            _state.raise(new TrackEntry(), played.eventName);
         }
     }
 }

@@ -60,11 +60,7 @@ namespace Spine
         public EventData data;
     }
 
-    public class TrackEntry
-    {
-        public Animation Animation;
-        public bool Loop;
-    }
+    public class TrackEntry { }
 
     public delegate void TrackEntryEventDelegate(TrackEntry trackEntry, Event e);
 
