@@ -250,17 +250,17 @@ namespace Tests
             Missile target = shoot<MissileTarget>(102, 0, 0), arch = shoot<MissileArch>(103, 0, 0, 1f, 1), follow = shoot<MissileTargetFollow>(301, 600, 300);
             heroForm.Shoot(new Vector3(0f, -50f, 0f), new Vector2(0.6f, 0.8f), 300f);
             Player.Wait(0.5f);
-            near(new Vector3(-150f, 100f), horizon);
-            near(new Vector3(-90f, -170f), heroForm);
-            near(new Vector3(100f, 200f), vertical);
+            near(new Vector3(-150f, 100f, 0f), horizon);
+            near(new Vector3(-90f, -170f, 0f), heroForm);
+            near(new Vector3(100f, 200f, 0f), vertical);
             near(100f * (hero - Vector3.zero).normalized, target);
-            near(new Vector3(70.71f, 70.71f), arch);
-            near(new Vector3(600f, 300f) + 100f * (hero - new Vector3(600f, 300f)).normalized, follow);
+            near(new Vector3(70.71f, 70.71f, 0f), arch);
+            near(new Vector3(600f, 300f, 0f) + 100f * (hero - new Vector3(600f, 300f, 0f)).normalized, follow);
 
-            _game.HERO.transform.localPosition = hero + new Vector3(200f, 0f);
+            _game.HERO.transform.localPosition = hero + new Vector3(200f, 0f, 0f);
             Vector3 at = follow.transform.localPosition;
             Player.Frame();
-            near(at + 200f / 60f * (hero + new Vector3(200f, 0f) - at).normalized, follow);
+            near(at + 200f / 60f * (hero + new Vector3(200f, 0f, 0f) - at).normalized, follow);
             Player.Wait(2.5f);
             at = follow.transform.localPosition;
             Player.Frame();
@@ -282,7 +282,7 @@ namespace Tests
             foreach (float[] w in new[] { new[] { 0f, -300f, 1200f, 20f }, new[] { 0f, 300f, 1200f, 20f }, new[] { -560f, 0f, 20f, 700f }, new[] { 560f, 0f, 20f, 700f } })
             {
                 GameObject wall = new GameObject(w[1] < 0f ? "bottom" : "reflect");
-                wall.transform.localPosition = new Vector3(w[0], w[1]);
+                wall.transform.localPosition = new Vector3(w[0], w[1], 0f);
                 wall.AddComponent<BoxCollider2D>().size = new Vector2(w[2], w[3]);
             }
             float top = float.MinValue, landX = 0f, curveMidY = 0f, curveMidX = 0f;
@@ -302,10 +302,10 @@ namespace Tests
                     Assert.Equal(200f / 60f, step.magnitude, 1);
                     Assert.InRange(bounce.transform.localPosition.x, -560f, 560f);
                     Assert.InRange(bounce.transform.localPosition.y, -300f, 300f);
-                    bounces += f > 1 && Vector3.Dot(step, lastStep) < 0.99f * step.sqrMagnitude ? 1 : 0;
+                    bounces += f > 1 && Vector2.Dot(step, lastStep) < 0.99f * step.sqrMagnitude ? 1 : 0;
                     lastStep = step;
                 }
-                if (f == 60) near(new Vector3(300f - 500f / 15.65f, -100f + 76.68f - 4.9f), lob);
+                if (f == 60) near(new Vector3(300f - 500f / 15.65f, -100f + 76.68f - 4.9f, 0f), lob);
                 if (f == 310) Assert.False(curve.gameObject.activeSelf);
             }
             Assert.Equal(200f, top, 0);
