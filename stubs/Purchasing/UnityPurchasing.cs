@@ -9,8 +9,6 @@ namespace UnityEngine.Purchasing
 {
     public enum ProductType { Consumable }
 
-    public enum InitializationFailureReason { }
-
     public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, PaymentDeclined }
 
     public enum PurchaseProcessingResult { Complete }

@@ -55,11 +55,6 @@ public class IAPManager : MonoBehaviour, IStoreListener
         _storeController = controller;
     }
 
-    public void OnInitializeFailed(InitializationFailureReason error)
-    {
-        Debug.Log(" !!!!! IAP INITIALIZE FAILED !!!!! " + error);
-    }
-
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e)
     {
         if (null != _onPurchaseSuccess)
