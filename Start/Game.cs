@@ -1,6 +1,7 @@
 // The start: does Unity's part and no more. It makes the boot scene, registers the scenes the game loads by
 // name, and drives the player loop with typed commands (tap, press, release, drag, key, keyup, wait, show, quit).
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public static class Game
@@ -64,9 +65,9 @@ public static class Game
             case "keyup": Player.KeyUp((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
             case "drag":
                 string[] d = arg.Split(' ');
-                Player.Drag(d[0], new Vector2(float.Parse(d[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(d[2], System.Globalization.CultureInfo.InvariantCulture)));
+                Player.Drag(d[0], new Vector2(float.Parse(d[1], CultureInfo.InvariantCulture), float.Parse(d[2], CultureInfo.InvariantCulture)));
                 break;
-            case "wait": Player.Wait(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); return "";
+            case "wait": Player.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return "";
             case "show": return Player.Show() + "\n";
             case "quit": return null;
             default: return "unknown command: " + words[0];
