@@ -61,18 +61,36 @@ public static class Game
             case "tap": Player.Tap(arg); break;
             case "press": Player.Press(arg); break;
             case "release": Player.Release(arg); break;
-            case "key": Player.KeyDown((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
-            case "keyup": Player.KeyUp((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
+            case "key":
+            case "keyup":
+                KeyCode key;
+                if (!Enum.TryParse(arg, true, out key))
+                    return "unknown key: " + arg;
+                if (words[0] == "key") Player.KeyDown(key); else Player.KeyUp(key);
+                break;
             case "drag":
                 string[] d = arg.Split(' ');
-                Player.Drag(d[0], new Vector2(float.Parse(d[1], CultureInfo.InvariantCulture), float.Parse(d[2], CultureInfo.InvariantCulture)));
+                float dx = 0f, dy = 0f;
+                if (d.Length < 3 || !number(d[1], out dx) || !number(d[2], out dy))
+                    return "bad command: " + line;
+                Player.Drag(d[0], new Vector2(dx, dy));
                 break;
-            case "wait": Player.Wait(float.Parse(arg, CultureInfo.InvariantCulture)); return "";
+            case "wait":
+                float seconds;
+                if (!number(arg, out seconds))
+                    return "bad command: " + line;
+                Player.Wait(seconds);
+                return "";
             case "show": return Player.Show() + "\n";
             case "quit": return null;
             default: return "unknown command: " + words[0];
         }
         Player.Frame();
         return "";
+    }
+
+    static bool number(string text, out float value)
+    {
+        return float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
     }
 }

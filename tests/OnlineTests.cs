@@ -76,6 +76,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ServerWaits_EachHasItsOwnTimeLimit_SoShortOnesInARowRaiseNoNetworkError()
+        {
+            Play.Guest().Boot("wait 4");
+            for (int i = 0; i < 3; i++)
+            {
+                UIManager.Instance.SetActiveServerLoading(true);
+                Player.Wait(4);
+                UIManager.Instance.SetActiveServerLoading(false);
+            }
+            Assert.False(UIManager.Instance.IsActiveGlobalPopup());
+
+            UIManager.Instance.SetActiveServerLoading(true);
+            Player.Wait(11);
+            Assert.True(UIManager.Instance.IsActiveGlobalPopup());
+        }
+
+        [Fact]
         public void FirstLogin_WritesServerUserDataDefaults_ALaterLoginReadsTheSameRows()
         {
             login();

@@ -199,6 +199,15 @@ namespace Tests
         }
 
         [Fact]
+        public void CharacterStats_AnOwnedGuidedMissileIsShownOwned()
+        {
+            Play.Guest(",\"LocalUserData_IsMissileGuidedBuying\":\"1\"").Boot("wait 4", "tap Play", "wait 6", "tap BtnDungeon", "wait 1", "tap BtnEquip");
+
+            Assert.Equal(Color.white.g, GameObject.Find("MissileGuided/Label").GetComponent<UILabel>().color.g);
+            Assert.Equal(Color.gray.g, GameObject.Find("MissileCannon/Label").GetComponent<UILabel>().color.g);
+        }
+
+        [Fact]
         public void IsEnoughBuying_ComparesCoinsOrLeaves_AndLeavesCashToBilling()
         {
             LocalUserData.Instance.SetCoinCnt(499);

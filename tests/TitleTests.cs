@@ -37,6 +37,17 @@ namespace Tests
             Assert.Contains("LOBBY", screens[1]);
             Assert.DoesNotContain("TutorialPopup", screens[1]);
         }
+
+        [Fact]
+        public void TheStart_ReportsAnUnknownKeyOrABadNumber_AndGoesOn()
+        {
+            string output = new Play().Run("key Nope", "drag Lang 1", "wait x", "wait 2", "show");
+
+            Assert.Contains("unknown key: Nope", output);
+            Assert.Contains("bad command: drag Lang 1", output);
+            Assert.Contains("bad command: wait x", output);
+            Assert.Contains("TITLE", output);
+        }
     }
 
     public class LowDataTests

@@ -34,7 +34,7 @@ public class RankingScrollView : MonoBehaviour
 			
 		foreach(var item in DataManager.Instance._rankList)
 		{
-			if( item.Key.Equals(NetworkManager.Instance.UserNickName) )
+			if( null != _myRankingCell && item.Key.Equals(NetworkManager.Instance.UserNickName) )
 			{
 				_myRankingCell.SetData(cnt + 1, item.Key, item.Value);
 				_myRankingCell.gameObject.SetActive(true);

@@ -180,7 +180,7 @@ public class GameManager
     public void SetHeroHitByMonster(Monster m)
     {
         int heroHeartCnt = 0;
-        int mosterHp = 0;
+        float mosterHp = 0f;
 
         if (null != HERO)
         {
@@ -194,10 +194,10 @@ public class GameManager
         }
         if (null != m)
         {
-            mosterHp = (int)(m.GetHp() - 1);
-            if (mosterHp < 0)
+            mosterHp = m.GetHp() - 1f;
+            if (mosterHp < 0f)
             {
-                mosterHp = 0;
+                mosterHp = 0f;
             }
             m.Hit(OnCallbackEnemyEndInvincible);
             m.SetHp(mosterHp);
@@ -448,8 +448,11 @@ public class GameManager
 
 					if (null != GAMEUI) 
 					{
-                        float progress = (BOSS.GetMAXHp() - BOSS.GetHp()) / BOSS.GetMAXHp();
-                        GAMEUI.SetSliderValue(progress);
+                        if (null != BOSS)
+                        {
+                            float progress = (BOSS.GetMAXHp() - BOSS.GetHp()) / BOSS.GetMAXHp();
+                            GAMEUI.SetSliderValue(progress);
+                        }
             			GAMEUI.VisibleUIBtn(false); 
 					}
                     
@@ -1013,6 +1016,11 @@ public class GameManager
     }
     private void setRebirthTrackingData(int rebirthType)
     {
+        if (null == NativeManager.Instance)
+        {
+            return;
+        }
+
         string trackingEventName = string.Empty;
 
         if (rebirthType == 0)

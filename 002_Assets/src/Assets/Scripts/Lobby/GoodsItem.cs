@@ -29,6 +29,7 @@ public class GoodsItem : MonoBehaviour
 
         if (null != _costIcon) { _costIcon.gameObject.SetActive(true); }
         if (null != _alreadyBuyingLabel) { _alreadyBuyingLabel.gameObject.SetActive(false); }
+        this.setBuyingMark(false);
         this.setAlreadyPurchasedIcon(this._goodsKey);
 
         if (null != _goodsName) { _goodsName.text = goodsName; }

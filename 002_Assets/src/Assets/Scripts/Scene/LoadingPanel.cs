@@ -84,14 +84,14 @@ public class Popup : MonoBehaviour
 		{
 		case UtilitySetting.E_POPUP_BTNTYPE.ONE:
 		{
-			string okText = I2.Loc.LocalizationManager.GetTermTranslation ("ok");
+			string okText = btnText ?? I2.Loc.LocalizationManager.GetTermTranslation ("ok");
 			setBtns (0, okText);
 		}
 			break;
 		case UtilitySetting.E_POPUP_BTNTYPE.TWO:
 			{
-				string YText = I2.Loc.LocalizationManager.GetTermTranslation ("y");
-				string NText = I2.Loc.LocalizationManager.GetTermTranslation ("n");
+				string YText = btnText ?? I2.Loc.LocalizationManager.GetTermTranslation ("y");
+				string NText = closeBtnText ?? I2.Loc.LocalizationManager.GetTermTranslation ("n");
 				setBtns (1, YText, NText);
 			}
 			break;

@@ -156,10 +156,10 @@ public class BackGround : MonoBehaviour
 
     private void reset()
     {
+        _activeCandleCnt = _candles.Length;
+
         if (null != _candleEffect)
         {
-            _activeCandleCnt = _candles.Length;
-
             _sprAnim = _candleEffect.GetComponent<UISpriteAnimation>();
             _sprAnim.frameIndex = 0;
             _candleEffect.SetActive(false);

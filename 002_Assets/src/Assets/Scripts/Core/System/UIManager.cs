@@ -71,6 +71,7 @@ public class UIManager : MonoBehaviour
         else
         {
             this._isNetworkComm = false;
+            this._commLimitTime = this._networkCommLimitTime;
             DestroyImmediate(this._serverLoader);
             this._serverLoader = null;
         }

@@ -227,7 +227,7 @@ public class GameUIPanel : ScenePanelObject
         {
             _padRoot.SetActive(isVisible);
         }
-        else
+        else if (null != _padRoot)
         {
             _padRoot.SetActive(false);
         }
@@ -302,7 +302,7 @@ public class GameUIPanel : ScenePanelObject
                 }
             }
 
-            if (GameManager.Instance != null && null != GameManager.Instance.HERO)
+            if (GameManager.Instance != null && null != GameManager.Instance.HERO && null != NativeManager.Instance)
             {
                 int resultMinute = (int)GameManager.Instance._gameTimer / 60;
 

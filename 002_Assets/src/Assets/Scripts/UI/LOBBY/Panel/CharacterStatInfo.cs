@@ -104,9 +104,9 @@ public class CharacterStatInfo : MonoBehaviour
 			}
 			else
 			{
-				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[7].GoodsName_c );
+				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[8].GoodsName_c );
 				
-				UIManager.Instance.SetActiveGlobalPopup( true, UtilitySetting.E_POPUP_BTNTYPE.TWO, "BUY MISSILE", " R U Buying this Item?", 0, onCallbackBuyingMissileOk, onCallbackCancel );
+				UIManager.Instance.SetActiveGlobalPopup( true, UtilitySetting.E_POPUP_BTNTYPE.TWO, I2.Loc.LocalizationManager.GetTermTranslation("sys"), itemName, 0, onCallbackBuyingMissileOk, onCallbackCancel );
 			}
 		}
 		else
@@ -117,9 +117,9 @@ public class CharacterStatInfo : MonoBehaviour
 			}
 			else
 			{
-				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[7].GoodsName_c );
+				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[8].GoodsName_c );
 				
-				UIManager.Instance.SetActiveGlobalPopup( true, UtilitySetting.E_POPUP_BTNTYPE.TWO, "BUY MISSILE", " R U Buying this Item?", 0, onCallbackBuyingMissileOk, onCallbackCancel );
+				UIManager.Instance.SetActiveGlobalPopup( true, UtilitySetting.E_POPUP_BTNTYPE.TWO, I2.Loc.LocalizationManager.GetTermTranslation("sys"), itemName, 0, onCallbackBuyingMissileOk, onCallbackCancel );
 			}
 		}
 	}
@@ -399,6 +399,12 @@ public class CharacterStatInfo : MonoBehaviour
 				isBuying = ServerUserData.Instance.M1;
 			else
 				isBuying = LocalUserData.Instance.IsMissileCannonBuying;
+			break;
+		case 3:
+			if( null != ServerUserData.Instance )
+				isBuying = ServerUserData.Instance.M2;
+			else
+				isBuying = LocalUserData.Instance.IsMissileGuidedBuying;
 			break;
 		}
 
