@@ -230,7 +230,8 @@ namespace Tests
             _Room room = new _Room(none, "test-app", "test-signature-key", "os", "device", _backend.urls);
             none.setAccessToken("");
 
-            foreach (BackendReturnObject BRO in new[] { notice.noticeList(), rank.rankList(), room.getRommList() })
+            foreach (BackendReturnObject BRO in new[] { notice.noticeList(), rank.rankList(), room.getRommList(),
+                Sdk.Wait(done => notice.noticeList(10, done)), Sdk.Wait(done => rank.rankList(done)), Sdk.Wait(done => room.getRommList(done)) })
             {
                 Assert.Null(BRO.GetStatusCode());
                 Assert.False(BRO.IsSuccess());

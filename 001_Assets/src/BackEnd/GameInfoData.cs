@@ -161,6 +161,10 @@ namespace BackEnd
                 FinishChecker.OFO o = new FinishChecker.OFO(GET);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
 
@@ -318,6 +322,10 @@ namespace BackEnd
                 FinishChecker.OFO o = new FinishChecker.OFO(GET);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         /**
@@ -421,6 +429,10 @@ namespace BackEnd
                 FinishChecker.OFO o = new FinishChecker.OFO(GET);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
 
@@ -495,6 +507,10 @@ namespace BackEnd
                 FinishChecker.OFO o = new FinishChecker.OFO(POST);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         /**
@@ -556,6 +572,10 @@ namespace BackEnd
 
                 FinishChecker.OFO o = new FinishChecker.OFO(DELETE);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
 
@@ -643,6 +663,10 @@ namespace BackEnd
                 FinishChecker.OFO o = new FinishChecker.OFO(PUT);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         /**
@@ -716,6 +740,10 @@ namespace BackEnd
 
                 FinishChecker.OFO o = new FinishChecker.OFO(POST);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
     }

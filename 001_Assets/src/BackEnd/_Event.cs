@@ -125,6 +125,10 @@ namespace BackEnd
 
                 }, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         public BackendReturnObject eventOne(string inDate)

@@ -109,6 +109,10 @@ namespace BackEnd
                 FinishChecker.OFO o = new FinishChecker.OFO(GET);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         public BackendReturnObject noticeOne(string inDate)
@@ -159,6 +163,10 @@ namespace BackEnd
 
                 FinishChecker.OFO o = new FinishChecker.OFO(GET);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
     }

@@ -81,6 +81,10 @@ namespace BackEnd
 
                 }, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         public BackendReturnObject rankOne(string rankUuid)
@@ -132,6 +136,10 @@ namespace BackEnd
 
                 }, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         public BackendReturnObject getMyRank(string rankUuid, int gap = 1)
@@ -181,6 +189,10 @@ namespace BackEnd
                     resultCheck(ar, isfinish);
 
                 }, null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
     }

@@ -589,6 +589,10 @@ namespace BackEnd
                     resultCheck(ar, isfinish);
                 }, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         public BackendReturnObject getTBC()
@@ -635,6 +639,10 @@ namespace BackEnd
                 {
                     resultCheck(ar, isfinish);
                 }, null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
 

@@ -99,6 +99,10 @@ namespace BackEnd
                 ResultDelegate dlg = new ResultDelegate(GET);
                 dlg.BeginInvoke(req, token.getAccessToken(), ar => resultCheck(ar, isfinish), null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
             return result;
         }
         // 서버 시간 요청

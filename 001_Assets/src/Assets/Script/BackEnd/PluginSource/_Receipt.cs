@@ -89,6 +89,10 @@ namespace BackEnd
                 ResultDelegate dlg = new ResultDelegate(POST);
                 dlg.BeginInvoke(req, token.getAccessToken(), ar => resultCheck(ar, isfinish), null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
         [Serializable]
         public class JsonData

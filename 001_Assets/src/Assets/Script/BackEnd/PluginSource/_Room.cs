@@ -72,6 +72,10 @@ namespace BackEnd
                 ResultDelegate dlg = new ResultDelegate(GET);
                 dlg.BeginInvoke(req, token.getAccessToken(), ar => resultCheck(ar, isfinish), null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
         // 검색
 
@@ -118,6 +122,10 @@ namespace BackEnd
                 ResultDelegate dlg = new ResultDelegate(GET);
                 dlg.BeginInvoke(req, token.getAccessToken(), ar => resultCheck(ar, isfinish), null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
         // 놀이방 찾기
 
@@ -162,6 +170,10 @@ namespace BackEnd
 
                 ResultDelegate dlg = new ResultDelegate(DELETE);
                 dlg.BeginInvoke(req, token.getAccessToken(), ar => resultCheck(ar, isfinish), null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
         // 놀이방 제거
@@ -225,6 +237,10 @@ namespace BackEnd
 
                 dlg.BeginInvoke(req, token.getAccessToken(), ar => resultCheck(ar, isfinish), null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
         // 놀이방 생성
 
@@ -281,6 +297,10 @@ namespace BackEnd
                 ResultDelegate dlg = new ResultDelegate(POST);
                 dlg.BeginInvoke(req, token.getAccessToken(), ar => resultCheck(ar, isfinish), null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
         // 놀이방 참여
 
@@ -328,6 +348,10 @@ namespace BackEnd
 
                 ResultDelegate dlg = new ResultDelegate(DELETE);
                 dlg.BeginInvoke(req, token.getAccessToken(), ar => resultCheck(ar, isfinish), null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
         // 놀이방 나가기
@@ -396,6 +420,10 @@ namespace BackEnd
 
                 ResultDelegate dlg = new ResultDelegate(PUT);
                 dlg.BeginInvoke(req, token.getAccessToken(), ar => resultCheck(ar, isfinish), null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
     }
