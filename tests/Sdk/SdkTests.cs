@@ -87,7 +87,13 @@ namespace Tests
             log.Add("item", "gem_100");
             Assert.True(gameInfo.insertLog("purchase", log).IsSuccess());
             Assert.Contains("character", gameInfo.findTableList().GetReturnValue());
-            Assert.True(gameInfo.getChart().IsSuccess());
+            BackendReturnObject charts = gameInfo.getChart();
+            Assert.True(charts.IsSuccess());
+            Assert.Contains("Potion", PlayerPrefs.GetString("itemChart"));
+
+            Assert.True(_backend.BMember.Logout().IsSuccess());
+            Assert.Equal("401", gameInfo.getChart().GetStatusCode());
+            gameInfo.saveChart(charts);
             Assert.Contains("Potion", PlayerPrefs.GetString("itemChart"));
         }
 

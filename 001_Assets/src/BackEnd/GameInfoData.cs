@@ -88,7 +88,7 @@ namespace BackEnd
 
                         if (PlayerPrefs.GetString(chartName).Length > 0)
                         {
-                            if (!PlayerPrefs.GetString(chartName).Equals(findBRO.GetReturnValue()))
+                            if (findBRO.GetStatusCode().Equals("200") && !PlayerPrefs.GetString(chartName).Equals(findBRO.GetReturnValue()))
                             {
                                 PlayerPrefs.SetString(chartName, findBRO.GetReturnValue());
                                 PlayerPrefs.Save();
@@ -131,7 +131,10 @@ namespace BackEnd
                 requestData.ClientAppId = clientAppId;
                 returnObject = GET(requestData, token.getAccessToken());
 
-                saveChart(returnObject);
+                if (returnObject.IsSuccess())
+                {
+                    saveChart(returnObject);
+                }
             }
             return returnObject;
         }
