@@ -370,7 +370,7 @@ namespace BackEnd
                 {
                     JsonData jsonData = new JsonData();
                     jsonData = JsonMapper.ToObject(offset);
-                    requestUrl = this.urls.GAMEINFO_LIST_GET + "?table=" + table + "&limit=" + limit + "&firstKey=" + jsonData;
+                    requestUrl = this.urls.GAMEINFO_LIST_GET + "?table=" + table + "&limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
                 {
@@ -404,7 +404,7 @@ namespace BackEnd
 
                     JsonData jsonData = new JsonData();
                     jsonData = JsonMapper.ToObject(offset);
-                    requestUrl = this.urls.GAMEINFO_LIST_GET + "?table=" + table + "&limit=" + limit + "&firstKey=" + jsonData;
+                    requestUrl = this.urls.GAMEINFO_LIST_GET + "?table=" + table + "&limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
                 {

@@ -55,7 +55,7 @@ namespace BackEnd
                     JsonData firstKey = new JsonData();
                     firstKey = JsonMapper.ToObject(offset);
 
-                    _requestUrl = this.urls.EVENT_LIST_GET + "?limit=" + limit + "&firstKey=" + firstKey;
+                    _requestUrl = this.urls.EVENT_LIST_GET + "?limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
                 {
@@ -94,7 +94,7 @@ namespace BackEnd
                     JsonData firstKey = new JsonData();
                     firstKey = JsonMapper.ToObject(offset);
 
-                    _requestUrl = this.urls.EVENT_LIST_GET + "?limit=" + limit + "&firstKey=" + firstKey;
+                    _requestUrl = this.urls.EVENT_LIST_GET + "?limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
                 {

@@ -46,7 +46,7 @@ namespace BackEnd
                 string requestUrl;
                 if (offset.Length > 0)
                 {
-                    requestUrl = this.urls.NOTICE_LIST_GET + "?limit=" + limit + "&firstKey=" + offset;
+                    requestUrl = this.urls.NOTICE_LIST_GET + "?limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
                 {
@@ -79,7 +79,7 @@ namespace BackEnd
                 string requestUrl;
                 if (offset.Length > 0)
                 {
-                    requestUrl = this.urls.NOTICE_LIST_GET + "?limit=" + limit + "&firstKey=" + offset;
+                    requestUrl = this.urls.NOTICE_LIST_GET + "?limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
                 {
