@@ -25,7 +25,7 @@ namespace BackEnd
 
 
         static string OSAndroid = "android";
-        static string OSiOS = "ios";
+        static string OSiOS = "iphoneplayer";
 
 
         /// <summary>

@@ -158,8 +158,7 @@ namespace BackEnd
             req.ClientAppId = clientAppId;
 
             BackendReturnObject BRO = this.SIGNPOST(req, serverStatus);
-            saveToken(BRO);
-            return BRO;
+            return saveToken(BRO);
         }
         public BackendReturnObject customSignUp(string id, string password, string etc = "")
         {

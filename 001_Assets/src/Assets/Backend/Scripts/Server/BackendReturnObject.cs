@@ -93,8 +93,7 @@ namespace BackEnd
 
         public JsonData GetReturnValuetoJSON()
         {
-            byte[] aSCIIbytes = Encoding.Default.GetBytes(returnValue);
-            return JsonMapper.ToObject(Encoding.UTF8.GetString(aSCIIbytes));
+            return JsonMapper.ToObject(returnValue);
         }
 
         public override string ToString()
@@ -120,8 +119,7 @@ namespace BackEnd
                 retStr += "returnValue : " + returnValue + "\n";
             }
 
-            byte[] aSCIIbytes = Encoding.Default.GetBytes(retStr);
-            return Encoding.UTF8.GetString(aSCIIbytes);
+            return retStr;
         }
 
         public JsonData rows()
