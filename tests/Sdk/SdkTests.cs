@@ -87,7 +87,13 @@ namespace Tests
             log.Add("item", "gem_100");
             Assert.True(gameInfo.insertLog("purchase", log).IsSuccess());
             Assert.Contains("character", gameInfo.findTableList().GetReturnValue());
-            Assert.True(gameInfo.getChart().IsSuccess());
+            BackendReturnObject charts = gameInfo.getChart();
+            Assert.True(charts.IsSuccess());
+            Assert.Contains("Potion", PlayerPrefs.GetString("itemChart"));
+
+            Assert.True(_backend.BMember.Logout().IsSuccess());
+            Assert.Equal("401", gameInfo.getChart().GetStatusCode());
+            gameInfo.saveChart(charts);
             Assert.Contains("Potion", PlayerPrefs.GetString("itemChart"));
         }
 
@@ -230,7 +236,8 @@ namespace Tests
             _Room room = new _Room(none, "test-app", "test-signature-key", "os", "device", _backend.urls);
             none.setAccessToken("");
 
-            foreach (BackendReturnObject BRO in new[] { notice.noticeList(), rank.rankList(), room.getRommList() })
+            foreach (BackendReturnObject BRO in new[] { notice.noticeList(), rank.rankList(), room.getRommList(),
+                Sdk.Wait(done => notice.noticeList(10, done)), Sdk.Wait(done => rank.rankList(done)), Sdk.Wait(done => room.getRommList(done)) })
             {
                 Assert.Null(BRO.GetStatusCode());
                 Assert.False(BRO.IsSuccess());

@@ -88,7 +88,7 @@ namespace BackEnd
 
                         if (PlayerPrefs.GetString(chartName).Length > 0)
                         {
-                            if (!PlayerPrefs.GetString(chartName).Equals(findBRO.GetReturnValue()))
+                            if (findBRO.GetStatusCode().Equals("200") && !PlayerPrefs.GetString(chartName).Equals(findBRO.GetReturnValue()))
                             {
                                 PlayerPrefs.SetString(chartName, findBRO.GetReturnValue());
                                 PlayerPrefs.Save();
@@ -131,7 +131,10 @@ namespace BackEnd
                 requestData.ClientAppId = clientAppId;
                 returnObject = GET(requestData, token.getAccessToken());
 
-                saveChart(returnObject);
+                if (returnObject.IsSuccess())
+                {
+                    saveChart(returnObject);
+                }
             }
             return returnObject;
         }
@@ -160,6 +163,10 @@ namespace BackEnd
 
                 FinishChecker.OFO o = new FinishChecker.OFO(GET);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
 
@@ -318,6 +325,10 @@ namespace BackEnd
                 FinishChecker.OFO o = new FinishChecker.OFO(GET);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         /**
@@ -359,7 +370,7 @@ namespace BackEnd
                 {
                     JsonData jsonData = new JsonData();
                     jsonData = JsonMapper.ToObject(offset);
-                    requestUrl = this.urls.GAMEINFO_LIST_GET + "?table=" + table + "&limit=" + limit + "&firstKey=" + jsonData;
+                    requestUrl = this.urls.GAMEINFO_LIST_GET + "?table=" + table + "&limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
                 {
@@ -393,7 +404,7 @@ namespace BackEnd
 
                     JsonData jsonData = new JsonData();
                     jsonData = JsonMapper.ToObject(offset);
-                    requestUrl = this.urls.GAMEINFO_LIST_GET + "?table=" + table + "&limit=" + limit + "&firstKey=" + jsonData;
+                    requestUrl = this.urls.GAMEINFO_LIST_GET + "?table=" + table + "&limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
                 {
@@ -420,6 +431,10 @@ namespace BackEnd
 
                 FinishChecker.OFO o = new FinishChecker.OFO(GET);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
 
@@ -495,6 +510,10 @@ namespace BackEnd
                 FinishChecker.OFO o = new FinishChecker.OFO(POST);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         /**
@@ -556,6 +575,10 @@ namespace BackEnd
 
                 FinishChecker.OFO o = new FinishChecker.OFO(DELETE);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
 
@@ -643,6 +666,10 @@ namespace BackEnd
                 FinishChecker.OFO o = new FinishChecker.OFO(PUT);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         /**
@@ -716,6 +743,10 @@ namespace BackEnd
 
                 FinishChecker.OFO o = new FinishChecker.OFO(POST);
                 IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
     }

@@ -158,8 +158,7 @@ namespace BackEnd
             req.ClientAppId = clientAppId;
 
             BackendReturnObject BRO = this.SIGNPOST(req, serverStatus);
-            saveToken(BRO);
-            return BRO;
+            return saveToken(BRO);
         }
         public BackendReturnObject customSignUp(string id, string password, string etc = "")
         {
@@ -589,6 +588,10 @@ namespace BackEnd
                     resultCheck(ar, isfinish);
                 }, null);
             }
+            else
+            {
+                isfinish(new BackendReturnObject());
+            }
         }
 
         public BackendReturnObject getTBC()
@@ -635,6 +638,10 @@ namespace BackEnd
                 {
                     resultCheck(ar, isfinish);
                 }, null);
+            }
+            else
+            {
+                isfinish(new BackendReturnObject());
             }
         }
 
