@@ -211,7 +211,9 @@ namespace Tests
             Param param = new Param();
             param.Add("level", "1");
 
-            Assert.True(Sdk.Wait(done => _backend.BMember.customLogin(id, "pw", done)).IsSuccess());
+            BackendReturnObject login = Sdk.Wait(done => _backend.BMember.customLogin(id, "pw", done));
+            Assert.True(login.IsSuccess());
+            Assert.Equal(login.getAccessToken(), PlayerPrefs.GetString("access_token"));
             Assert.True(Sdk.Wait(done => _backend.BMember.getTBC(done)).IsSuccess());
             Assert.True(Sdk.Wait(done => _backend.GameInfo.insert("item", param, done)).IsSuccess());
             Assert.True(Sdk.Wait(done => _backend.Notice.noticeList(10, done)).IsSuccess());

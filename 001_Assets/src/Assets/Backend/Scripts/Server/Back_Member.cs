@@ -128,7 +128,7 @@ namespace BackEnd
             FinishChecker.OFO func = this.SIGNPOST;
             IAsyncResult req_ar = func.BeginInvoke(req, serverStatus, delegate (IAsyncResult ar)
             {
-                resultCheck(ar, isfinish);
+                resultCheck(ar, BRO => isfinish(saveToken(BRO)));
             }, null);
         }
         public BackendReturnObject SignUp(string accessToken, string type, string etc = "")
@@ -223,7 +223,7 @@ namespace BackEnd
             FinishChecker.OFO func = this.SIGNPOST;
             IAsyncResult req_ar = func.BeginInvoke(req, serverStatus, delegate (IAsyncResult ar)
             {
-                resultCheck(ar, isfinish);
+                resultCheck(ar, BRO => isfinish(saveToken(BRO)));
             }, null);
         }
         public BackendReturnObject Login()
@@ -262,7 +262,7 @@ namespace BackEnd
             FinishChecker.OFO func = this.SIGNPOST;
             IAsyncResult req_ar = func.BeginInvoke(req, serverStatus, delegate (IAsyncResult ar)
             {
-                resultCheck(ar, isfinish);
+                resultCheck(ar, BRO => isfinish(saveToken(BRO)));
             }, null);
         }
         public BackendReturnObject customLogin(string id, string password)
@@ -469,7 +469,7 @@ namespace BackEnd
             FinishChecker.LOF func = this.regenerateToken;
             IAsyncResult req_ar = func.BeginInvoke(token.getAccessToken(), token.getrefreshToken(), delegate (IAsyncResult ar)
             {
-                resultCheck(ar, isfinish);
+                resultCheck(ar, BRO => isfinish(saveToken(BRO)));
             }, null);
         }
 
