@@ -22,7 +22,7 @@ namespace Tests
         {
             string[] s = Play.Guest().Screens(cmds(EnterPrologue, "show", "key RightArrow", "wait 0.3", "show", "keyup RightArrow",
                 "tap btn_Jump", "wait 0.1", "show", "wait 1", "press btn_Shoot", "wait 0.3", "show", "release btn_Shoot",
-                "key X", "wait 1", "keyup X", "wait 14", "show"));
+                "key X", "wait 2", "keyup X", "wait 13", "show"));
 
             Assert.Contains("Name: Boss-01", s[0]);
             Assert.Contains("Map_01", s[0]);
@@ -40,7 +40,7 @@ namespace Tests
         [Fact]
         public void Win_BossDies_SuccessWithScoreRewardAndStory_ProgressKept_AHellWinOpensNoStory()
         {
-            string[] win = cmds(EnterPrologue, "key X", "wait 8", "keyup X", "wait 3", "show", "tap btn_Lobby", "wait 3", "show");
+            string[] win = cmds(EnterPrologue, "key X", "wait 12", "keyup X", "wait 3", "show", "tap btn_Lobby", "wait 3", "show");
             Play play = Play.Guest();
             string[] s = play.Screens(win);
             Play hell = Play.Guest(",\"LocalUserData_LastClearScenarioStageIndex\":\"4\"");
@@ -298,6 +298,98 @@ namespace Tests
             Assert.Equal(200f + 0.75f * (last.x - 200f), curveMidX, 0);
             Assert.InRange(bounces, 1, 4);
             Assert.All(new[] { lob, bounce }, m => Assert.False(m.gameObject.activeSelf));
+        }
+
+        [Fact]
+        public void StepsLongerThanTheArrivalWindow_MoversLandOnTheirTargetAndAreDone_AnAlignedAxisStays()
+        {
+            // Steps of 10 a frame, past the arrival windows (1.5 for enemies, 0.5 for tiles), to a target 25 away.
+            _game.BOSS.EndOfGame();
+            Monster monster = _game.BOSS._monsters[0];
+            monster.gameObject.SetActive(true);
+            monster.transform.localPosition = new Vector3(0f, 50f, -1f);
+            MOVEATTACKOrder moveAttack = monster.gameObject.AddComponent<MOVEATTACKOrder>();
+            moveAttack.Initialize(600f);
+            moveAttack.minPatternIndex = moveAttack.maxPatternIndex = 101;
+            moveAttack.DestnyPos = new Vector2(25f, 50f);
+            MOVEOrder move = new GameObject("Mover").AddComponent<MOVEOrder>();
+            move.Initialize(750f);
+            move.DestnyPos = new Vector2(25f, 0f);
+            MapTile[] tiles = { new GameObject("TileH").AddComponent<MapTile>(), new GameObject("TileV").AddComponent<MapTile>() };
+            foreach (MapTile t in tiles)
+            {
+                t._collider = t.gameObject.AddComponent<BoxCollider2D>();
+                t._type = t.name == "TileH" ? E_TILEMOVE_TYPE.MOVE_HORIZONTAL : E_TILEMOVE_TYPE.MOVE_VERTICAL;
+                t.destinyPos = 25f;
+                t.MoveSpeed = 600f;
+            }
+            moveAttack.InitiateACTION();
+            move.InitiateACTION();
+
+            Player.Frame();
+            Assert.Equal(50f, monster.transform.localPosition.y);
+            Player.Frame();
+            Player.Frame();
+            Assert.Equal(25f, tiles[0].transform.localPosition.x);
+            Assert.Equal(25f, tiles[1].transform.localPosition.y);
+            Player.Frame();
+            Assert.True(moveAttack.GetIsMovingDone());
+            Assert.True(move.GetIsMovingDone());
+            for (int f = 0; f < 3; f++) Player.Frame();
+            Assert.Equal(Vector3.zero, tiles[0].transform.localPosition);
+            Assert.Equal(Vector3.zero, tiles[1].transform.localPosition);
+
+            Monster appearing = _game.BOSS._monsters[1];
+            appearing.Summon(new Vector2(0f, 100f), new Vector2(25f, 100f));
+            Time.timeScale = 6f;
+            try
+            {
+                for (int f = 0; f < 4; f++) Player.Frame();
+            }
+            finally
+            {
+                Time.timeScale = 1f;
+            }
+            Assert.False(appearing.IsAppearing());
+            Assert.Equal(new Vector3(25f, 100f, -1f), appearing.transform.localPosition);
+        }
+
+        [Fact]
+        public void HoldingFire_TheHeroShootsOncePerMissileDelay()
+        {
+            Missile[] missiles = _game.HERO.transform.parent.GetChild(0).gameObject.GetComponentsInChildren<Missile>(true);
+            var shotAt = new List<int>();
+            Player.KeyDown(KeyCode.X);
+            for (int f = 1; f <= 90; f++)
+            {
+                bool[] before = missiles.Select(m => m.IsShoot()).ToArray();
+                Player.Frame();
+                if (missiles.Where((m, i) => m.IsShoot() && !before[i]).Any()) shotAt.Add(f);
+            }
+            Player.KeyUp(KeyCode.X);
+
+            // the delay Hero gives the first stages' missiles
+            float delay = UtilitySetting.GetCurrMissileDelay(7, 1) * 0.1f;
+            Assert.InRange(shotAt.Count, 2, 1.5f / delay + 1);
+            Assert.All(shotAt.Skip(1).Zip(shotAt, (b, a) => (b - a) / 60f), gap => Assert.InRange(gap, delay, delay + 1.01f / 60f));
+        }
+
+        [Fact]
+        public void StageScrollView_ResetAgainAndAgain_OneSelectionPerCentering()
+        {
+            StageScrollView stages = new GameObject("Stages").AddComponent<StageScrollView>();
+            stages.gameObject.AddComponent<UIPanel>();
+            stages._grid = new GameObject("Grid").AddComponent<UIGrid>();
+            stages._grid.transform.SetParent(stages.transform);
+            UICenterOnChild center = stages._grid.gameObject.AddComponent<UICenterOnChild>();
+            int selected = 0;
+            stages.Initialize(i => selected++);
+            stages.ResetSelectCellObj();
+            stages.ResetSelectCellObj();
+
+            center.Recenter();
+
+            Assert.Equal(1, selected);
         }
 
         static void near(Vector3 expected, Missile m)

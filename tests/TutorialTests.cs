@@ -12,7 +12,7 @@ namespace Tests
             "wait 4", "tap Play", "wait 4", "show",
             "tap btn_Next", "tap btn_Next", "press btn_Right", "wait 2.5", "show",
             "release btn_Right", "tap btn_Next", "tap btn_Next", "tap btn_Next", "press btn_Right", "wait 1.7", "release btn_Right", "tap btn_Jump", "wait 1", "show",
-            "tap btn_Next", "tap btn_Next", "tap btn_Next", "press btn_Shoot", "wait 3", "release btn_Shoot", "wait 0.5", "show",
+            "tap btn_Next", "tap btn_Next", "tap btn_Next", "press btn_Shoot", "wait 4", "release btn_Shoot", "wait 0.5", "show",
             "tap btn_Next", "wait 3", "show",
         };
 

@@ -502,20 +502,20 @@ public class MOVEATTACKOrder : ActionOrderBase
 
         if (DestnyPos.x > pos.x)
         {
-            pos.x += (Time.deltaTime * base.MoveSpeed);
+            pos.x = Mathf.Min(pos.x + (Time.deltaTime * base.MoveSpeed), DestnyPos.x);
         }
         else
         {
-            pos.x -= (Time.deltaTime * base.MoveSpeed);
+            pos.x = Mathf.Max(pos.x - (Time.deltaTime * base.MoveSpeed), DestnyPos.x);
         }
 
         if (DestnyPos.y > pos.y)
         {
-            pos.y += (Time.deltaTime * base.MoveSpeed);
+            pos.y = Mathf.Min(pos.y + (Time.deltaTime * base.MoveSpeed), DestnyPos.y);
         }
         else
         {
-            pos.y -= (Time.deltaTime * base.MoveSpeed);
+            pos.y = Mathf.Max(pos.y - (Time.deltaTime * base.MoveSpeed), DestnyPos.y);
         }
 
         if (Mathf.Abs(distanceX) <= 1.5f && Mathf.Abs(distanceY) <= 1.5f)

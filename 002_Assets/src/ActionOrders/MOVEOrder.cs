@@ -282,22 +282,22 @@ public class MOVEOrder : ActionOrderBase
 
         if (distanceX < 0)
         {
-            pos.x -= (Time.deltaTime * (base.MoveSpeed * 0.8f));
+            pos.x = Mathf.Max(pos.x - (Time.deltaTime * (base.MoveSpeed * 0.8f)), DestnyPos.x);
         }
         if(distanceX > 0)
         {
-            pos.x += (Time.deltaTime * (base.MoveSpeed * 0.8f));
+            pos.x = Mathf.Min(pos.x + (Time.deltaTime * (base.MoveSpeed * 0.8f)), DestnyPos.x);
         }
 
         if (Mathf.Abs(distanceY) >= 0.2f)
         {
             if (distanceY < 0)
             {
-                pos.y -= (Time.deltaTime * (base.MoveSpeed * 0.8f));
+                pos.y = Mathf.Max(pos.y - (Time.deltaTime * (base.MoveSpeed * 0.8f)), DestnyPos.y);
             }
             if (distanceY > 0)
             {
-                pos.y += (Time.deltaTime * (base.MoveSpeed * 0.8f));
+                pos.y = Mathf.Min(pos.y + (Time.deltaTime * (base.MoveSpeed * 0.8f)), DestnyPos.y);
             }
         }
 

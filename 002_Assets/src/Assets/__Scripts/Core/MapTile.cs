@@ -105,12 +105,12 @@ public class MapTile : MonoBehaviour
         if (range < 0) // 재생위치가 도착지점보다 위에 있음. move -> y축 에 대해서.
         {
             MoveDir = 3;
-            movePos.y -= Time.deltaTime * MoveSpeed;
+            movePos.y = Mathf.Max(movePos.y - Time.deltaTime * MoveSpeed, p1);
         }
         else if (range > 0) // 재생위치가 도착지점보다 아래에 있음. back -> y축에 대해서.
         {
             MoveDir = 2;
-            movePos.y += Time.deltaTime * MoveSpeed;
+            movePos.y = Mathf.Min(movePos.y + Time.deltaTime * MoveSpeed, p1);
         }
 
         if (Mathf.Abs(range) <= 0.5f)
@@ -133,12 +133,12 @@ public class MapTile : MonoBehaviour
         if (range < 0) // 재생위치가 도착지점보다 오른쪽에 있음. move -> x축 에 대해서.
         {
             MoveDir = 1;
-            movePos.x -= Time.deltaTime * MoveSpeed;
+            movePos.x = Mathf.Max(movePos.x - Time.deltaTime * MoveSpeed, p1);
         }
         else if (range > 0) // 재생위치가 도착지점보다 왼쪽에 있음. move -> x축에 대해서.
         {
             MoveDir = 0;
-            movePos.x += Time.deltaTime * MoveSpeed;
+            movePos.x = Mathf.Min(movePos.x + Time.deltaTime * MoveSpeed, p1);
         }
 
         if (Mathf.Abs(range) <= 0.5f)

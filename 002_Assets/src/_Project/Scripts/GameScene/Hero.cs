@@ -351,8 +351,8 @@ public class Hero : MonoBehaviour
 
     private void updateHeroAction()
     {
-        // 연사 간격 체크
-        if (0 != _missileShootTimer)
+        // 연사 간격 체크 (쏘는 중에는 shootMissile 에서 체크)
+        if (0 != _missileShootTimer && E_HERO_STATE.ATTACK != _currentState && E_HERO_STATE.MOVEATTACK != _currentState && E_HERO_STATE.JUMP_ATTACK != _currentState)
         {
             _missileShootTimer += Time.deltaTime * UtilitySetting.TimeScale;
             if (_missileDelayLimitTimer <= _missileShootTimer)

@@ -138,6 +138,7 @@ public class StageScrollView : MonoBehaviour
 
         if(null != _grid)
         {
+            _grid.GetComponent<UICenterOnChild>().onCenter -= OnCenterCallback;
             _grid.GetComponent<UICenterOnChild>().onCenter += OnCenterCallback;
         }
     }

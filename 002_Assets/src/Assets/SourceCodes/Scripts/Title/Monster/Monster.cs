@@ -296,19 +296,19 @@ public class Monster : Enemy
         // 이동 2방향 처리
         if (_destinyPos.x > position.x)
         {
-            position.x += Time.deltaTime * 100;
+            position.x = Mathf.Min(position.x + Time.deltaTime * 100, _destinyPos.x);
         }
         else
         {
-            position.x -= Time.deltaTime * 100;
+            position.x = Mathf.Max(position.x - Time.deltaTime * 100, _destinyPos.x);
         }
         if (_destinyPos.y > position.y)
         {
-            position.y += Time.deltaTime * 100;
+            position.y = Mathf.Min(position.y + Time.deltaTime * 100, _destinyPos.y);
         }
         else
         {
-            position.y -= Time.deltaTime * 100;
+            position.y = Mathf.Max(position.y - Time.deltaTime * 100, _destinyPos.y);
         }
 
         // 이동 체크
