@@ -80,7 +80,7 @@ public class SkeletonAnimManager
 
         Spine.AnimationStateData stateData = animation.skeletonDataAsset.GetAnimationStateData();
         if (null != stateData) {
-            for (int i = 0; i < stateData.skeletonData.animations.Items.Length; ++i) {
+            for (int i = 0; i < stateData.skeletonData.animations.Count; ++i) {
                 if (stateData.skeletonData.animations.Items[i].name.Contains(name)) {
                     return stateData.skeletonData.animations.Items[i].name;
                 }
@@ -108,7 +108,9 @@ public class SkeletonAnimManager
         }
 
         if (null != _onSpineAnimEndCallback) {
-            _onSpineAnimEndCallback();
+            Action onEndCallback = _onSpineAnimEndCallback;
+            _onSpineAnimEndCallback = null;
+            onEndCallback();
         }
     }
 }

@@ -159,6 +159,7 @@ public class StoryScrollView : MonoBehaviour
 
         if (null != _grid)
         {
+            _grid.GetComponent<UICenterOnChild>().onCenter -= OnCenterCallback;
             _grid.GetComponent<UICenterOnChild>().onCenter += OnCenterCallback;
         }
     }
@@ -183,6 +184,7 @@ public class StoryScrollView : MonoBehaviour
 
         if (null != _grid)
         {
+            _grid.GetComponent<UICenterOnChild>().onCenter -= OnCenterCallback;
             _grid.GetComponent<UICenterOnChild>().onCenter += OnCenterCallback;
         }
     }

@@ -463,6 +463,7 @@ public class Enemy : MonoBehaviour
             case E_ENEMY_STATE.DIE:
                 // 보스
                 resetMeshRenderer();
+                resetHit();
 
                 if (2 == _enemyType)  // BOSS
                 {
@@ -484,7 +485,6 @@ public class Enemy : MonoBehaviour
                     }
                     setDie();
                 }
-                resetHit();
                 break;
         }
     }

@@ -46,7 +46,7 @@ public class MissileManager : MonoBehaviour
                 missileObject.transform.localRotation = Quaternion.identity;
                 enemyMissileInitialize(_index, missileObject, type, missilePatternIndex, missileSpeed, missileSize, ownEnemyIndex);
                 missileObject.gameObject.name = string.Format("Missile{0}", i);
-                _index++;
+                _index = _missiles.Count;
             }
         }
     }

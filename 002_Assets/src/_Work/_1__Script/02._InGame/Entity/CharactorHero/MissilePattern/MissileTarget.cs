@@ -16,7 +16,7 @@ public class MissileTarget : Missile
 
     public override void Shoot(int index, Vector3 shootPos, Vector2 targetPos, float hostDir, float moveSpeed, int shootDir)
     {
-        _prevPos = transform.localPosition;
+        _prevPos = shootPos;
         transform.localScale = new Vector3(-Mathf.Abs(transform.localScale.x), transform.localScale.y, transform.localScale.z);
         base.Shoot(index, shootPos, targetPos, hostDir, moveSpeed, shootDir);
     }
