@@ -29,6 +29,8 @@ public class Popup : MonoBehaviour
 	{
 		setActive(true);
 
+		_okcallback = null;
+		_nocallback = null;
 		if(null != callbackOk)
 		{
 			_okcallback = callbackOk;	
