@@ -216,6 +216,9 @@ namespace Tests
             Assert.Equal(login.getAccessToken(), PlayerPrefs.GetString("access_token"));
             Assert.True(Sdk.Wait(done => _backend.BMember.getTBC(done)).IsSuccess());
             Assert.True(Sdk.Wait(done => _backend.GameInfo.insert("item", param, done)).IsSuccess());
+            PlayerPrefs.SetString("itemChart", "");
+            Assert.True(Sdk.Wait(done => _backend.GameInfo.getChart(done)).IsSuccess());
+            Assert.Contains("Potion", PlayerPrefs.GetString("itemChart"));
             Assert.True(Sdk.Wait(done => _backend.Notice.noticeList(10, done)).IsSuccess());
             Assert.True(Sdk.Wait(done => _backend.Event.eventList(10, done)).IsSuccess());
             Assert.True(Sdk.Wait(done => _backend.Rank.rankList(done)).IsSuccess());

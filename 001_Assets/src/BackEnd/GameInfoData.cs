@@ -158,7 +158,7 @@ namespace BackEnd
 
                 AsyncCallback ac = new AsyncCallback((ar) =>
                 {
-                    resultCheck(ar, isfinish);
+                    resultCheck(ar, BRO => { if (BRO.IsSuccess()) saveChart(BRO); isfinish(BRO); });
                 });
 
                 FinishChecker.OFO o = new FinishChecker.OFO(GET);
