@@ -70,7 +70,7 @@ public static class Game
                 break;
             case "drag":
                 string[] d = arg.Split(' ');
-                float dx = 0f, dy = 0f;
+                float dx, dy;
                 if (d.Length < 3 || !number(d[1], out dx) || !number(d[2], out dy))
                     return "bad command: " + line;
                 Player.Drag(d[0], new Vector2(dx, dy));

@@ -29,16 +29,8 @@ public class Popup : MonoBehaviour
 	{
 		setActive(true);
 
-		_okcallback = null;
-		_nocallback = null;
-		if(null != callbackOk)
-		{
-			_okcallback = callbackOk;	
-		}
-		if(null != callbackNo)
-		{
-			_nocallback = callbackNo;
-		}
+		_okcallback = callbackOk;
+		_nocallback = callbackNo;
 			
 		_titleText.text		= title;
 		_messageText.text	= message;
