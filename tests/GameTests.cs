@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Issue 8: a stage played from the dungeon select to its result, as typed, then the rules it rests on.
+    // A stage played from the dungeon select to its result, as typed, then the rules it rests on.
     public class GameTests
     {
         internal static readonly string[] EnterPrologue = { "wait 4", "tap Play", "wait 6", "tap BtnDungeon", "wait 1", "tap StageRight", "wait 1", "tap BtnStart", "wait 1" };

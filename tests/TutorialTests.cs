@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Issue 9: the first run's tutorial, from touch to play through its steps and the next stage to the lobby.
+    // The first run's tutorial, from touch to play through its steps and the next stage to the lobby.
     public class TutorialTests
     {
         static readonly string[] Steps =
