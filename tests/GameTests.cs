@@ -413,7 +413,7 @@ namespace Tests
         static bool once(int pattern)
         {
             LowData.MissilePatternLowData.DataInfo p = LowData._missilePatternLowData.DataInfoDic[pattern];
-            return p.Direction_b == 4 && LowData._missileLowData.DataInfoDic[p.MissileIndex_i].MissileType_b != 1;
+            return p.Direction_b == (int)LowData.MissilePatternLowData.E_MISSILE_PATTERN_DIRECTION.FLY_SENJING && LowData._missileLowData.DataInfoDic[p.MissileIndex_i].MissileType_b != (int)LowData.MissileLowData.E_LLOW_MISSILE_TYPE.NONE_LIVE;
         }
 
         // Runs an attack order from its start until done; each shot as (pattern, seconds after the one before), read as Boss.updateBossShoot reads it.
@@ -428,7 +428,7 @@ namespace Tests
                 Player.Frame();
                 if (shootOnce || o.GetIsCurrShootNow())
                 {
-                    shots.Add(new KeyValuePair<int, float>(shootOnce ? p : (int)o.GetCurrentMissilePatternIndex(), f / 60f));
+                    shots.Add(new KeyValuePair<int, float>(shootOnce ? p : o.GetCurrentMissilePatternIndex(), f / 60f));
                 }
             }
             return shots;
