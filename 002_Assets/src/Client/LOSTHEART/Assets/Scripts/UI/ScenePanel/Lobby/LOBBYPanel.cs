@@ -29,11 +29,11 @@ public class LOBBYPanel : ScenePanelObject
             SoundManager.Instance.PlayEFFECT("ui_button_story");
         }
 
-        GameObject obj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "STORY");
+        GameObject storyPanelObj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "STORY");
 
-        if (null != obj)
+        if (null != storyPanelObj)
         {
-            obj.GetComponent<STORYPanel>().SetActive(true);
+            storyPanelObj.GetComponent<STORYPanel>().SetActive(true);
         }
 
         setActive(false);
@@ -46,11 +46,11 @@ public class LOBBYPanel : ScenePanelObject
             SoundManager.Instance.PlayEffectChannelSecond("ui_button_shop");
         }
 
-        GameObject obj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "SHOP");
+        GameObject shopPanelObj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "SHOP");
 
-        if (null != obj)
+        if (null != shopPanelObj)
         {
-            obj.GetComponent<SHOPPanel>().SetActive(true);
+            shopPanelObj.GetComponent<SHOPPanel>().SetActive(true);
         }
 
         setActive(false);
@@ -71,11 +71,11 @@ public class LOBBYPanel : ScenePanelObject
             NativeManager.Instance.SetCustomTrackingActivity("rank");
         }
 
-        GameObject obj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "RANKING");
+        GameObject rankPanelObj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "RANKING");
 
-        if (null != obj)
+        if (null != rankPanelObj)
         {
-            obj.GetComponent<RANKPanel>().SetActive(true);
+            rankPanelObj.GetComponent<RANKPanel>().SetActive(true);
         }
 
         setActive(false);
@@ -155,11 +155,11 @@ public class LOBBYPanel : ScenePanelObject
             NativeManager.Instance.SetCustomTrackingActivity("donation");
         }
 
-        GameObject obj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "DONATION");
+        GameObject donationPanelObj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "DONATION");
 
-        if (null != obj)
+        if (null != donationPanelObj)
         {
-            obj.GetComponent<DonationPanel>().SetActive(true);
+            donationPanelObj.GetComponent<DonationPanel>().SetActive(true);
         }
 
         setActive(false);
@@ -417,11 +417,11 @@ public class LOBBYPanel : ScenePanelObject
 
         if(isForceOpenStory)
         {
-            GameObject obj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "STORY");
+            GameObject storyPanelObj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "STORY");
 
-            if (null != obj)
+            if (null != storyPanelObj)
             {
-                obj.GetComponent<STORYPanel>().SetForceStoryOpen(UtilitySetting.openStoryObjName);
+                storyPanelObj.GetComponent<STORYPanel>().SetForceStoryOpen(UtilitySetting.openStoryObjName);
             }
         }
         else

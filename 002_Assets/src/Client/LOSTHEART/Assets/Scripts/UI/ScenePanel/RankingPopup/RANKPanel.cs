@@ -66,11 +66,11 @@ public class RANKPanel : ScenePanelObject
 
     public void OnClickExit()
     {
-        GameObject obj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "LOBBY");
+        GameObject lobbyObj = UIManager.Instance.FindScenePanelObj(UtilitySetting.E_SCENE_TYPE.LOBBY, "LOBBY");
 
-        if (null != obj)
+        if (null != lobbyObj)
         {
-            obj.GetComponent<LOBBYPanel>().SetActive(true);
+            lobbyObj.GetComponent<LOBBYPanel>().SetActive(true);
         }
 
         setActive(false);
@@ -143,14 +143,14 @@ public class RANKPanel : ScenePanelObject
     {
         for (int i = 0; i < transform.childCount; ++i)
         {
-            UITweener[] tempArr = transform.GetChild(i).GetComponentsInChildren<UITweener>();
+            UITweener[] tweens = transform.GetChild(i).GetComponentsInChildren<UITweener>();
 
-            if (null != tempArr)
+            if (null != tweens)
             {
-                for (int j = 0;j < tempArr.Length; j++)
+                for (int j = 0;j < tweens.Length; j++)
                 {
-                    tempArr[j].ResetToBeginning();
-                    tempArr[j].PlayForward();
+                    tweens[j].ResetToBeginning();
+                    tweens[j].PlayForward();
                 }
             }
         }
