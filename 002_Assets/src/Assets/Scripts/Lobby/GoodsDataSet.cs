@@ -49,7 +49,7 @@ public class GoodsDataSet : MonoBehaviour
             if (false == LowData._shopLowData.DataInfoDic.ContainsKey((byte)key))
                 continue;
 
-            if (key >= 14 && key <=25)
+            if (key >= (int)UtilitySetting.E_GOODS.COIN_NORMAL_1 && key <= (int)UtilitySetting.E_GOODS.COIN_SPECIAL)
             {
                 goodsName = string.Format("{0:#,0} " + LowData._shopLowData.DataInfoDic[(byte)key].GoodsName_c, LowData._shopLowData.DataInfoDic[(byte)key].GoodsCnt_i);
                 this._goodsItem[itemIndex].Reset(key, goodsName, string.Format("{0:#,0}", LowData._shopLowData.DataInfoDic[(byte)key].GoodsCost_i), onClickCallback);

@@ -83,7 +83,7 @@ public class SetGoodsPopup : MonoBehaviour
         }
 
         // 넘겨 받은 index에 대해서 아이템 정보 세팅
-        if (currGoodsIndex < 5)
+        if (currGoodsIndex < (int)UtilitySetting.E_GOODS.CH)
         {
             int statValue = getCurrStatValue(currGoodsIndex);
             if (null != _statObj)
@@ -92,7 +92,7 @@ public class SetGoodsPopup : MonoBehaviour
             }
             setStatText(currGoodsIndex);
         }
-        else if (currGoodsIndex == 5)
+        else if (currGoodsIndex == (int)UtilitySetting.E_GOODS.CH)
         {         
             if (null != _heartObj)
             {

@@ -71,7 +71,7 @@ public class SetHeartCnt : MonoBehaviour
         }
 
         // Update
-        ResetHeartCnt(getCurrStatValue(5), true);
+        ResetHeartCnt(getCurrStatValue((int)UtilitySetting.E_GOODS.CH), true);
     }
 
     public void SetEffectStart(int heartCnt, bool isActive)

@@ -19,7 +19,7 @@ public class CharacterStatInfo : MonoBehaviour
 	public void SetActive( bool isActive )
 	{
 		if( null != _heartCnt )
-			_heartCnt.ResetHeartCnt( getCurrStatValue( 5 ), isActive );
+			_heartCnt.ResetHeartCnt( getCurrStatValue( (int)UtilitySetting.E_GOODS.CH ), isActive );
 
 		if( null != _statInfo )
 		{
@@ -71,7 +71,7 @@ public class CharacterStatInfo : MonoBehaviour
 			}
 			else
 			{
-				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[6].GoodsName_c );
+				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[(byte)LowData.E_SHOP_ITEM.M3].GoodsName_c );
 				
 				UIManager.Instance.SetActiveGlobalPopup( true, UtilitySetting.E_POPUP_BTNTYPE.TWO, I2.Loc.LocalizationManager.GetTermTranslation("sys"), itemName, 0, onCallbackBuyingMissileOk, onCallbackCancel );
 			}
@@ -84,7 +84,7 @@ public class CharacterStatInfo : MonoBehaviour
 			}
 			else
 			{
-				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[6].GoodsName_c );
+				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[(byte)LowData.E_SHOP_ITEM.M3].GoodsName_c );
 				
 				UIManager.Instance.SetActiveGlobalPopup( true, UtilitySetting.E_POPUP_BTNTYPE.TWO, I2.Loc.LocalizationManager.GetTermTranslation("sys"), itemName, 0, onCallbackBuyingMissileOk, onCallbackCancel );
 			}
@@ -104,7 +104,7 @@ public class CharacterStatInfo : MonoBehaviour
 			}
 			else
 			{
-				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[8].GoodsName_c );
+				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[(byte)LowData.E_SHOP_ITEM.MG].GoodsName_c );
 				
 				UIManager.Instance.SetActiveGlobalPopup( true, UtilitySetting.E_POPUP_BTNTYPE.TWO, I2.Loc.LocalizationManager.GetTermTranslation("sys"), itemName, 0, onCallbackBuyingMissileOk, onCallbackCancel );
 			}
@@ -117,7 +117,7 @@ public class CharacterStatInfo : MonoBehaviour
 			}
 			else
 			{
-				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[8].GoodsName_c );
+				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[(byte)LowData.E_SHOP_ITEM.MG].GoodsName_c );
 				
 				UIManager.Instance.SetActiveGlobalPopup( true, UtilitySetting.E_POPUP_BTNTYPE.TWO, I2.Loc.LocalizationManager.GetTermTranslation("sys"), itemName, 0, onCallbackBuyingMissileOk, onCallbackCancel );
 			}
@@ -138,7 +138,7 @@ public class CharacterStatInfo : MonoBehaviour
 			}
 			else
 			{
-				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[7].GoodsName_c );
+				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[(byte)LowData.E_SHOP_ITEM.MC].GoodsName_c );
 				
 				UIManager.Instance.SetActiveGlobalPopup( true, UtilitySetting.E_POPUP_BTNTYPE.TWO, I2.Loc.LocalizationManager.GetTermTranslation("sys"), itemName, 0, onCallbackBuyingMissileOk, onCallbackCancel );
 			}
@@ -151,7 +151,7 @@ public class CharacterStatInfo : MonoBehaviour
 			}
 			else
 			{
-				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[7].GoodsName_c );
+				string itemName = string.Format( I2.Loc.LocalizationManager.GetTermTranslation("buying"), LowData._shopLowData.DataInfoDic[(byte)LowData.E_SHOP_ITEM.MC].GoodsName_c );
 				
 				UIManager.Instance.SetActiveGlobalPopup( true, UtilitySetting.E_POPUP_BTNTYPE.TWO, I2.Loc.LocalizationManager.GetTermTranslation("sys"), itemName, 0, onCallbackBuyingMissileOk, onCallbackCancel );
 			}
@@ -299,11 +299,11 @@ public class CharacterStatInfo : MonoBehaviour
 		
 		switch( currGoodsIndex )
 		{
-		case 1:	value = LocalUserData.Instance.CharacterPower; break;
-		case 2:	value = LocalUserData.Instance.CharacterMoveSpeed; break;
-		case 3:	value = LocalUserData.Instance.MissileSpeed; break;
-		case 4:	value = LocalUserData.Instance.MissileDelay; break;
-		case 5:	value = LocalUserData.Instance.CharacterHeartCnt; break;
+		case (int)UtilitySetting.E_GOODS.CP:	value = LocalUserData.Instance.CharacterPower; break;
+		case (int)UtilitySetting.E_GOODS.CS:	value = LocalUserData.Instance.CharacterMoveSpeed; break;
+		case (int)UtilitySetting.E_GOODS.MS:	value = LocalUserData.Instance.MissileSpeed; break;
+		case (int)UtilitySetting.E_GOODS.MD:	value = LocalUserData.Instance.MissileDelay; break;
+		case (int)UtilitySetting.E_GOODS.CH:	value = LocalUserData.Instance.CharacterHeartCnt; break;
 		}
 
 		return value;
@@ -315,11 +315,11 @@ public class CharacterStatInfo : MonoBehaviour
 		
 		switch( currGoodsIndex )
 		{
-		case 1:	value = ServerUserData.Instance.Cp; break;
-		case 2:	value = ServerUserData.Instance.Cs; break;
-		case 3:	value = ServerUserData.Instance.Ms; break;
-		case 4:	value = ServerUserData.Instance.Md; break;
-		case 5:	value = ServerUserData.Instance.Ch; break;
+		case (int)UtilitySetting.E_GOODS.CP:	value = ServerUserData.Instance.Cp; break;
+		case (int)UtilitySetting.E_GOODS.CS:	value = ServerUserData.Instance.Cs; break;
+		case (int)UtilitySetting.E_GOODS.MS:	value = ServerUserData.Instance.Ms; break;
+		case (int)UtilitySetting.E_GOODS.MD:	value = ServerUserData.Instance.Md; break;
+		case (int)UtilitySetting.E_GOODS.CH:	value = ServerUserData.Instance.Ch; break;
 		}
 		
 		return value;
@@ -416,7 +416,7 @@ public class CharacterStatInfo : MonoBehaviour
 	private void reset()
 	{
 		if( null != _heartCnt )
-			_heartCnt.ResetHeartCnt( getCurrStatValue( 5 ), false );
+			_heartCnt.ResetHeartCnt( getCurrStatValue( (int)UtilitySetting.E_GOODS.CH ), false );
 		
 		if( null != _statInfo )
 		{
