@@ -312,7 +312,7 @@ public class Enemy : MonoBehaviour
     /// <param name="currMissilePatternIndexMissileMaxCnt"></param>
     protected void ShootMissile(int currMissilePatternIndex, int currMissilePatternIndexMissileMaxCnt)
     {
-        int index = int.Parse(LowData._missilePatternLowData.DataInfoDic[currMissilePatternIndex].AttackPoint_b.ToString()) - 1;
+        int index = LowData._missilePatternLowData.DataInfoDic[currMissilePatternIndex].AttackPoint_b - 1;
 
         if (index < 0)
         {
@@ -328,11 +328,11 @@ public class Enemy : MonoBehaviour
             Vector3 destPos = GameManager.Instance.HERO.transform.localPosition;
             int MR_Direction = LowData._missilePatternLowData.DataInfoDic[currMissilePatternIndex].Direction_b;
 
-            if (MR_Direction == 4)
+            if (MR_Direction == (int)LowData.MissilePatternLowData.E_MISSILE_PATTERN_DIRECTION.FLY_SENJING)
             {
                 int MT_MissileType = LowData._missileLowData.DataInfoDic[LowData._missilePatternLowData.DataInfoDic[currMissilePatternIndex].MissileIndex_i].MissileType_b;
 
-                if (MT_MissileType == 1)
+                if (MT_MissileType == (int)LowData.MissileLowData.E_LLOW_MISSILE_TYPE.NONE_LIVE)
                 {
                     _missileManager.ShootMissile(_shootPos,
                         destPos,
@@ -348,7 +348,7 @@ public class Enemy : MonoBehaviour
                         currMissilePatternIndex,
                         _currentDir,
                         LowData._missileLowData.DataInfoDic[LowData._missilePatternLowData.DataInfoDic[currMissilePatternIndex].MissileIndex_i].MissileSpeed_i * 100,
-                        (int)LowData._missilePatternLowData.DataInfoDic[currMissilePatternIndex].MaxCnt_s,
+                        LowData._missilePatternLowData.DataInfoDic[currMissilePatternIndex].MaxCnt_s,
                         _monsterIndex);
                 }
             }
@@ -520,14 +520,14 @@ public class Enemy : MonoBehaviour
 
             _missileSpeed = LowData._missileLowData.DataInfoDic[item.Value.MissileIndex_i].MissileSpeed_i * 100;
 
-            string displayStr = string.Format("Prefabs/Missile/{0}", LowData._missileLowData.DataInfoDic[item.Value.MissileIndex_i].MissileResourcesName_c);
+            string resourcePath = string.Format("Prefabs/Missile/{0}", LowData._missileLowData.DataInfoDic[item.Value.MissileIndex_i].MissileResourcesName_c);
 
             if (2 == _enemyType)  // BOSS
             {
                 _missileManager.Initialize(missileMng.transform,
-                          Resources.Load(displayStr) as GameObject,
+                          Resources.Load(resourcePath) as GameObject,
                           item.Value.Index_i,
-                          (int)item.Value.MaxCnt_s,
+                          item.Value.MaxCnt_s,
                           E_HOST_TYPE.BOSS,
                           _missileSpeed,
                           LowData._missileLowData.DataInfoDic[item.Value.MissileIndex_i].MissileObjSize_b * 0.1f,
@@ -538,9 +538,9 @@ public class Enemy : MonoBehaviour
             else   // MONSTER
             {
                 _missileManager.Initialize(missileMng.transform,
-                          Resources.Load(displayStr) as GameObject,
+                          Resources.Load(resourcePath) as GameObject,
                           item.Value.Index_i,
-                          (int)item.Value.MaxCnt_s,
+                          item.Value.MaxCnt_s,
                           E_HOST_TYPE.MONSTER,
                           _missileSpeed,
                           LowData._missileLowData.DataInfoDic[item.Value.MissileIndex_i].MissileObjSize_b * 0.1f,
