@@ -162,7 +162,7 @@ public class MOVEATTACKOrder : ActionOrderBase
                     }
                 }
 
-                ShootDelayLimitTime = int.Parse(LowData._missilePatternLowData.DataInfoDic[currentPatternIndex].DelayTime_i.ToString()) * 0.01f;
+                ShootDelayLimitTime = LowData._missilePatternLowData.DataInfoDic[currentPatternIndex].DelayTime_i * 0.01f;
 
                 removeMissilePatternIndexs();
                 break;
@@ -190,7 +190,7 @@ public class MOVEATTACKOrder : ActionOrderBase
                         }
                     }
 
-                    ShootDelayLimitTime = int.Parse(LowData._missilePatternLowData.DataInfoDic[currentPatternIndex].DelayTime_i.ToString()) * 0.01f;
+                    ShootDelayLimitTime = LowData._missilePatternLowData.DataInfoDic[currentPatternIndex].DelayTime_i * 0.01f;
 
                     removeMissilePatternIndexs();
                 }
