@@ -191,7 +191,7 @@ public class Hero : MonoBehaviour
     {
         resetJump();
 
-        if (1 == type)
+        if ((int)UtilitySetting.E_LANDING.STAY == type)
         {
             return;
         }        
@@ -1258,19 +1258,19 @@ public class Hero : MonoBehaviour
             if (1 == UtilitySetting.CURRENT_STAGE_INDEX || 2 == UtilitySetting.CURRENT_STAGE_INDEX || 3 == UtilitySetting.CURRENT_STAGE_INDEX)
             {
                 string resourcePath = string.Format("Prefabs/Missile/{0}", getCurrentMissileTypeObjName(1));
-                _missileManager.Initialize(go.transform, Resources.Load(resourcePath) as GameObject, 1, UtilitySetting.MAX_HERO_MISSILE_CNT, E_HOST_TYPE.HERO, _missileSpeed, (float)LowData._characterLowData.DataInfoDic[1].MissileObjSize_b);
+                _missileManager.Initialize(go.transform, Resources.Load(resourcePath) as GameObject, 1, UtilitySetting.MAX_HERO_MISSILE_CNT, E_HOST_TYPE.HERO, _missileSpeed, LowData._characterLowData.DataInfoDic[1].MissileObjSize_b);
             }
             else
             {
 				if (null != ServerUserData.Instance)
 				{
 					string resourcePath = string.Format("Prefabs/Missile/{0}", getCurrentMissileTypeObjName(ServerUserData.Instance.Em));
-					_missileManager.Initialize(go.transform, Resources.Load(resourcePath) as GameObject, ServerUserData.Instance.Em, UtilitySetting.MAX_HERO_MISSILE_CNT, E_HOST_TYPE.HERO, _missileSpeed, (float)LowData._characterLowData.DataInfoDic[1].MissileObjSize_b);
+					_missileManager.Initialize(go.transform, Resources.Load(resourcePath) as GameObject, ServerUserData.Instance.Em, UtilitySetting.MAX_HERO_MISSILE_CNT, E_HOST_TYPE.HERO, _missileSpeed, LowData._characterLowData.DataInfoDic[1].MissileObjSize_b);
 				}
 				else
 				{
 					string resourcePath = string.Format("Prefabs/Missile/{0}", getCurrentMissileTypeObjName(LocalUserData.Instance.EquipMissileIndex));
-					_missileManager.Initialize(go.transform, Resources.Load(resourcePath) as GameObject, LocalUserData.Instance.EquipMissileIndex, UtilitySetting.MAX_HERO_MISSILE_CNT, E_HOST_TYPE.HERO, _missileSpeed, (float)LowData._characterLowData.DataInfoDic[1].MissileObjSize_b);
+					_missileManager.Initialize(go.transform, Resources.Load(resourcePath) as GameObject, LocalUserData.Instance.EquipMissileIndex, UtilitySetting.MAX_HERO_MISSILE_CNT, E_HOST_TYPE.HERO, _missileSpeed, LowData._characterLowData.DataInfoDic[1].MissileObjSize_b);
 				}      
             }
         }
@@ -1587,7 +1587,7 @@ public class Hero : MonoBehaviour
             _damage = UtilitySetting.GetCurrMissilePower(7, 1);
             _moveSpeed = UtilitySetting.GetCurrCharacterMoveSpeed(7, 1) * 10;
             _missileSpeed = UtilitySetting.GetCurrMissileSpeed(7, 1) * 100;
-            _missileDelayLimitTimer = (float)UtilitySetting.GetCurrMissileDelay(7, 1) * 0.1f;
+            _missileDelayLimitTimer = UtilitySetting.GetCurrMissileDelay(7, 1) * 0.1f;
             _orgHeartCnt = 8;
             _heartCnt = _orgHeartCnt;
         }
@@ -1598,7 +1598,7 @@ public class Hero : MonoBehaviour
 				_damage = UtilitySetting.GetCurrMissilePower(ServerUserData.Instance.Cp, ServerUserData.Instance.Em);
 				_moveSpeed = UtilitySetting.GetCurrCharacterMoveSpeed(ServerUserData.Instance.Cs, ServerUserData.Instance.Em) * 10;
 				_missileSpeed = UtilitySetting.GetCurrMissileSpeed(ServerUserData.Instance.Ms, ServerUserData.Instance.Em) * 100;
-				_missileDelayLimitTimer = (float)UtilitySetting.GetCurrMissileDelay(ServerUserData.Instance.Md, ServerUserData.Instance.Em) * 0.1f;
+				_missileDelayLimitTimer = UtilitySetting.GetCurrMissileDelay(ServerUserData.Instance.Md, ServerUserData.Instance.Em) * 0.1f;
 				_orgHeartCnt = ServerUserData.Instance.Ch;
 				_heartCnt = _orgHeartCnt;
 			}
@@ -1607,7 +1607,7 @@ public class Hero : MonoBehaviour
 				_damage = UtilitySetting.GetCurrMissilePower(LocalUserData.Instance.CharacterPower, LocalUserData.Instance.EquipMissileIndex);
 				_moveSpeed = UtilitySetting.GetCurrCharacterMoveSpeed(LocalUserData.Instance.CharacterMoveSpeed, LocalUserData.Instance.EquipMissileIndex) * 10;
 				_missileSpeed = UtilitySetting.GetCurrMissileSpeed(LocalUserData.Instance.MissileSpeed, LocalUserData.Instance.EquipMissileIndex) * 100;
-				_missileDelayLimitTimer = (float)UtilitySetting.GetCurrMissileDelay(LocalUserData.Instance.MissileDelay, LocalUserData.Instance.EquipMissileIndex) * 0.1f;
+				_missileDelayLimitTimer = UtilitySetting.GetCurrMissileDelay(LocalUserData.Instance.MissileDelay, LocalUserData.Instance.EquipMissileIndex) * 0.1f;
 				_orgHeartCnt = LocalUserData.Instance.CharacterHeartCnt;
 				_heartCnt = _orgHeartCnt;
 			}            
@@ -1619,13 +1619,13 @@ public class Hero : MonoBehaviour
         if ( null != _landingEffect)
         {
             _landingEffect.SetActive(false);
-            _landingSprAnim = _landingEffect.GetComponent<UISpriteAnimation>() as UISpriteAnimation;
+            _landingSprAnim = _landingEffect.GetComponent<UISpriteAnimation>();
         }
 
         if (null != _dashEffect)
         {
             _dashEffect.SetActive(false);
-            _dashSprAnim = _dashEffect.GetComponent<UISpriteAnimation>() as UISpriteAnimation;
+            _dashSprAnim = _dashEffect.GetComponent<UISpriteAnimation>();
         }
 
         if (false == UtilitySetting.IsExceptionalStage())
