@@ -95,22 +95,22 @@ public class MapTile : MonoBehaviour
         }
     }
 
-    private void moveV(float p1)
+    private void moveV(float targetPos)
     {
         Vector3 movePos = transform.localPosition;
 
         // 차이.
-        float range = p1 - movePos.y;
+        float range = targetPos - movePos.y;
 
         if (range < 0) // 재생위치가 도착지점보다 위에 있음. move -> y축 에 대해서.
         {
             MoveDir = 3;
-            movePos.y = Mathf.Max(movePos.y - Time.deltaTime * MoveSpeed, p1);
+            movePos.y = Mathf.Max(movePos.y - Time.deltaTime * MoveSpeed, targetPos);
         }
         else if (range > 0) // 재생위치가 도착지점보다 아래에 있음. back -> y축에 대해서.
         {
             MoveDir = 2;
-            movePos.y = Mathf.Min(movePos.y + Time.deltaTime * MoveSpeed, p1);
+            movePos.y = Mathf.Min(movePos.y + Time.deltaTime * MoveSpeed, targetPos);
         }
 
         if (Mathf.Abs(range) <= 0.5f)
@@ -123,22 +123,22 @@ public class MapTile : MonoBehaviour
         }
     }
 
-    private void moveH(float p1)
+    private void moveH(float targetPos)
     {
         Vector3 movePos = transform.localPosition;
 
         // 차이.
-        float range = p1 - movePos.x;
+        float range = targetPos - movePos.x;
 
         if (range < 0) // 재생위치가 도착지점보다 오른쪽에 있음. move -> x축 에 대해서.
         {
             MoveDir = 1;
-            movePos.x = Mathf.Max(movePos.x - Time.deltaTime * MoveSpeed, p1);
+            movePos.x = Mathf.Max(movePos.x - Time.deltaTime * MoveSpeed, targetPos);
         }
         else if (range > 0) // 재생위치가 도착지점보다 왼쪽에 있음. move -> x축에 대해서.
         {
             MoveDir = 0;
-            movePos.x = Mathf.Min(movePos.x + Time.deltaTime * MoveSpeed, p1);
+            movePos.x = Mathf.Min(movePos.x + Time.deltaTime * MoveSpeed, targetPos);
         }
 
         if (Mathf.Abs(range) <= 0.5f)
