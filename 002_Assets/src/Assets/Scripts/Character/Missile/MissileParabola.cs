@@ -5,15 +5,15 @@ public class MissileParabola : Missile
     private Vector3 _prevPos;
 
     private float _t;
-    private float tx;
-    private float ty;
-    private float tz;
+    private float _velocityX;
+    private float _velocityY;
+    private float _velocityZ;
     private float v;
     private float g = 9.8f;
     private float MAX_HIGHT;
     private Vector3 STARTPOS;
     private Vector3 ENDPOS;
-    private float dat;
+    private float _flightTime;
 
     public override void Initialize(E_HOST_TYPE type, float missileSpeed, float scale, bool isUseDir)
     {
@@ -37,13 +37,13 @@ public class MissileParabola : Missile
 
         float S1 = ENDPOS.y - STARTPOS.y;
         float S2 = MAX_HIGHT - STARTPOS.y;
-        ty = Mathf.Sqrt(2 * g * S2);
+        _velocityY = Mathf.Sqrt(2 * g * S2);
 
         float a, b, c;
-        a = g; b = -2 * ty; c = 2 * S1;
-        dat = (-b + Mathf.Sqrt(b * b - 4 * a * c)) / (2 * a);
-        tx = -(STARTPOS.x - ENDPOS.x) / dat;
-        tz = -(STARTPOS.z - ENDPOS.z) / dat;
+        a = g; b = -2 * _velocityY; c = 2 * S1;
+        _flightTime = (-b + Mathf.Sqrt(b * b - 4 * a * c)) / (2 * a);
+        _velocityX = -(STARTPOS.x - ENDPOS.x) / _flightTime;
+        _velocityZ = -(STARTPOS.z - ENDPOS.z) / _flightTime;
 
         _t = 0;
 
@@ -75,18 +75,18 @@ public class MissileParabola : Missile
             return;
 
         var dir = transform.localPosition - _prevPos;
-        float telAngle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
-        if (telAngle != 0)
+        float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
+        if (angle != 0)
         {
-            transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, 0, telAngle), _t);
+            transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, 0, angle), _t);
             _prevPos = transform.localPosition;
         }
 
 
         var targetPos = transform.localPosition;
         _t += Time.deltaTime * (MOVESPEED * 0.005f);
-        targetPos.x = STARTPOS.x + tx * _t;
-        targetPos.y = STARTPOS.y + ty * _t - 0.5f * g * (_t * _t);
+        targetPos.x = STARTPOS.x + _velocityX * _t;
+        targetPos.y = STARTPOS.y + _velocityY * _t - 0.5f * g * (_t * _t);
         transform.localPosition = targetPos;
 
         if (targetPos.y >= (Screen.height / 2f))

@@ -49,10 +49,10 @@ public class MissileTarget : Missile
         if (IsUserDir)
         {
             var dir = transform.localPosition - _prevPos;
-            float telAngle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
-            if (telAngle != 0)
+            float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
+            if (angle != 0)
             {
-                transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, 0, telAngle), MOVESPEED);
+                transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.Euler(0, 0, angle), MOVESPEED);
                 _prevPos = transform.localPosition;
             }
         }

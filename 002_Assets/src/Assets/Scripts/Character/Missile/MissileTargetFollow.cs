@@ -123,7 +123,7 @@ public class MissileTargetFollow : Missile
 		{
 			Vector3 distance = transform.localPosition - _prevPos;
 
-			float angleValue = (Mathf.Atan2( distance.y, distance.x )) * (180/Mathf.PI);
+			float angleValue = Mathf.Atan2( distance.y, distance.x ) * Mathf.Rad2Deg;
 			
 			if( angleValue != 0 )
 			{
