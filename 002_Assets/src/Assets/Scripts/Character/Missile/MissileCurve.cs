@@ -69,9 +69,8 @@ public class MissileCurve : Missile
 			return;
 
 
-		Vector3 line = transform.localPosition;
-		float otherMoveSpeed = (MOVESPEED * 0.001f);
-		_timer += Time.deltaTime * otherMoveSpeed;
+		Vector3 pos = transform.localPosition;
+		_timer += Time.deltaTime * (MOVESPEED * 0.001f);
 
 		_t = 1 - _timer;
 
@@ -85,20 +84,20 @@ public class MissileCurve : Missile
 		_p2 = Vector3.Lerp (_targetPos, _p0, _t);
 		_p3 = Vector3.Lerp (_p0, _p1, _t);
 
-		line = Vector3.Lerp (_p2, _p3, _t);
-		transform.localPosition =  line;
+		pos = Vector3.Lerp (_p2, _p3, _t);
+		transform.localPosition =  pos;
 
 		// 상하좌우 밖으로 나가면 삭제
-		if(line.y >= Screen.height/2f)
+		if(pos.y >= Screen.height/2f)
 			Reset ();
 
-		if(line.y <= -(Screen.height/2f))
+		if(pos.y <= -(Screen.height/2f))
 			Reset () ;
 
-		if(line.x >= Screen.width/2f)
+		if(pos.x >= Screen.width/2f)
 			Reset ();
 
-		if( line.x <= -(Screen.width/2f))
+		if( pos.x <= -(Screen.width/2f))
 			Reset ();
 		
 		if (_t <= 0)

@@ -61,11 +61,11 @@ public class MissileHorizon : Missile
 		for (int i = 0; i < collision.contacts.Length; i++) 
 		{
 			if (collision.contacts [i].collider.gameObject.name.Contains ("Missile")) {
-				var scr = collision.contacts [i].collider.gameObject.GetComponent <MissileTargetFollow> ();
-				if (null == scr)
+				var targetFollow = collision.contacts [i].collider.gameObject.GetComponent <MissileTargetFollow> ();
+				if (null == targetFollow)
 					return;
 				
-				scr.Destruction ();
+				targetFollow.Destruction ();
 				Reset ();
 
 				break;
@@ -99,39 +99,38 @@ public class MissileHorizon : Missile
 		} break;
 		}
 
-		Vector3 line = transform.localPosition;
+		Vector3 pos = transform.localPosition;
 
 		if (_dir == 0f) {
-			line -= Time.deltaTime * MOVESPEED * _shootDir;
-			transform.localPosition = line;
+			pos -= Time.deltaTime * MOVESPEED * _shootDir;
+			transform.localPosition = pos;
 			
 		} else {
 			// 포물선
 			if (_missileType == 2) {
-				float otherMoveSpeed = MOVESPEED * 0.005f;
-				_t += Time.deltaTime * otherMoveSpeed;
+				_t += Time.deltaTime * (MOVESPEED * 0.005f);
 
-				line.y += Mathf.Sin(_t);
-				line.x -= Time.deltaTime * MOVESPEED * _dir;
+				pos.y += Mathf.Sin(_t);
+				pos.x -= Time.deltaTime * MOVESPEED * _dir;
 			} else {
-				line.x -= Time.deltaTime * MOVESPEED * _dir;
+				pos.x -= Time.deltaTime * MOVESPEED * _dir;
 			}
 
-			transform.localPosition = line;
+			transform.localPosition = pos;
 		}
 
 
 		// 상하좌우 밖으로 나가면 삭제
-		if(line.x >= Screen.width/2f)
+		if(pos.x >= Screen.width/2f)
 			reset ();
 
-		if( line.x <= -(Screen.width/2f))
+		if( pos.x <= -(Screen.width/2f))
 			reset ();
 
-		if(line.y >= Screen.height/2f)
+		if(pos.y >= Screen.height/2f)
 			reset ();
 
-		if(line.y <= -(Screen.height/2f))
+		if(pos.y <= -(Screen.height/2f))
 			reset ();
 	}
 }
