@@ -704,13 +704,13 @@ public class GameUIPanel : ScenePanelObject
 
         for (int i = 0; i < _stageBossName.transform.childCount; i++)
         {
-            UITweener[] iTween = _stageBossName.transform.GetChild(i).GetComponentsInChildren<UITweener>();
-            if (null != iTween)
+            UITweener[] tweens = _stageBossName.transform.GetChild(i).GetComponentsInChildren<UITweener>();
+            if (null != tweens)
             {
-                for (int j = 0; j < iTween.Length; j++)
+                for (int j = 0; j < tweens.Length; j++)
                 {
-                    iTween[j].ResetToBeginning();
-                    iTween[j].PlayForward();
+                    tweens[j].ResetToBeginning();
+                    tweens[j].PlayForward();
                 }
             }
         }
@@ -936,14 +936,14 @@ public class GameUIPanel : ScenePanelObject
                 _isTouched = false;
                 _moveOffset = Vector2.zero;
             }
-            float dir1 = Input.GetTouch(_currInputTouchIndex).deltaPosition.x * 100.0f;
-            float dir2 = Input.GetTouch(_currInputTouchIndex).deltaPosition.y * 100.0f;
+            float deltaX = Input.GetTouch(_currInputTouchIndex).deltaPosition.x * 100.0f;
+            float deltaY = Input.GetTouch(_currInputTouchIndex).deltaPosition.y * 100.0f;
 
             Vector3 btnPos = _btnJoystick.transform.localPosition;
 
-            if (Mathf.Abs(dir1) > _offset)
+            if (Mathf.Abs(deltaX) > _offset)
             {
-                _moveOffset = new Vector2(dir1, dir2);
+                _moveOffset = new Vector2(deltaX, deltaY);
                 if (_moveOffset.x < 0.0f)
                 {
                     btnPos.x += Time.deltaTime * _moveOffset.x;
