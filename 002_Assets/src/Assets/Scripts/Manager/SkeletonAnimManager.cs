@@ -48,7 +48,7 @@ public class SkeletonAnimManager
             for(int i = 0; i < stateData.skeletonData.Bones.Count; ++i) {
                 if(stateData.skeletonData.bones.Items[i].name.Contains(boneName)) {
                     Vector2 vPos = new Vector2(stateData.skeletonData.bones.Items[i].x, stateData.skeletonData.bones.Items[i].y);
-                    return new Vector2(((Component)animation).gameObject.transform.localScale.x * vPos.x, ((Component)animation).gameObject.transform.localScale.y * vPos.y);
+                    return new Vector2(animation.gameObject.transform.localScale.x * vPos.x, animation.gameObject.transform.localScale.y * vPos.y);
                 }
             }
         }
