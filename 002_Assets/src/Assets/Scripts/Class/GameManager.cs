@@ -17,7 +17,7 @@ public class GameManager
     public int PreviousClearScenarioStageIndex { get; private set; }
     public int PreviousClearBossStageIndex { get; private set; }
 
-    Hashtable _ht = null;
+    Hashtable _iTweenArgs = null;
     public Hero HERO { get; private set; }
     public Boss BOSS { get; private set; }
     public Monster MONSTER { get; private set; }
@@ -1131,10 +1131,10 @@ public class GameManager
             }
         }
 
-        _ht = new Hashtable();
-        _ht.Add("amount", new Vector3(1f, 1f, 1f));
-        _ht.Add("time", 0.5f);
-        _ht.Add("easetype", iTween.EaseType.spring);
+        _iTweenArgs = new Hashtable();
+        _iTweenArgs.Add("amount", new Vector3(1f, 1f, 1f));
+        _iTweenArgs.Add("time", 0.5f);
+        _iTweenArgs.Add("easetype", iTween.EaseType.spring);
 
         _playCnt = 0;
         _successCnt = 0;
