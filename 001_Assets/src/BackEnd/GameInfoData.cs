@@ -141,7 +141,6 @@ namespace BackEnd
 
         public void getChart(FinishChecker.isCompleted isfinish)
         {
-            BackendReturnObject getBRO = new BackendReturnObject();
             if (token.getAccessToken().Length > 0)
             {
                 string requestUrl = this.urls.GAMEINFO_GET_CHARTLIST;
@@ -156,13 +155,13 @@ namespace BackEnd
                 requestData.DeviceModel = deviceModel;
                 requestData.ClientAppId = clientAppId;
 
-                AsyncCallback ac = new AsyncCallback((ar) =>
+                AsyncCallback callback = new AsyncCallback((ar) =>
                 {
                     resultCheck(ar, BRO => { if (BRO.IsSuccess()) saveChart(BRO); isfinish(BRO); });
                 });
 
-                FinishChecker.OFO o = new FinishChecker.OFO(GET);
-                IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+                FinishChecker.OFO func = new FinishChecker.OFO(GET);
+                func.BeginInvoke(requestData, token.getAccessToken(), callback, null);
             }
             else
             {
@@ -225,8 +224,6 @@ namespace BackEnd
          */
         public BackendReturnObject findTableList()
         {
-            BackendReturnObject returnObject = new BackendReturnObject();
-
             string requestUrl = this.urls.GAMEINFO_TABLE_GET;
             string sig = this.backOAuth.GenerateSignature("GET", requestUrl, osVersion, deviceModel);
             string date = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
@@ -239,8 +236,7 @@ namespace BackEnd
             requestData.DeviceModel = deviceModel;
             requestData.ClientAppId = clientAppId;
 
-            returnObject = GET(requestData, token.getAccessToken());
-            return returnObject;
+            return GET(requestData, token.getAccessToken());
         }
 
         /**
@@ -260,14 +256,14 @@ namespace BackEnd
             requestData.DeviceModel = deviceModel;
             requestData.ClientAppId = clientAppId;
 
-            AsyncCallback ac = new AsyncCallback((ar) =>
+            AsyncCallback callback = new AsyncCallback((ar) =>
             {
                 resultCheck(ar, isfinish);
             });
 
 
-            FinishChecker.OFO o = new FinishChecker.OFO(GET);
-            IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+            FinishChecker.OFO func = new FinishChecker.OFO(GET);
+            func.BeginInvoke(requestData, token.getAccessToken(), callback, null);
         }
 
         /**
@@ -316,14 +312,14 @@ namespace BackEnd
                 requestData.DeviceModel = deviceModel;
                 requestData.ClientAppId = clientAppId;
 
-                AsyncCallback ac = new AsyncCallback((ar) =>
+                AsyncCallback callback = new AsyncCallback((ar) =>
                 {
                     resultCheck(ar, isfinish);
                 });
 
 
-                FinishChecker.OFO o = new FinishChecker.OFO(GET);
-                IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+                FinishChecker.OFO func = new FinishChecker.OFO(GET);
+                func.BeginInvoke(requestData, token.getAccessToken(), callback, null);
             }
             else
             {
@@ -368,8 +364,7 @@ namespace BackEnd
                 string requestUrl;
                 if (offset.Length > 0)
                 {
-                    JsonData jsonData = new JsonData();
-                    jsonData = JsonMapper.ToObject(offset);
+                    JsonData jsonData = JsonMapper.ToObject(offset);
                     requestUrl = this.urls.GAMEINFO_LIST_GET + "?table=" + table + "&limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
@@ -377,8 +372,7 @@ namespace BackEnd
                     requestUrl = this.urls.GAMEINFO_LIST_GET + "?table=" + table + "&limit=" + limit;
                 }
                 string sig = this.backOAuth.GenerateSignature("GET", requestUrl, osVersion, deviceModel);
-                DateTime dateTime = DateTime.UtcNow;
-                string date = dateTime.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string date = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument requestData = new RequestArgument();
                 requestData.Signature = sig;
@@ -395,15 +389,13 @@ namespace BackEnd
 
         public void findList(string table, string offset, int limit, FinishChecker.isCompleted isfinish)
         {
-            BackendReturnObject returnObject = new BackendReturnObject();
             if (token.getAccessToken().Length > 0)
             {
                 string requestUrl;
                 if (offset.Length > 0)
                 {
 
-                    JsonData jsonData = new JsonData();
-                    jsonData = JsonMapper.ToObject(offset);
+                    JsonData jsonData = JsonMapper.ToObject(offset);
                     requestUrl = this.urls.GAMEINFO_LIST_GET + "?table=" + table + "&limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
@@ -413,8 +405,7 @@ namespace BackEnd
 
 
                 string sig = this.backOAuth.GenerateSignature("GET", requestUrl, osVersion, deviceModel);
-                DateTime dateTime = DateTime.UtcNow;
-                string date = dateTime.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string date = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument requestData = new RequestArgument();
                 requestData.Signature = sig;
@@ -423,14 +414,14 @@ namespace BackEnd
                 requestData.RequestUrl = requestUrl;
                 requestData.DeviceModel = deviceModel;
                 requestData.ClientAppId = clientAppId;
-                AsyncCallback ac = new AsyncCallback((ar) =>
+                AsyncCallback callback = new AsyncCallback((ar) =>
                 {
                     resultCheck(ar, isfinish);
                 });
 
 
-                FinishChecker.OFO o = new FinishChecker.OFO(GET);
-                IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+                FinishChecker.OFO func = new FinishChecker.OFO(GET);
+                func.BeginInvoke(requestData, token.getAccessToken(), callback, null);
             }
             else
             {
@@ -451,9 +442,7 @@ namespace BackEnd
 
             if (token.getAccessToken().Length > 0)
             {
-                string requestUrl;
-
-                requestUrl = this.urls.GAMEINFO_INSERT + table;
+                string requestUrl = this.urls.GAMEINFO_INSERT + table;
 
 
                 System.Collections.SortedList paramList = param.GetValue();
@@ -484,9 +473,7 @@ namespace BackEnd
         {
             if (token.getAccessToken().Length > 0)
             {
-                string requestUrl;
-
-                requestUrl = this.urls.GAMEINFO_INSERT + table;
+                string requestUrl = this.urls.GAMEINFO_INSERT + table;
 
                 System.Collections.SortedList paramList = param.GetValue();
                 string sig = this.backOAuth.GenerateSignature("POST", requestUrl, paramList, osVersion, deviceModel);
@@ -501,14 +488,14 @@ namespace BackEnd
                 requestData.DeviceModel = deviceModel;
                 requestData.ClientAppId = clientAppId;
 
-                AsyncCallback ac = new AsyncCallback((ar) =>
+                AsyncCallback callback = new AsyncCallback((ar) =>
                 {
                     resultCheck(ar, isfinish);
                 });
 
 
-                FinishChecker.OFO o = new FinishChecker.OFO(POST);
-                IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+                FinishChecker.OFO func = new FinishChecker.OFO(POST);
+                func.BeginInvoke(requestData, token.getAccessToken(), callback, null);
             }
             else
             {
@@ -567,14 +554,14 @@ namespace BackEnd
                 requestData.DeviceModel = deviceModel;
                 requestData.ClientAppId = clientAppId;
 
-                AsyncCallback ac = new AsyncCallback((ar) =>
+                AsyncCallback callback = new AsyncCallback((ar) =>
                 {
                     resultCheck(ar, isfinish);
                 });
 
 
-                FinishChecker.OFO o = new FinishChecker.OFO(DELETE);
-                IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+                FinishChecker.OFO func = new FinishChecker.OFO(DELETE);
+                func.BeginInvoke(requestData, token.getAccessToken(), callback, null);
             }
             else
             {
@@ -657,14 +644,14 @@ namespace BackEnd
                 requestData.DeviceModel = deviceModel;
                 requestData.ClientAppId = clientAppId;
 
-                AsyncCallback ac = new AsyncCallback((ar) =>
+                AsyncCallback callback = new AsyncCallback((ar) =>
                 {
                     resultCheck(ar, isfinish);
                 });
 
 
-                FinishChecker.OFO o = new FinishChecker.OFO(PUT);
-                IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+                FinishChecker.OFO func = new FinishChecker.OFO(PUT);
+                func.BeginInvoke(requestData, token.getAccessToken(), callback, null);
             }
             else
             {
@@ -684,9 +671,7 @@ namespace BackEnd
 
             if (token.getAccessToken().Length > 0)
             {
-                string requestUrl;
-
-                requestUrl = this.urls.GAMEINFO_INSERT_LOG + logType;
+                string requestUrl = this.urls.GAMEINFO_INSERT_LOG + logType;
 
 
                 System.Collections.SortedList paramList = param.GetValue();
@@ -717,9 +702,7 @@ namespace BackEnd
         {
             if (token.getAccessToken().Length > 0)
             {
-                string requestUrl;
-
-                requestUrl = this.urls.GAMEINFO_INSERT_LOG + logType;
+                string requestUrl = this.urls.GAMEINFO_INSERT_LOG + logType;
 
 
                 System.Collections.SortedList paramList = param.GetValue();
@@ -735,14 +718,14 @@ namespace BackEnd
                 requestData.DeviceModel = deviceModel;
                 requestData.ClientAppId = clientAppId;
 
-                AsyncCallback ac = new AsyncCallback((ar) =>
+                AsyncCallback callback = new AsyncCallback((ar) =>
                 {
                     resultCheck(ar, isfinish);
                 });
 
 
-                FinishChecker.OFO o = new FinishChecker.OFO(POST);
-                IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+                FinishChecker.OFO func = new FinishChecker.OFO(POST);
+                func.BeginInvoke(requestData, token.getAccessToken(), callback, null);
             }
             else
             {

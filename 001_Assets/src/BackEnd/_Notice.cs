@@ -100,14 +100,14 @@ namespace BackEnd
                 requestData.DeviceModel = deviceModel;
                 requestData.ClientAppId = clientAppId;
 
-                AsyncCallback ac = new AsyncCallback((ar) =>
+                AsyncCallback callback = new AsyncCallback((ar) =>
                 {
                     resultCheck(ar, isfinish);
                 });
 
 
-                FinishChecker.OFO o = new FinishChecker.OFO(GET);
-                IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+                FinishChecker.OFO func = new FinishChecker.OFO(GET);
+                func.BeginInvoke(requestData, token.getAccessToken(), callback, null);
             }
             else
             {
@@ -155,14 +155,14 @@ namespace BackEnd
                 requestData.DeviceModel = deviceModel;
                 requestData.ClientAppId = clientAppId;
 
-                AsyncCallback ac = new AsyncCallback((ar) =>
+                AsyncCallback callback = new AsyncCallback((ar) =>
                 {
                     resultCheck(ar, isfinish);
                 });
 
 
-                FinishChecker.OFO o = new FinishChecker.OFO(GET);
-                IAsyncResult aiar = o.BeginInvoke(requestData, token.getAccessToken(), ac, null);
+                FinishChecker.OFO func = new FinishChecker.OFO(GET);
+                func.BeginInvoke(requestData, token.getAccessToken(), callback, null);
             }
             else
             {
