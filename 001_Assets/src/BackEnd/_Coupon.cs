@@ -38,10 +38,8 @@ namespace BackEnd
         /// </summary>
         public BackendReturnObject couponList()
         {
-            BackendReturnObject bro = new BackendReturnObject();
-
-            string _requestUrl = urls.COUPON_USE;
-            string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
+            string requestUrl = urls.COUPON_USE;
+            string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
 
             string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
@@ -49,12 +47,11 @@ namespace BackEnd
             arg.Signature = signature;
             arg.InDate = indate;
             arg.OsVersion = osVersion;
-            arg.RequestUrl = _requestUrl;
+            arg.RequestUrl = requestUrl;
             arg.DeviceModel = deviceModel;
             arg.ClientAppId = clientAppId;
 
-            bro = GET(arg, token.getAccessToken());
-            return bro;
+            return GET(arg, token.getAccessToken());
         }
 
         /// <summary>
@@ -63,31 +60,28 @@ namespace BackEnd
         /// <param name="id">쿠폰 Id</param>
         public BackendReturnObject couponUse(string id)
         {
-            BackendReturnObject bro = new BackendReturnObject();
-
-            string _requestUrl = urls.COUPON_USE;
+            string requestUrl = urls.COUPON_USE;
 
             Param param = new Param();
             param.Add("id", id);
 
-            System.Collections.SortedList insSourceSortedList = param.GetValue();
+            System.Collections.SortedList list = param.GetValue();
 
-            string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Put, _requestUrl, insSourceSortedList, osVersion, deviceModel);
-            string objInsJsonString = param.GetJson();
-            var data = Encoding.UTF8.GetBytes(objInsJsonString);
+            string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Put, requestUrl, list, osVersion, deviceModel);
+            string jsonString = param.GetJson();
+            var data = Encoding.UTF8.GetBytes(jsonString);
             string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
             RequestArgument arg = new RequestArgument();
             arg.Signature = signature;
             arg.InDate = indate;
             arg.OsVersion = osVersion;
-            arg.RequestUrl = _requestUrl;
+            arg.RequestUrl = requestUrl;
             arg.Bytes = data;
             arg.DeviceModel = deviceModel;
             arg.ClientAppId = clientAppId;
 
-            bro = PUT(arg, token.getAccessToken());
-            return bro;
+            return PUT(arg, token.getAccessToken());
         }
 
         /// <summary>
@@ -96,8 +90,8 @@ namespace BackEnd
         public void couponList(isCompleted isfinish)
         {
 
-            string _requestUrl = urls.COUPON_USE;
-            string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
+            string requestUrl = urls.COUPON_USE;
+            string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
 
             string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
@@ -105,13 +99,12 @@ namespace BackEnd
             arg.Signature = signature;
             arg.InDate = indate;
             arg.OsVersion = osVersion;
-            arg.RequestUrl = _requestUrl;
+            arg.RequestUrl = requestUrl;
             arg.DeviceModel = deviceModel;
             arg.ClientAppId = clientAppId;
 
-            Func<RequestArgument, string, BackendReturnObject> dele = GET;
-            OFO handler = new OFO(dele.Invoke);
-            IAsyncResult aresult = handler.BeginInvoke(arg, token.getAccessToken(), ar =>
+            OFO handler = new OFO(GET);
+            handler.BeginInvoke(arg, token.getAccessToken(), ar =>
             {
                 resultCheck(ar, isfinish);
 
@@ -126,30 +119,29 @@ namespace BackEnd
         public void couponUse(string id, isCompleted isfinish)
         {
 
-            string _requestUrl = urls.COUPON_USE;
+            string requestUrl = urls.COUPON_USE;
 
             Param param = new Param();
             param.Add("id", id);
 
-            System.Collections.SortedList insSourceSortedList = param.GetValue();
+            System.Collections.SortedList list = param.GetValue();
 
-            string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Put, _requestUrl, insSourceSortedList, osVersion, deviceModel);
-            string objInsJsonString = param.GetJson();
-            var data = Encoding.UTF8.GetBytes(objInsJsonString);
+            string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Put, requestUrl, list, osVersion, deviceModel);
+            string jsonString = param.GetJson();
+            var data = Encoding.UTF8.GetBytes(jsonString);
             string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
             RequestArgument arg = new RequestArgument();
             arg.Signature = signature;
             arg.InDate = indate;
             arg.OsVersion = osVersion;
-            arg.RequestUrl = _requestUrl;
+            arg.RequestUrl = requestUrl;
             arg.Bytes = data;
             arg.DeviceModel = deviceModel;
             arg.ClientAppId = clientAppId;
 
-            Func<RequestArgument, string, BackendReturnObject> dele = PUT;
-            OFO handler = new OFO(dele.Invoke);
-            IAsyncResult aresult = handler.BeginInvoke(arg, token.getAccessToken(), ar =>
+            OFO handler = new OFO(PUT);
+            handler.BeginInvoke(arg, token.getAccessToken(), ar =>
             {
                 resultCheck(ar, isfinish);
 

@@ -49,32 +49,29 @@ namespace BackEnd
             BackendReturnObject bro = new BackendReturnObject();
             if (token.getAccessToken().Length > 0)
             {
-                string _requestUrl = urls.EVENT_LIST_GET;
+                string requestUrl = urls.EVENT_LIST_GET;
                 if (offset.Length > 0)
                 {
-                    JsonData firstKey = new JsonData();
-                    firstKey = JsonMapper.ToObject(offset);
+                    JsonData firstKey = JsonMapper.ToObject(offset);
 
-                    _requestUrl = this.urls.EVENT_LIST_GET + "?limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
+                    requestUrl = this.urls.EVENT_LIST_GET + "?limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
                 {
                     if (limit == 10)
-                        _requestUrl = urls.EVENT_LIST_GET;
+                        requestUrl = urls.EVENT_LIST_GET;
                     else
-                        _requestUrl = urls.EVENT_LIST_GET + "?limit=" + limit;
+                        requestUrl = urls.EVENT_LIST_GET + "?limit=" + limit;
                 }
 
-                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
-                var inDate = DateTime.UtcNow;
-
-                string _inDate = inDate.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument arg = new RequestArgument();
                 arg.Signature = signature;
-                arg.InDate = _inDate;
+                arg.InDate = indate;
                 arg.OsVersion = osVersion;
-                arg.RequestUrl = _requestUrl;
+                arg.RequestUrl = requestUrl;
                 arg.DeviceModel = deviceModel;
                 arg.ClientAppId = clientAppId;
 
@@ -87,39 +84,35 @@ namespace BackEnd
         {
             if (token.getAccessToken().Length > 0)
             {
-                string _requestUrl;
+                string requestUrl;
 
                 if (offset.Length > 0)
                 {
-                    JsonData firstKey = new JsonData();
-                    firstKey = JsonMapper.ToObject(offset);
+                    JsonData firstKey = JsonMapper.ToObject(offset);
 
-                    _requestUrl = this.urls.EVENT_LIST_GET + "?limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
+                    requestUrl = this.urls.EVENT_LIST_GET + "?limit=" + limit + "&firstKey=" + Uri.EscapeDataString(offset);
                 }
                 else
                 {
                     if (limit == 10)
-                        _requestUrl = urls.EVENT_LIST_GET;
+                        requestUrl = urls.EVENT_LIST_GET;
                     else
-                        _requestUrl = urls.EVENT_LIST_GET + "?limit=" + limit;
+                        requestUrl = urls.EVENT_LIST_GET + "?limit=" + limit;
                 }
 
-                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
-                var inDate = DateTime.UtcNow;
-
-                string _inDate = inDate.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument arg = new RequestArgument();
                 arg.Signature = signature;
-                arg.InDate = _inDate;
+                arg.InDate = indate;
                 arg.OsVersion = osVersion;
-                arg.RequestUrl = _requestUrl;
+                arg.RequestUrl = requestUrl;
                 arg.DeviceModel = deviceModel;
                 arg.ClientAppId = clientAppId;
 
-                Func<RequestArgument, string, BackendReturnObject> dele = GET;
-                OFO handler = new OFO(dele.Invoke);
-                IAsyncResult aresult = handler.BeginInvoke(arg, token.getAccessToken(), ar =>
+                OFO handler = new OFO(GET);
+                handler.BeginInvoke(arg, token.getAccessToken(), ar =>
                 {
                     resultCheck(ar, isfinish);
 
@@ -136,16 +129,15 @@ namespace BackEnd
             BackendReturnObject bro = new BackendReturnObject();
             if (PlayerPrefs.GetString("access_token").Length > 0)
             {
-                string _requestUrl = urls.EVENT_ONE_GET + '/' + inDate;
-                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
-                var indate = DateTime.UtcNow;
-                string _indate = indate.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string requestUrl = urls.EVENT_ONE_GET + '/' + inDate;
+                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument arg = new RequestArgument();
                 arg.Signature = signature;
-                arg.InDate = _indate;
+                arg.InDate = indate;
                 arg.OsVersion = osVersion;
-                arg.RequestUrl = _requestUrl;
+                arg.RequestUrl = requestUrl;
                 arg.DeviceModel = deviceModel;
                 arg.ClientAppId = clientAppId;
 
@@ -155,22 +147,20 @@ namespace BackEnd
         }
         public void eventOne(string inDate, isCompleted isfinish)
         {
-            string _requestUrl = urls.EVENT_ONE_GET + '/' + inDate;
-            string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
-            var indate = DateTime.UtcNow;
-            string _indate = indate.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+            string requestUrl = urls.EVENT_ONE_GET + '/' + inDate;
+            string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
+            string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
             RequestArgument arg = new RequestArgument();
             arg.Signature = signature;
-            arg.InDate = _indate;
+            arg.InDate = indate;
             arg.OsVersion = osVersion;
-            arg.RequestUrl = _requestUrl;
+            arg.RequestUrl = requestUrl;
             arg.DeviceModel = deviceModel;
             arg.ClientAppId = clientAppId;
 
-            Func<RequestArgument, string, BackendReturnObject> dele = GET;
-            OFO handler = new OFO(dele.Invoke);
-            IAsyncResult aresult = handler.BeginInvoke(arg, token.getAccessToken(), ar =>
+            OFO handler = new OFO(GET);
+            handler.BeginInvoke(arg, token.getAccessToken(), ar =>
             {
                 resultCheck(ar, isfinish);
 

@@ -37,16 +37,16 @@ namespace BackEnd
             BackendReturnObject bro = new BackendReturnObject();
             if (token.getAccessToken().Length > 0)
             {
-                string _requestUrl = urls.RANK_LIST_GET;
-                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
+                string requestUrl = urls.RANK_LIST_GET;
+                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
 
-                string _inDate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument arg = new RequestArgument();
                 arg.Signature = signature;
-                arg.InDate = _inDate;
+                arg.InDate = indate;
                 arg.OsVersion = osVersion;
-                arg.RequestUrl = _requestUrl;
+                arg.RequestUrl = requestUrl;
                 arg.DeviceModel = deviceModel;
                 arg.ClientAppId = clientAppId;
 
@@ -60,22 +60,21 @@ namespace BackEnd
         {
             if (token.getAccessToken().Length > 0)
             {
-                string _requestUrl = urls.RANK_LIST_GET;
-                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
+                string requestUrl = urls.RANK_LIST_GET;
+                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
 
-                string _inDate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument arg = new RequestArgument();
                 arg.Signature = signature;
-                arg.InDate = _inDate;
+                arg.InDate = indate;
                 arg.OsVersion = osVersion;
-                arg.RequestUrl = _requestUrl;
+                arg.RequestUrl = requestUrl;
                 arg.DeviceModel = deviceModel;
                 arg.ClientAppId = clientAppId;
 
-                Func<RequestArgument, string, BackendReturnObject> dele = GET;
-                OFO handler = new OFO(dele.Invoke);
-                IAsyncResult aresult = handler.BeginInvoke(arg, token.getAccessToken(), ar =>
+                OFO handler = new OFO(GET);
+                handler.BeginInvoke(arg, token.getAccessToken(), ar =>
                 {
                     resultCheck(ar, isfinish);
 
@@ -92,16 +91,16 @@ namespace BackEnd
             BackendReturnObject bro = new BackendReturnObject();
             if (token.getAccessToken().Length > 0)
             {
-                string _requestUrl = urls.RANK_ONE_GET + rankUuid;
-                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
+                string requestUrl = urls.RANK_ONE_GET + rankUuid;
+                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
 
-                string _inDate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument arg = new RequestArgument();
                 arg.Signature = signature;
-                arg.InDate = _inDate;
+                arg.InDate = indate;
                 arg.OsVersion = osVersion;
-                arg.RequestUrl = _requestUrl;
+                arg.RequestUrl = requestUrl;
                 arg.DeviceModel = deviceModel;
                 arg.ClientAppId = clientAppId;
 
@@ -115,22 +114,21 @@ namespace BackEnd
         {
             if (token.getAccessToken().Length > 0)
             {
-                string _requestUrl = urls.RANK_ONE_GET + rankUuid;
-                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
+                string requestUrl = urls.RANK_ONE_GET + rankUuid;
+                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
 
-                string _inDate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument arg = new RequestArgument();
                 arg.Signature = signature;
-                arg.InDate = _inDate;
+                arg.InDate = indate;
                 arg.OsVersion = osVersion;
-                arg.RequestUrl = _requestUrl;
+                arg.RequestUrl = requestUrl;
                 arg.DeviceModel = deviceModel;
                 arg.ClientAppId = clientAppId;
 
-                Func<RequestArgument, string, BackendReturnObject> dele = GET;
-                OFO handler = new OFO(dele.Invoke);
-                IAsyncResult aresult = handler.BeginInvoke(arg, token.getAccessToken(), ar =>
+                OFO handler = new OFO(GET);
+                handler.BeginInvoke(arg, token.getAccessToken(), ar =>
                 {
                     resultCheck(ar, isfinish);
 
@@ -147,16 +145,16 @@ namespace BackEnd
             BackendReturnObject bro = new BackendReturnObject();
             if (token.getAccessToken().Length > 0)
             {
-                string _requestUrl = urls.RANK_ONE_GET + rankUuid + "/gamer?gap=" + gap;
-                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
+                string requestUrl = urls.RANK_ONE_GET + rankUuid + "/gamer?gap=" + gap;
+                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
 
-                string _inDate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument arg = new RequestArgument();
                 arg.Signature = signature;
-                arg.InDate = _inDate;
+                arg.InDate = indate;
                 arg.OsVersion = osVersion;
-                arg.RequestUrl = _requestUrl;
+                arg.RequestUrl = requestUrl;
                 arg.DeviceModel = deviceModel;
                 arg.ClientAppId = clientAppId;
 
@@ -169,22 +167,21 @@ namespace BackEnd
         {
             if (token.getAccessToken().Length > 0)
             {
-                string _requestUrl = urls.RANK_ONE_GET + rankUuid + "/gamer?gap=" + gap;
-                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, _requestUrl, osVersion, deviceModel);
+                string requestUrl = urls.RANK_ONE_GET + rankUuid + "/gamer?gap=" + gap;
+                string signature = backOAuth.GenerateSignature(WebRequestMethods.Http.Get, requestUrl, osVersion, deviceModel);
 
-                string _inDate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument arg = new RequestArgument();
                 arg.Signature = signature;
-                arg.InDate = _inDate;
+                arg.InDate = indate;
                 arg.OsVersion = osVersion;
-                arg.RequestUrl = _requestUrl;
+                arg.RequestUrl = requestUrl;
                 arg.DeviceModel = deviceModel;
                 arg.ClientAppId = clientAppId;
 
-                Func<RequestArgument, string, BackendReturnObject> dele = GET;
-                OFO handler = new OFO(dele.Invoke);
-                IAsyncResult aresult = handler.BeginInvoke(arg, token.getAccessToken(), ar =>
+                OFO handler = new OFO(GET);
+                handler.BeginInvoke(arg, token.getAccessToken(), ar =>
                 {
                     resultCheck(ar, isfinish);
 
