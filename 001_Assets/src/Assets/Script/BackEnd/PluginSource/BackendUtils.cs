@@ -65,11 +65,11 @@ namespace BackEnd
             {
                 string url = urls.TIME_GET;
                 string signature = backOAuth.GenerateSignature("GET", url, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.DeviceModel = deviceModel;
@@ -86,11 +86,11 @@ namespace BackEnd
             {
                 string url = urls.TIME_GET;
                 string signature = backOAuth.GenerateSignature("GET", url, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.DeviceModel = deviceModel;

@@ -38,11 +38,11 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL;
                 string signature = backOAuth.GenerateSignature("GET", url, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.DeviceModel = deviceModel;
@@ -59,11 +59,11 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL;
                 string signature = backOAuth.GenerateSignature("GET", url, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.DeviceModel = deviceModel;
@@ -87,11 +87,11 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL + "/" + roomId;
                 string signature = backOAuth.GenerateSignature("GET", url, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.DeviceModel = deviceModel;
@@ -109,11 +109,11 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL + "/" + roomId;
                 string signature = backOAuth.GenerateSignature("GET", url, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.DeviceModel = deviceModel;
@@ -137,11 +137,11 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL + "/" + roomId;
                 string signature = backOAuth.GenerateSignature("DELETE", url, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.DeviceModel = deviceModel;
@@ -158,11 +158,11 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL + "/" + roomId;
                 string signature = backOAuth.GenerateSignature("DELETE", url, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.DeviceModel = deviceModel;
@@ -186,21 +186,21 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL;
 
-                Param param4 = new Param();
-                param4.Add("title", title);
-                param4.Add("state", state);
-                param4.Add("gameInfo", gameInfo);
-                SortedList param4_list = param4.GetValue();
+                Param param = new Param();
+                param.Add("title", title);
+                param.Add("state", state);
+                param.Add("gameInfo", gameInfo);
+                SortedList list = param.GetValue();
 
-                string signature = backOAuth.GenerateSignature("POST", url, param4_list, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string signature = backOAuth.GenerateSignature("POST", url, list, osVersion, deviceModel);
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
-                req.List = param4_list;
+                req.List = list;
                 req.DeviceModel = deviceModel;
                 req.ClientAppId = clientAppId;
 
@@ -216,22 +216,22 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL;
 
-                Param param4 = new Param();
-                param4.Add("title", title);
-                param4.Add("state", state);
-                param4.Add("gameInfo", gameInfo);
-                SortedList param4_list = param4.GetValue();
+                Param param = new Param();
+                param.Add("title", title);
+                param.Add("state", state);
+                param.Add("gameInfo", gameInfo);
+                SortedList list = param.GetValue();
 
-                string signature = backOAuth.GenerateSignature("POST", url, param4_list, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string signature = backOAuth.GenerateSignature("POST", url, list, osVersion, deviceModel);
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 ResultDelegate dlg = new ResultDelegate(POST);
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
-                req.List = param4_list;
+                req.List = list;
                 req.DeviceModel = deviceModel;
                 req.ClientAppId = clientAppId;
 
@@ -252,18 +252,18 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL + "/" + roomId + "/user";
 
-                Param param4 = new Param();
-                SortedList param4_list = param4.GetValue();
+                Param param = new Param();
+                SortedList list = param.GetValue();
 
-                string signature = backOAuth.GenerateSignature("POST", url, param4_list, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string signature = backOAuth.GenerateSignature("POST", url, list, osVersion, deviceModel);
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
-                req.List = param4_list;
+                req.List = list;
                 req.DeviceModel = deviceModel;
                 req.ClientAppId = clientAppId;
 
@@ -279,18 +279,18 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL + "/" + roomId + "/user";
 
-                Param param4 = new Param();
-                SortedList param4_list = param4.GetValue();
+                Param param = new Param();
+                SortedList list = param.GetValue();
 
-                string signature = backOAuth.GenerateSignature("POST", url, param4_list, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string signature = backOAuth.GenerateSignature("POST", url, list, osVersion, deviceModel);
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
-                req.List = param4_list;
+                req.List = list;
                 req.DeviceModel = deviceModel;
                 req.ClientAppId = clientAppId;
 
@@ -313,11 +313,11 @@ namespace BackEnd
                 string url = urls.ROOM_URL + "/" + roomId + "/user";
 
                 string signature = backOAuth.GenerateSignature("DELETE", url, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.DeviceModel = deviceModel;
@@ -336,11 +336,11 @@ namespace BackEnd
                 string url = urls.ROOM_URL + "/" + roomId + "/user";
 
                 string signature = backOAuth.GenerateSignature("DELETE", url, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.DeviceModel = deviceModel;
@@ -366,20 +366,20 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL + "/" + roomId;
 
-                Param param4 = new Param();
-                param4.Add("title", title);
-                param4.Add("state", state);
-                param4.Add("gameInfo", gameInfo);
-                SortedList param4_list = param4.GetValue();
+                Param param = new Param();
+                param.Add("title", title);
+                param.Add("state", state);
+                param.Add("gameInfo", gameInfo);
+                SortedList list = param.GetValue();
 
-                string signature = backOAuth.GenerateSignature("PUT", url, param4_list, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
-                string buffer = param4.GetJson();
+                string signature = backOAuth.GenerateSignature("PUT", url, list, osVersion, deviceModel);
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string buffer = param.GetJson();
                 byte[] postBytes = System.Text.Encoding.UTF8.GetBytes(buffer);
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.Bytes = postBytes;
@@ -398,20 +398,20 @@ namespace BackEnd
             {
                 string url = urls.ROOM_URL + "/" + roomId;
 
-                Param param4 = new Param();
-                param4.Add("title", title);
-                param4.Add("state", state);
-                param4.Add("gameInfo", gameInfo);
-                SortedList param4_list = param4.GetValue();
+                Param param = new Param();
+                param.Add("title", title);
+                param.Add("state", state);
+                param.Add("gameInfo", gameInfo);
+                SortedList list = param.GetValue();
 
-                string signature = backOAuth.GenerateSignature("PUT", url, param4_list, osVersion, deviceModel);
-                string transactionId = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
-                string buffer = param4.GetJson();
+                string signature = backOAuth.GenerateSignature("PUT", url, list, osVersion, deviceModel);
+                string indate = DateTime.UtcNow.ToLocalTime().ToString("yyyy-MM-dd HH:mm:ss \"GMT\"zzz");
+                string buffer = param.GetJson();
                 byte[] postBytes = System.Text.Encoding.UTF8.GetBytes(buffer);
 
                 RequestArgument req = new RequestArgument();
                 req.Signature = signature;
-                req.InDate = transactionId;
+                req.InDate = indate;
                 req.OsVersion = osVersion;
                 req.RequestUrl = url;
                 req.Bytes = postBytes;
