@@ -126,7 +126,7 @@ namespace BackEnd
             req.ClientAppId = clientAppId;
 
             FinishChecker.OFO func = this.SIGNPOST;
-            IAsyncResult req_ar = func.BeginInvoke(req, serverStatus, delegate (IAsyncResult ar)
+            func.BeginInvoke(req, serverStatus, delegate (IAsyncResult ar)
             {
                 resultCheck(ar, BRO => isfinish(saveToken(BRO)));
             }, null);
@@ -221,7 +221,7 @@ namespace BackEnd
             req.ClientAppId = clientAppId;
 
             FinishChecker.OFO func = this.SIGNPOST;
-            IAsyncResult req_ar = func.BeginInvoke(req, serverStatus, delegate (IAsyncResult ar)
+            func.BeginInvoke(req, serverStatus, delegate (IAsyncResult ar)
             {
                 resultCheck(ar, BRO => isfinish(saveToken(BRO)));
             }, null);
@@ -260,7 +260,7 @@ namespace BackEnd
             req.ClientAppId = clientAppId;
 
             FinishChecker.OFO func = this.SIGNPOST;
-            IAsyncResult req_ar = func.BeginInvoke(req, serverStatus, delegate (IAsyncResult ar)
+            func.BeginInvoke(req, serverStatus, delegate (IAsyncResult ar)
             {
                 resultCheck(ar, BRO => isfinish(saveToken(BRO)));
             }, null);
@@ -467,7 +467,7 @@ namespace BackEnd
         public void Login(FinishChecker.isCompleted isfinish)
         {
             FinishChecker.LOF func = this.regenerateToken;
-            IAsyncResult req_ar = func.BeginInvoke(token.getAccessToken(), token.getrefreshToken(), delegate (IAsyncResult ar)
+            func.BeginInvoke(token.getAccessToken(), token.getrefreshToken(), delegate (IAsyncResult ar)
             {
                 resultCheck(ar, BRO => isfinish(saveToken(BRO)));
             }, null);
@@ -487,7 +487,7 @@ namespace BackEnd
             req.ClientAppId = clientAppId;
 
             FinishChecker.OFO func = this.DELETE;
-            IAsyncResult req_ar = func.BeginInvoke(req, token.getAccessToken(), delegate (IAsyncResult ar)
+            func.BeginInvoke(req, token.getAccessToken(), delegate (IAsyncResult ar)
             {
                 resultCheck(ar, isfinish);
             }, null);
@@ -520,7 +520,7 @@ namespace BackEnd
             req.ClientAppId = clientAppId;
 
             FinishChecker.OFO2 func = this.DeleteToken;
-            IAsyncResult req_ar = func.BeginInvoke(req, delegate (IAsyncResult ar)
+            func.BeginInvoke(req, delegate (IAsyncResult ar)
             {
                 resultCheck2(ar, isfinish);
             }, null);
@@ -547,7 +547,7 @@ namespace BackEnd
             req.ClientAppId = clientAppId;
 
             FinishChecker.OFO func = this.PUT;
-            IAsyncResult req_ar = func.BeginInvoke(req, token.getAccessToken(), delegate (IAsyncResult ar)
+            func.BeginInvoke(req, token.getAccessToken(), delegate (IAsyncResult ar)
             {
                 resultCheck(ar, isfinish);
             }, null);
@@ -583,7 +583,7 @@ namespace BackEnd
                 req.ClientAppId = clientAppId;
 
                 FinishChecker.OFO func = this.POST;
-                IAsyncResult req_ar = func.BeginInvoke(req, token.getAccessToken(), delegate (IAsyncResult ar)
+                func.BeginInvoke(req, token.getAccessToken(), delegate (IAsyncResult ar)
                 {
                     resultCheck(ar, isfinish);
                 }, null);
@@ -634,7 +634,7 @@ namespace BackEnd
                 req.ClientAppId = clientAppId;
 
                 FinishChecker.OFO func = this.GET;
-                IAsyncResult req_ar = func.BeginInvoke(req, token.getAccessToken(), delegate (IAsyncResult ar)
+                func.BeginInvoke(req, token.getAccessToken(), delegate (IAsyncResult ar)
                 {
                     resultCheck(ar, isfinish);
                 }, null);
@@ -698,7 +698,7 @@ namespace BackEnd
             req.ClientAppId = clientAppId;
 
             FinishChecker.OFO func = this.SIGNPOST;
-            IAsyncResult req_ar = func.BeginInvoke(req, serverStatus, delegate (IAsyncResult ar)
+            func.BeginInvoke(req, serverStatus, delegate (IAsyncResult ar)
             {
                 resultCheck(ar, isfinish);
             }, null);

@@ -71,9 +71,9 @@ namespace BackEnd
             return errorCode;
         }
 
-        public void SetMessage(string code)
+        public void SetMessage(string message)
         {
-            message = code;
+            this.message = message;
         }
 
         public string GetMessage()
@@ -81,9 +81,9 @@ namespace BackEnd
             return message;
         }
 
-        public void SetReturnValue(string code)
+        public void SetReturnValue(string returnValue)
         {
-            returnValue = code;
+            this.returnValue = returnValue;
         }
 
         public string GetReturnValue()
