@@ -114,14 +114,14 @@ namespace BackendServer
 
         private Reply answer(HttpListenerRequest request)
         {
-            string[] s = request.Url.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
-            NameValueCollection q = request.QueryString;
+            string[] segments = request.Url.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
+            NameValueCollection query = request.QueryString;
             string text;
             using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
                 text = reader.ReadToEnd();
             JObject body = text.Length > 0 ? (JObject)parse(text) : new JObject();
 
-            string route = request.HttpMethod + " " + s[0] + (s.Length > 1 && (s[0] == "auth" || s[0] == "user" || s[0] == "gameinfo") ? "/" + s[1] : "");
+            string route = request.HttpMethod + " " + segments[0] + (segments.Length > 1 && (segments[0] == "auth" || segments[0] == "user" || segments[0] == "gameinfo") ? "/" + segments[1] : "");
             switch (route)
             {
                 case "POST auth/federation": return federation(body);
@@ -132,7 +132,7 @@ namespace BackendServer
             Gamer g = byAccessToken(request.Headers["Authorization"]);
             if (g == null)
                 return error(401, "BadUnauthorizedException", "bad access_token");
-            string id = s.Length > 1 ? s[1] : null;
+            string id = segments.Length > 1 ? segments[1] : null;
             switch (route)
             {
                 case "DELETE auth/signout": _gamers.Remove(g.InDate); return new Reply(204, null);
@@ -141,21 +141,21 @@ namespace BackendServer
                 case "GET user/tbc": return ok(new JObject { ["amountTBC"] = 0 });
                 case "GET chart": return id == null ? chartList() : chart(id);
                 case "GET gameinfo/tables": return ok(new JObject { ["tables"] = new JArray(_data["tables"].Select(t => (string)t).Union(_tables.Keys)) });
-                case "GET gameinfo/one": return findOne(g, q["table"], s[2]);
-                case "GET gameinfo/list": return page(mine(g, q["table"]), q, false);
-                case "POST gameinfo/insert": return insert(g, s[2], body);
-                case "PUT gameinfo/update": return update(g, s[2], s[3], body);
-                case "DELETE gameinfo/delete": return delete(g, s[2], s[3]);
-                case "POST gameinfo/log": _logs.Add(new JObject { ["logType"] = s[2], ["gamerInDate"] = g.InDate, ["inDate"] = nextInDate(), ["log"] = body }); return new Reply(204, null);
-                case "GET notice": return id == null ? page(((JArray)_data["notices"]).Cast<JObject>().ToList(), q, true) : one((JArray)_data["notices"], id);
-                case "GET event": return id == null ? page(((JArray)_data["events"]).Cast<JObject>().ToList(), q, true) : one((JArray)_data["events"], id);
-                case "GET rank": return id == null ? ok(new JObject { ["rows"] = new JArray(_data["ranks"].Select(r => typed((JObject)r))) }) : rank(g, id, s.Length > 2 ? q["gap"] : null);
+                case "GET gameinfo/one": return findOne(g, query["table"], segments[2]);
+                case "GET gameinfo/list": return page(mine(g, query["table"]), query, false);
+                case "POST gameinfo/insert": return insert(g, segments[2], body);
+                case "PUT gameinfo/update": return update(g, segments[2], segments[3], body);
+                case "DELETE gameinfo/delete": return delete(g, segments[2], segments[3]);
+                case "POST gameinfo/log": _logs.Add(new JObject { ["logType"] = segments[2], ["gamerInDate"] = g.InDate, ["inDate"] = nextInDate(), ["log"] = body }); return new Reply(204, null);
+                case "GET notice": return id == null ? page(((JArray)_data["notices"]).Cast<JObject>().ToList(), query, true) : one((JArray)_data["notices"], id);
+                case "GET event": return id == null ? page(((JArray)_data["events"]).Cast<JObject>().ToList(), query, true) : one((JArray)_data["events"], id);
+                case "GET rank": return id == null ? ok(new JObject { ["rows"] = new JArray(_data["ranks"].Select(r => typed((JObject)r))) }) : rank(g, id, segments.Length > 2 ? query["gap"] : null);
                 case "GET coupon": return ok(new JObject { ["rows"] = new JArray(_data["coupons"].Where(c => !g.UsedCoupons.Contains((string)c["id"])).Select(c => typed((JObject)c))) });
                 case "PUT coupon": return useCoupon(g, (string)body["id"]);
                 case "GET room": return id == null ? ok(new JObject { ["rows"] = new JArray(_rooms.Values.Select(roomRow)) }) : (_rooms.ContainsKey(id) ? ok(new JObject { ["row"] = roomRow(_rooms[id]) }) : notFound("room"));
                 case "POST room": return id == null ? createRoom(g, body) : joinRoom(g, id);
                 case "PUT room": return updateRoom(g, id, body);
-                case "DELETE room": return s.Length > 2 ? exitRoom(g, id) : deleteRoom(g, id);
+                case "DELETE room": return segments.Length > 2 ? exitRoom(g, id) : deleteRoom(g, id);
                 case "POST receipt": return receipt(body);
                 case "GET time": return ok(new JObject { ["utcTime"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fffZ") });
             }
@@ -330,13 +330,13 @@ namespace BackendServer
 
         #region notices, events, rank, coupons
         // rows sorted by inDate (newest first or oldest first), "limit" at a time, after "firstKey"
-        private Reply page(List<JObject> rows, NameValueCollection q, bool newestFirst)
+        private Reply page(List<JObject> rows, NameValueCollection query, bool newestFirst)
         {
-            int limit = q["limit"] != null ? int.Parse(q["limit"]) : 10;
+            int limit = query["limit"] != null ? int.Parse(query["limit"]) : 10;
             IEnumerable<JObject> sorted = newestFirst ? rows.OrderByDescending(r => (string)r["inDate"], StringComparer.Ordinal) : rows.OrderBy(r => (string)r["inDate"], StringComparer.Ordinal);
-            if (q["firstKey"] != null)
+            if (query["firstKey"] != null)
             {
-                string key = (string)parse(q["firstKey"])["inDate"]["S"];
+                string key = (string)parse(query["firstKey"])["inDate"]["S"];
                 sorted = sorted.Where(r => string.CompareOrdinal((string)r["inDate"], key) * (newestFirst ? -1 : 1) > 0);
             }
             List<JObject> rest = sorted.ToList();

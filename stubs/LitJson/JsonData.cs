@@ -17,8 +17,8 @@ namespace LitJson
         internal JsonData(JToken token)
         {
             _token = token;
-            if (token is JObject obj)
-                foreach (JProperty property in obj.Properties())
+            if (token is JObject jsonObject)
+                foreach (JProperty property in jsonObject.Properties())
                     base[property.Name] = new JsonData(property.Value);
         }
 
