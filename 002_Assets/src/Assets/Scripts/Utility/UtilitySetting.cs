@@ -220,7 +220,7 @@ public class UtilitySetting {
 		}
 		else //Pillar
 		{
-			float scalewidth = (float)1f / scale_height;
+			float scalewidth = 1f / scale_height;
 			
 			Rect rect = cam.rect;
 			rect.width = scalewidth;
@@ -1572,7 +1572,7 @@ public class UtilitySetting {
 	
 	public static string GetGameName(int currentClearBossStageIndex)
 	{		
-		string legacy = string.Empty;
+		string gameName = string.Empty;
 		
 		int rollbackStageIndex = -1;
 		
@@ -1637,9 +1637,9 @@ public class UtilitySetting {
 			rollbackStageIndex = 15;
 		}
 		
-		legacy = string.Format("LostHearts_{0}", rollbackStageIndex);
+		gameName = string.Format("LostHearts_{0}", rollbackStageIndex);
 		
-		return legacy;
+		return gameName;
 	}
 	
 	public static int GetCurrBossStageRankingIndex() // 랭킹 Top에 임의로 보여줄때 체크하기 위한 용도로만 사용됨
