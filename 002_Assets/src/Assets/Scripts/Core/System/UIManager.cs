@@ -31,7 +31,7 @@ public class UIManager : MonoBehaviour
     {
         if (this._isNetworkComm)
         {
-            this._commLimitTime -= Time.deltaTime * 1.0f;
+            this._commLimitTime -= Time.deltaTime;
             if (this._commLimitTime <= 0.0f)
             {
                 this._isNetworkComm = false;
@@ -224,13 +224,13 @@ public class UIManager : MonoBehaviour
         int deadObjCnt = this._bottomCamera.transform.childCount - this._systemChildcnt;
         for (int i = 0; i < deadObjCnt; i++)
         {
-            GameObject obj = this._bottomCamera.transform.GetChild(this._systemChildcnt).gameObject;
-            if (null == obj)
+            GameObject child = this._bottomCamera.transform.GetChild(this._systemChildcnt).gameObject;
+            if (null == child)
             {
                 continue;
             }
 
-            DestroyImmediate(obj);
+            DestroyImmediate(child);
         }
 
         this.clearScenePanelObjs();
@@ -268,12 +268,12 @@ public class UIManager : MonoBehaviour
         int childCnt = this._bottomCamera.transform.childCount;
         for (int i = 0; i < childCnt; i++)
         {
-            GameObject obj = this._bottomCamera.transform.GetChild(i).gameObject;
-            if (null == obj)
+            GameObject child = this._bottomCamera.transform.GetChild(i).gameObject;
+            if (null == child)
             {
                 continue;
             }
-            if (this.gameObject.layer != obj.layer)
+            if (this.gameObject.layer != child.layer)
             {
                 this._systemChildcnt++;
             }
@@ -313,8 +313,8 @@ public class UIManager : MonoBehaviour
         int childCnt = 0;
         for (int i = 0; i < this._bottomCamera.transform.childCount; i++)
         {
-            GameObject obj = this._bottomCamera.transform.GetChild(i).gameObject;
-            if (myLayer != obj.layer)
+            GameObject child = this._bottomCamera.transform.GetChild(i).gameObject;
+            if (myLayer != child.layer)
             {
                 childCnt++;
             }
@@ -323,9 +323,9 @@ public class UIManager : MonoBehaviour
         return childCnt;
     }
 
-    private void addScenePanelObj(UtilitySetting.E_SCENE_TYPE type, GameObject obj, System.Action<int> onLoadCompleteCallback)
+    private void addScenePanelObj(UtilitySetting.E_SCENE_TYPE type, GameObject panelObj, System.Action<int> onLoadCompleteCallback)
     {
-        ScenePanelDatas data = new ScenePanelDatas(type, obj);
+        ScenePanelDatas data = new ScenePanelDatas(type, panelObj);
         if (!this._panelObjs.Contains(data))
         {
             this._panelObjs.Add(data);
@@ -333,11 +333,11 @@ public class UIManager : MonoBehaviour
             {
                 this._onLoadScenePanelObjCompleteCallback = onLoadCompleteCallback;
             }
-            obj.GetComponent<ScenePanelObject>().OnLoad(this.onLoadCompleteScenePanel);
+            panelObj.GetComponent<ScenePanelObject>().OnLoad(this.onLoadCompleteScenePanel);
         }
         else
         {
-            Debug.Log(" !!!!! ALLREADY EXIST SCEME PANEL OBJ : " + type + " , " + obj.name);
+            Debug.Log(" !!!!! ALLREADY EXIST SCEME PANEL OBJ : " + type + " , " + panelObj.name);
         }
     }
 
@@ -482,15 +482,15 @@ public class UIManager : MonoBehaviour
     private void loadEventPopup()
     {
         string path = "UI/Prefabs/LOBBY/EventPopup";
-        GameObject obj = Instantiate(Resources.Load(path)as GameObject);
-        if (null != obj)
+        GameObject eventPopupObj = Instantiate(Resources.Load(path)as GameObject);
+        if (null != eventPopupObj)
         {
-            obj.gameObject.name = "EventPopup";
-            obj.transform.SetParent(this.GetUpperCameraTransform());
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localScale = Vector3.one;
-            obj.transform.localRotation = Quaternion.identity;
-            this._eventPopup = obj.GetComponent<EventShopPopup>();
+            eventPopupObj.gameObject.name = "EventPopup";
+            eventPopupObj.transform.SetParent(this.GetUpperCameraTransform());
+            eventPopupObj.transform.localPosition = Vector3.zero;
+            eventPopupObj.transform.localScale = Vector3.one;
+            eventPopupObj.transform.localRotation = Quaternion.identity;
+            this._eventPopup = eventPopupObj.GetComponent<EventShopPopup>();
             this._eventPopup.Initialize();
         }
     }
