@@ -34,14 +34,14 @@ public class Scene_Patch : Scene
 	protected override void initializeScenePanelObj()
 	{
 		var path = string.Format(UtilitySetting.SCENE_ROOT_PREFABS_PATH, _type, _type);
-		var obj = Resources.Load(path) as GameObject;
+		var prefab = Resources.Load(path) as GameObject;
 
 		_loadScenePanelCnt += 1;
 
 
 		if(null != UIManager.Instance)
 		{
-			UIManager.Instance.SetVisibleObj(_type, obj, onLoadPanelCompleteCallback);
+			UIManager.Instance.SetVisibleObj(_type, prefab, onLoadPanelCompleteCallback);
 		}
 
 	}

@@ -34,18 +34,18 @@ public class Scene_Tutorial : Scene
 
 	protected override void initializeScenePanelObj()
 	{
-		var obj = Resources.Load("UI/Prefabs/GAME/InGameUI") as GameObject;
+		var prefab = Resources.Load("UI/Prefabs/GAME/InGameUI") as GameObject;
 
 		if(null != UIManager.Instance)
 		{
-			UIManager.Instance.SetVisibleObj(_type, obj, onLoadPanelCompleteCallback);
+			UIManager.Instance.SetVisibleObj(_type, prefab, onLoadPanelCompleteCallback);
 		}	
 
-		obj = Resources.Load("UI/Prefabs/GAME/GAME") as GameObject;
+		prefab = Resources.Load("UI/Prefabs/GAME/GAME") as GameObject;
 
 		if(null != UIManager.Instance)
 		{
-			UIManager.Instance.SetVisibleObj(_type, obj, onLoadPanelCompleteCallback);
+			UIManager.Instance.SetVisibleObj(_type, prefab, onLoadPanelCompleteCallback);
 		}
 	}
 
