@@ -74,7 +74,7 @@ public class GAMEPanel : ScenePanelObject {
 		{
 			if(null == TutorialManger.Instance)
 			{
-				var Tutorial = new TutorialManger();
+				new TutorialManger();
 			}
 			else
 			{
