@@ -82,10 +82,8 @@ public class TranslateLobbyGuide : MonoBehaviour
 
             // slider value
 
-            float v = (float)nowIndex / (float)UtilitySetting.MAX_STAGE_INDEX;
-
             if (null != _slider) {
-                _slider.value = v;
+                _slider.value = (float)nowIndex / UtilitySetting.MAX_STAGE_INDEX;
             }
         }
     }
