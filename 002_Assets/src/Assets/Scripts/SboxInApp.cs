@@ -462,20 +462,20 @@ public class NativeManager : MonoBehaviour
             return;
         }
         //6hour(21600sec) 12hour(43200sec) 24hour(86400sec) 72hour(259200sec)
-        long fifty = 21600l;
+        long six = 21600l;
         long twelve = 43200l;
         long daliy = 86400l;
         long trially = 259200l;
         if(Application.systemLanguage == SystemLanguage.Korean)
         {
-            setLocalPush(fifty, SceneManager.Instance._pushMessage[4], 0);
+            setLocalPush(six, SceneManager.Instance._pushMessage[4], 0);
             setLocalPush(twelve, SceneManager.Instance._pushMessage[5], 1);
             setLocalPush(daliy, SceneManager.Instance._pushMessage[6], 2);
             setLocalPush(trially, SceneManager.Instance._pushMessage[7], 3);
         }
         else
         {
-            setLocalPush(fifty, SceneManager.Instance._pushMessage[0], 0);
+            setLocalPush(six, SceneManager.Instance._pushMessage[0], 0);
             setLocalPush(twelve, SceneManager.Instance._pushMessage[1], 1);
             setLocalPush(daliy, SceneManager.Instance._pushMessage[2], 2);
             setLocalPush(trially, SceneManager.Instance._pushMessage[3], 3);
