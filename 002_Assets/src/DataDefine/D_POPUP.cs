@@ -177,7 +177,7 @@ public class SetMissilePopup : MonoBehaviour
             UIManager.Instance.SetActiveServerLoading(true, false);
 
         
-        if (LowData._shopLowData.DataInfoDic[(byte)_currGoodsMissileIndex].ConsumableType_b == 0) {
+        if (LowData._shopLowData.DataInfoDic[(byte)_currGoodsMissileIndex].ConsumableType_b == (int)UtilitySetting.E_ITEM_BUYING_TYPE.COIN) {
             if (ServerUserData.Instance != null) {
                 int coin = ServerUserData.Instance.Coin - LowData._shopLowData.DataInfoDic[(byte)_currGoodsMissileIndex].GoodsCost_i;
                 ServerUserData.Instance.SetCoin(coin);
@@ -186,7 +186,7 @@ public class SetMissilePopup : MonoBehaviour
                 LocalUserData.Instance.SetCoinCnt(coin);
             }
         }
-        else if (LowData._shopLowData.DataInfoDic[(byte)_currGoodsMissileIndex].ConsumableType_b == 1) {
+        else if (LowData._shopLowData.DataInfoDic[(byte)_currGoodsMissileIndex].ConsumableType_b == (int)UtilitySetting.E_ITEM_BUYING_TYPE.LEAF) {
             if (ServerUserData.Instance != null) {
                 int leaf = ServerUserData.Instance.Leaf - LowData._shopLowData.DataInfoDic[(byte)_currGoodsMissileIndex].GoodsCost_i;
                 ServerUserData.Instance.SetLeaf(leaf);

@@ -1014,7 +1014,7 @@ public class UtilitySetting {
 			return isEnough;
 		}
 		
-		if(consumableType == 0) // Coin
+		if(consumableType == (int)E_ITEM_BUYING_TYPE.COIN) // Coin
 		{
 			if(LocalUserData.Instance != null) {
 				if(LocalUserData.Instance.CoinCnt >= cost) {
@@ -1025,7 +1025,7 @@ public class UtilitySetting {
 			}else { 
 				isEnough = false;
 			}		
-		}else if(consumableType == 1) // Leaf
+		}else if(consumableType == (int)E_ITEM_BUYING_TYPE.LEAF) // Leaf
 		{
 			if(LocalUserData.Instance != null) {
 				if(LocalUserData.Instance.LeafCnt >= cost) {
@@ -1048,7 +1048,7 @@ public class UtilitySetting {
 	{
 		bool isEnough = false;
 		
-		if(consumableType == 0) // Coin
+		if(consumableType == (int)E_ITEM_BUYING_TYPE.COIN) // Coin
 		{
 			if(ServerUserData.Instance != null) {
 				if(ServerUserData.Instance.Coin >= cost) {
@@ -1059,7 +1059,7 @@ public class UtilitySetting {
 			}else { 
 				isEnough = false;
 			}		
-		}else if(consumableType == 1) // Leaf
+		}else if(consumableType == (int)E_ITEM_BUYING_TYPE.LEAF) // Leaf
 		{
 			if(ServerUserData.Instance != null) {
 				if(ServerUserData.Instance.Leaf >= cost) {
