@@ -353,29 +353,29 @@ public class SceneManager : MonoBehaviour
 
 	private string findSceneName(UtilitySetting.E_SCENE_TYPE sceneType)
 	{
-		string findSceneName = string.Empty;
+		string sceneName = string.Empty;
 		switch(sceneType)
 		{
 		case UtilitySetting.E_SCENE_TYPE.CI:
-			findSceneName = "CI";
+			sceneName = "CI";
 			break;
 		case UtilitySetting.E_SCENE_TYPE.PATCH:
-			findSceneName = "PATCH";
+			sceneName = "PATCH";
 			break;
 		case UtilitySetting.E_SCENE_TYPE.TITLE:
-			findSceneName = "TITLE";
+			sceneName = "TITLE";
 			break;
 		case UtilitySetting.E_SCENE_TYPE.TUTORIAL:
-			findSceneName = "TUTORIAL";
+			sceneName = "TUTORIAL";
 			break;
 		case UtilitySetting.E_SCENE_TYPE.LOBBY:
-			findSceneName = "LOBBY";
+			sceneName = "LOBBY";
 			break;
 		case UtilitySetting.E_SCENE_TYPE.GAME:
-			findSceneName = "GAME";
+			sceneName = "GAME";
 			break;
 		}
-		return findSceneName;
+		return sceneName;
 	}
 
 	private UtilitySetting.E_SCENE_TYPE findSceneType( string sceneName )
