@@ -15,14 +15,14 @@ public class TempCurveTeset : MonoBehaviour {
 		float h  = MAX_HIGHT - STARTPOS.y;
 
 		// vy^2 = 2gh
-		ty = Mathf.Sqrt (2f * g * h);
+		_velocityY = Mathf.Sqrt (2f * g * h);
 		float A = g;
-		float B = -2 * ty;
+		float B = -2 * _velocityY;
 		float C = 2 * h0;
-		dat = (-B + Mathf.Sqrt ( (B*B) - (4* A * C)))/(2*A);
+		_flightTime = (-B + Mathf.Sqrt ( (B*B) - (4* A * C)))/(2*A);
 
-		tx = - (STARTPOS.x - ENDPOS.x) / dat;
-		tz = - (STARTPOS.z - ENDPOS.z) / dat;
+		_velocityX = - (STARTPOS.x - ENDPOS.x) / _flightTime;
+		_velocityZ = - (STARTPOS.z - ENDPOS.z) / _flightTime;
 		_t = 0.0f;
 	}
 
@@ -34,21 +34,21 @@ public class TempCurveTeset : MonoBehaviour {
 
 	private float _t;
 	private float g = 9.8f;
-	private float tx;
-	private float ty;
-	private float tz;
+	private float _velocityX;
+	private float _velocityY;
+	private float _velocityZ;
 	private float v;
 	private float MAX_HIGHT;
 	private Vector3 STARTPOS;
 	private Vector3 ENDPOS;
-	private float dat;
+	private float _flightTime;
 	// Update is called once per frame
 	void Update () 
 	{
 		_t += Time.deltaTime;
-		float x = STARTPOS.x + tx * _t;
-		float y = STARTPOS.y + ty * _t - 0.5f * g * _t * _t;
-		float z = STARTPOS.z + tz * _t;
+		float x = STARTPOS.x + _velocityX * _t;
+		float y = STARTPOS.y + _velocityY * _t - 0.5f * g * _t * _t;
+		float z = STARTPOS.z + _velocityZ * _t;
 		transform.localPosition = new Vector3(x, y, z);
 	}
 }
