@@ -180,9 +180,7 @@ public class DungeonSelect : MonoBehaviour
         }
 
         int tryCnt = currStageIndex - 3 - UtilitySetting.MAX_STAGE_INDEX;
-        string currBossEventKey = string.Empty;
-
-        currBossEventKey = string.Format("hell_try_{0}" , tryCnt);
+        string currBossEventKey = string.Format("hell_try_{0}" , tryCnt);
 
         if( tryCnt == 1 )
         {
@@ -199,9 +197,7 @@ public class DungeonSelect : MonoBehaviour
             return;
         }
 
-        string currScenarioEventKey = string.Empty;
-
-        currScenarioEventKey = string.Format("scenario_try_{0}" , currStageIndex);        
+        string currScenarioEventKey = string.Format("scenario_try_{0}" , currStageIndex);
 
         if( currStageIndex == 1 )
         {

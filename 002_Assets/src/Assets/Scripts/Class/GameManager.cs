@@ -372,8 +372,7 @@ public class GameManager
 
                     Time.timeScale = UtilitySetting.TimeScale;
 
-                    string stageDataPath = string.Empty;
-                    stageDataPath = UtilitySetting.GetCurrSelectStageDataPath();
+                    string stageDataPath = UtilitySetting.GetCurrSelectStageDataPath();
 
                     loadBG(stageDataPath);
                     loadMAP(stageDataPath);
@@ -628,8 +627,7 @@ public class GameManager
             return;
         }
 
-        string path = string.Empty;
-        path = UtilitySetting.GetCurrSelectStageEnemyDataPath(0);
+        string path = UtilitySetting.GetCurrSelectStageEnemyDataPath(0);
 
         if (!LowData._stageLowData.DataInfoDic.ContainsKey((byte)global::UtilitySetting.CURRENT_STAGE_INDEX))
         {
@@ -671,8 +669,7 @@ public class GameManager
             return;
         }
 
-        string path = string.Empty;
-        path = UtilitySetting.GetCurrSelectStageEnemyDataPath(1);
+        string path = UtilitySetting.GetCurrSelectStageEnemyDataPath(1);
 
         if (!LowData._stageLowData.DataInfoDic.ContainsKey((byte)global::UtilitySetting.CURRENT_STAGE_INDEX))
         {
@@ -989,8 +986,7 @@ public class GameManager
 
         int tempStageIndex = currClearStageIndex - 3 - UtilitySetting.MAX_STAGE_INDEX;
 
-        string trackingEventName = string.Empty;
-        trackingEventName = string.Format("hell_clear_{0}", tempStageIndex);
+        string trackingEventName = string.Format("hell_clear_{0}", tempStageIndex);
 
         if (tempStageIndex == 1)
         {
@@ -1005,8 +1001,7 @@ public class GameManager
             return;
         }
 
-        string trackingEventName = string.Empty;
-        trackingEventName = string.Format("scenario_clear_{0}", currClearStageIndex);
+        string trackingEventName = string.Format("scenario_clear_{0}", currClearStageIndex);
 
         if (currClearStageIndex == 1)
         {

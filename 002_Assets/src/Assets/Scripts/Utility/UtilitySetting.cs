@@ -1420,9 +1420,7 @@ public class UtilitySetting {
 	
 	public static float GetCurrCharacterMoveSpeed(int chSpeedLv, int currEquipMissileIndex)
 	{		
-		float currState_moveSpeed = 0;
-
-		currState_moveSpeed = getCurrStateMoveSpeed(chSpeedLv);
+		float currState_moveSpeed = getCurrStateMoveSpeed(chSpeedLv);
 		
 		return currState_moveSpeed;
 	}
@@ -1563,9 +1561,7 @@ public class UtilitySetting {
 	
 	public static int calculateHeartScore(int defaultTimeScore)
 	{
-		int calculateScore = 0;
-		
-		calculateScore = GameManager.Instance.HERO.GetHeartCnt() * 20 * defaultTimeScore;
+		int calculateScore = GameManager.Instance.HERO.GetHeartCnt() * 20 * defaultTimeScore;
 		
 		return calculateScore;
 	}

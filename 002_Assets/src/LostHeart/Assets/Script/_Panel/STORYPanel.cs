@@ -665,9 +665,7 @@ public class STORYPanel : ScenePanelObject
     /// </summary>
     private void setTrackingStoryCnt()
     {
-        string trackingName = string.Empty;
-
-        trackingName = _storyObj[_currActiveStoryIndex].name;
+        string trackingName = _storyObj[_currActiveStoryIndex].name;
 
         NativeManager.Instance.SetCustomTrackingActivity(trackingName);
     }

@@ -190,8 +190,7 @@ public class StageCell : MonoBehaviour
 
     private void activeNormalDungeonRoot_SERVER(bool isActive)
     {       
-        int lastClearStageIdx = -1;
-        lastClearStageIdx = ServerUserData.Instance.Ls;
+        int lastClearStageIdx = ServerUserData.Instance.Ls;
                                      
         if (null != _normalDungeonRoot)
         {
