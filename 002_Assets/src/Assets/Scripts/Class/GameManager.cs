@@ -8,7 +8,7 @@ public class GameManager
 {
     public static GameManager Instance;
   
-    UtilitySetting.E_GAME_STATE _currentGameState = global::UtilitySetting.E_GAME_STATE.NONE;
+    UtilitySetting.E_GAME_STATE _currentGameState = UtilitySetting.E_GAME_STATE.NONE;
     public UtilitySetting.E_GAME_STATE _prevGameState { get; private set; }
     public float _gameTimer { get; private set; }
   
@@ -40,7 +40,7 @@ public class GameManager
 
     public void Update()
     {
-        if (_currentGameState == global::UtilitySetting.E_GAME_STATE.PLAY)
+        if (_currentGameState == UtilitySetting.E_GAME_STATE.PLAY)
         {
             _gameTimer += Time.deltaTime * UtilitySetting.TimeScale;
         }
@@ -63,7 +63,7 @@ public class GameManager
         System.GC.Collect(System.GC.MaxGeneration, System.GCCollectionMode.Forced);
 
         _gameTimer = 0f;
-        changeState(global::UtilitySetting.E_GAME_STATE.INITIALIZE);
+        changeState(UtilitySetting.E_GAME_STATE.INITIALIZE);
     }
 
     public void ChangeGameState(UtilitySetting.E_GAME_STATE newState)
@@ -305,7 +305,7 @@ public class GameManager
             UIManager.Instance.SetActiveServerLoading(false);
         }
 
-        ChangeGameState(global::UtilitySetting.E_GAME_STATE.PLAY);
+        ChangeGameState(UtilitySetting.E_GAME_STATE.PLAY);
     }
     // 주인공 피격무적 모드 종료 콜백
     void OnCallbackHeroEndInvincible()
@@ -350,10 +350,10 @@ public class GameManager
         {
             case UtilitySetting.E_GAME_STATE.INITIALIZE:
                 {
-                    global::UtilitySetting.PLAY_GAME_CNT += 1;
+                    UtilitySetting.PLAY_GAME_CNT += 1;
                     if (null != SoundManager.Instance)
                     {
-                        if (global::UtilitySetting.PLAY_GAME_CNT % 2 == 0)
+                        if (UtilitySetting.PLAY_GAME_CNT % 2 == 0)
                         {
                             SoundManager.Instance.PlayBGM("LostHeart_Stage01");
                         }
@@ -367,8 +367,8 @@ public class GameManager
                     _playCnt = 0;
                     _successCnt = 0;
 
-                    global::UtilitySetting.MonsterClearCnt = 0;
-                    global::UtilitySetting.IsPossibleToRise = true;
+                    UtilitySetting.MonsterClearCnt = 0;
+                    UtilitySetting.IsPossibleToRise = true;
 
                     Time.timeScale = UtilitySetting.TimeScale;
 
@@ -386,7 +386,7 @@ public class GameManager
                         GAMEUI.ResetHeroMaxHeartCnt(HERO.GetMAXHeartCnt());
                     }
 
-                    ChangeGameState(global::UtilitySetting.E_GAME_STATE.READY);
+                    ChangeGameState(UtilitySetting.E_GAME_STATE.READY);
                     break;
                 }
             case UtilitySetting.E_GAME_STATE.READY:
@@ -395,17 +395,17 @@ public class GameManager
 					{
 						if (!UtilitySetting.IsExceptionalStage())
                         {
-                            string stageBossName = LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].StageBossName_c;
+                            string stageBossName = LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].StageBossName_c;
                             GAMEUI.ActiveStageBossNameEffect(stageBossName);
                         }
                     }
 
-                    ChangeGameState(global::UtilitySetting.E_GAME_STATE.PLAY);
+                    ChangeGameState(UtilitySetting.E_GAME_STATE.PLAY);
                     break;
                 }
             case UtilitySetting.E_GAME_STATE.PLAY:
                 {
-                    if (LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 2)
+                    if (LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 2)
                     {
                         if (ServerUserData.Instance != null)
                         {
@@ -554,12 +554,12 @@ public class GameManager
             return;
         }
 
-        if (!LowData._stageLowData.DataInfoDic.ContainsKey((byte)global::UtilitySetting.CURRENT_STAGE_INDEX))
+        if (!LowData._stageLowData.DataInfoDic.ContainsKey((byte)UtilitySetting.CURRENT_STAGE_INDEX))
         {
             return;
         }
 
-        GameObject newObj = GameObject.Instantiate(Resources.Load(string.Format(path, LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].BgName_c)) as GameObject);
+        GameObject newObj = GameObject.Instantiate(Resources.Load(string.Format(path, LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].BgName_c)) as GameObject);
         if (null != newObj)
         {
             newObj.transform.parent = _currentScenePanelObj.GetComponent<GAMEPanel>()._rootTransform[0];
@@ -567,7 +567,7 @@ public class GameManager
             newObj.transform.localScale = Vector3.one;
             newObj.transform.localRotation = Quaternion.identity;
 
-            newObj.gameObject.name = LowData._stageLowData.DataInfoDic[(byte)global::UtilitySetting.CURRENT_STAGE_INDEX].BgName_c.ToString();
+            newObj.gameObject.name = LowData._stageLowData.DataInfoDic[(byte)UtilitySetting.CURRENT_STAGE_INDEX].BgName_c.ToString();
             BACKGROUND = newObj.GetComponent<BackGround>();
             BACKGROUND.Initialize();
         }
@@ -579,7 +579,7 @@ public class GameManager
             return;
         }
         GameObject objMap = GameObject.Instantiate(Resources.Load(string.Format(path, 
-            LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].MapName_c)) as GameObject);
+            LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].MapName_c)) as GameObject);
         if (null != objMap)
         {
             objMap.transform.parent = this._currentScenePanelObj.GetComponent<GAMEPanel>()._rootTransform[1];
@@ -589,7 +589,7 @@ public class GameManager
 
             this.MAP = objMap;
 
-            objMap.gameObject.name = LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].MapName_c.ToString();
+            objMap.gameObject.name = LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].MapName_c.ToString();
 			if (UtilitySetting.CURRENT_STAGE_INDEX == 1) {
 				this.MAP.GetComponent<TutorialMap> ().Init ();
 			} 
@@ -629,12 +629,12 @@ public class GameManager
 
         string path = UtilitySetting.GetCurrSelectStageEnemyDataPath(0);
 
-        if (!LowData._stageLowData.DataInfoDic.ContainsKey((byte)global::UtilitySetting.CURRENT_STAGE_INDEX))
+        if (!LowData._stageLowData.DataInfoDic.ContainsKey((byte)UtilitySetting.CURRENT_STAGE_INDEX))
         {
             return;
         }
 
-        byte bossIndex = LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].BossIndex_b;
+        byte bossIndex = LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].BossIndex_b;
         if (!LowData._characterLowData.DataInfoDic.ContainsKey(bossIndex))
         {
             return;
@@ -671,19 +671,19 @@ public class GameManager
 
         string path = UtilitySetting.GetCurrSelectStageEnemyDataPath(1);
 
-        if (!LowData._stageLowData.DataInfoDic.ContainsKey((byte)global::UtilitySetting.CURRENT_STAGE_INDEX))
+        if (!LowData._stageLowData.DataInfoDic.ContainsKey((byte)UtilitySetting.CURRENT_STAGE_INDEX))
         {
             return;
         }
 
-        byte monsterIndex = LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].MonsterIndex_b;
+        byte monsterIndex = LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].MonsterIndex_b;
         if (!LowData._characterLowData.DataInfoDic.ContainsKey(monsterIndex))
         {
             return;
         }
         string monsterName = LowData._characterLowData.DataInfoDic[monsterIndex].BossName_c;
 
-        int monsterMaxCount = LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].MonsterAppearMaxCnt_b;
+        int monsterMaxCount = LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].MonsterAppearMaxCnt_b;
 
         for (int itr=0; itr < monsterMaxCount; ++itr)
         {
@@ -847,7 +847,7 @@ public class GameManager
         if (type == 1)
         {
             // Check HellMode
-            if (LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 2)
+            if (LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 2)
             {
                 if (UtilitySetting.CURRENT_STAGE_INDEX < 19)
                 {
@@ -875,25 +875,25 @@ public class GameManager
 
                 if (ServerUserData.Instance != null)
                 {
-                    if (ServerUserData.Instance.Bs < (global::UtilitySetting.CURRENT_STAGE_INDEX))
+                    if (ServerUserData.Instance.Bs < (UtilitySetting.CURRENT_STAGE_INDEX))
                     {
-                        setClearBossTrackingData((global::UtilitySetting.CURRENT_STAGE_INDEX));
-                        ServerUserData.Instance.SetBs((global::UtilitySetting.CURRENT_STAGE_INDEX));
+                        setClearBossTrackingData((UtilitySetting.CURRENT_STAGE_INDEX));
+                        ServerUserData.Instance.SetBs((UtilitySetting.CURRENT_STAGE_INDEX));
                     }
                 }
                 else
                 {
-                    if (LocalUserData.Instance.LastClearBossStageIndex < (global::UtilitySetting.CURRENT_STAGE_INDEX))
+                    if (LocalUserData.Instance.LastClearBossStageIndex < (UtilitySetting.CURRENT_STAGE_INDEX))
                     {
-                        setClearBossTrackingData((global::UtilitySetting.CURRENT_STAGE_INDEX));
-                        LocalUserData.Instance.SetLastClearBossStageIndex((global::UtilitySetting.CURRENT_STAGE_INDEX));
+                        setClearBossTrackingData((UtilitySetting.CURRENT_STAGE_INDEX));
+                        LocalUserData.Instance.SetLastClearBossStageIndex((UtilitySetting.CURRENT_STAGE_INDEX));
                     }
                 }
             }
             else
             {
                 // Check NormalMode
-                if (LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 0)
+                if (LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 0)
                 {
                     if (null != DataManager.Instance && DataManager.Instance._optionSetting != null)
                     {
@@ -917,7 +917,7 @@ public class GameManager
 
                     if (ServerUserData.Instance != null)
                     {
-                        if (ServerUserData.Instance.Ls < (global::UtilitySetting.CURRENT_STAGE_INDEX))
+                        if (ServerUserData.Instance.Ls < (UtilitySetting.CURRENT_STAGE_INDEX))
                         {
 
                             ////////////// Daily Sale Cash Mission Key //////////////
@@ -927,22 +927,22 @@ public class GameManager
                             }
                             ////////////// Daily Sale Cash Mission Key //////////////
 
-                            setClearScenarioTrackingData((global::UtilitySetting.CURRENT_STAGE_INDEX) - 3);
-                            ServerUserData.Instance.SetLs((global::UtilitySetting.CURRENT_STAGE_INDEX));
+                            setClearScenarioTrackingData((UtilitySetting.CURRENT_STAGE_INDEX) - 3);
+                            ServerUserData.Instance.SetLs((UtilitySetting.CURRENT_STAGE_INDEX));
                         }
                     }
                     else
                     {
-                        if (LocalUserData.Instance.LastClearScenarioStageIndex < (global::UtilitySetting.CURRENT_STAGE_INDEX))
+                        if (LocalUserData.Instance.LastClearScenarioStageIndex < (UtilitySetting.CURRENT_STAGE_INDEX))
                         {
-                            setClearScenarioTrackingData((global::UtilitySetting.CURRENT_STAGE_INDEX) - 3);
-                            LocalUserData.Instance.SetLastClearScenarioStageIndex((global::UtilitySetting.CURRENT_STAGE_INDEX));
+                            setClearScenarioTrackingData((UtilitySetting.CURRENT_STAGE_INDEX) - 3);
+                            LocalUserData.Instance.SetLastClearScenarioStageIndex((UtilitySetting.CURRENT_STAGE_INDEX));
                         }
                     }
                 }
                 else
                 {
-                    if ((global::UtilitySetting.CURRENT_STAGE_INDEX) == 2)
+                    if ((UtilitySetting.CURRENT_STAGE_INDEX) == 2)
                     {
                         if (null != NativeManager.Instance)
                         {
@@ -950,7 +950,7 @@ public class GameManager
                             NativeManager.Instance.SetCustomTrackingActivity("friendship");
                         }
                     }
-                    else if ((global::UtilitySetting.CURRENT_STAGE_INDEX) == 3)
+                    else if ((UtilitySetting.CURRENT_STAGE_INDEX) == 3)
                     {
                         if (null != NativeManager.Instance)
                         {
@@ -961,16 +961,16 @@ public class GameManager
 
                     if (ServerUserData.Instance != null)
                     {
-                        if (ServerUserData.Instance.Ls < (global::UtilitySetting.CURRENT_STAGE_INDEX))
+                        if (ServerUserData.Instance.Ls < (UtilitySetting.CURRENT_STAGE_INDEX))
                         {
-                            ServerUserData.Instance.SetLs((global::UtilitySetting.CURRENT_STAGE_INDEX));
+                            ServerUserData.Instance.SetLs((UtilitySetting.CURRENT_STAGE_INDEX));
                         }
                     }
                     else
                     {
-                        if (LocalUserData.Instance.LastClearScenarioStageIndex < (global::UtilitySetting.CURRENT_STAGE_INDEX))
+                        if (LocalUserData.Instance.LastClearScenarioStageIndex < (UtilitySetting.CURRENT_STAGE_INDEX))
                         {
-                            LocalUserData.Instance.SetLastClearScenarioStageIndex((global::UtilitySetting.CURRENT_STAGE_INDEX));
+                            LocalUserData.Instance.SetLastClearScenarioStageIndex((UtilitySetting.CURRENT_STAGE_INDEX));
                         }
                     }
                 }
@@ -1020,9 +1020,9 @@ public class GameManager
 
         if (rebirthType == 0)
         {
-            if (LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 2)
+            if (LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 2)
             {
-                int tempStageIndex = (global::UtilitySetting.CURRENT_STAGE_INDEX) - 3 - UtilitySetting.MAX_STAGE_INDEX;
+                int tempStageIndex = (UtilitySetting.CURRENT_STAGE_INDEX) - 3 - UtilitySetting.MAX_STAGE_INDEX;
                 trackingEventName = string.Format("re_coin_hell_{0}", tempStageIndex);
 
                 if (tempStageIndex == 1)
@@ -1033,9 +1033,9 @@ public class GameManager
             }
             else
             {
-                if (LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 0)
+                if (LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 0)
                 {
-                    int tempStageIndex = (global::UtilitySetting.CURRENT_STAGE_INDEX) - 3;
+                    int tempStageIndex = (UtilitySetting.CURRENT_STAGE_INDEX) - 3;
                     trackingEventName = string.Format("re_coin_scenario_{0}", tempStageIndex);
 
                     if (tempStageIndex == 1)
@@ -1046,11 +1046,11 @@ public class GameManager
                 }
                 else
                 {
-                    if ((global::UtilitySetting.CURRENT_STAGE_INDEX) == 2)
+                    if ((UtilitySetting.CURRENT_STAGE_INDEX) == 2)
                     {
                         trackingEventName = string.Format("re_coin_friendship");
                     }
-                    else if ((global::UtilitySetting.CURRENT_STAGE_INDEX) == 3)
+                    else if ((UtilitySetting.CURRENT_STAGE_INDEX) == 3)
                     {
                         trackingEventName = string.Format("re_coin_division");
                     }
@@ -1061,9 +1061,9 @@ public class GameManager
         }
         else
         {
-            if (LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 2)
+            if (LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 2)
             {
-                int tempStageIndex = (global::UtilitySetting.CURRENT_STAGE_INDEX) - 3 - UtilitySetting.MAX_STAGE_INDEX;
+                int tempStageIndex = (UtilitySetting.CURRENT_STAGE_INDEX) - 3 - UtilitySetting.MAX_STAGE_INDEX;
                 trackingEventName = string.Format("re_ad_video_hell_{0}", tempStageIndex);
 
                 if (tempStageIndex == 1)
@@ -1074,9 +1074,9 @@ public class GameManager
             }
             else
             {
-                if (LowData._stageLowData.DataInfoDic[(byte)(global::UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 0)
+                if (LowData._stageLowData.DataInfoDic[(byte)(UtilitySetting.CURRENT_STAGE_INDEX)].Tyoe_b == 0)
                 {
-                    int tempStageIndex = (global::UtilitySetting.CURRENT_STAGE_INDEX) - 3;
+                    int tempStageIndex = (UtilitySetting.CURRENT_STAGE_INDEX) - 3;
                     trackingEventName = string.Format("re_ad_video_scenario_{0}", tempStageIndex);
 
                     if (tempStageIndex == 1)
@@ -1087,11 +1087,11 @@ public class GameManager
                 }
                 else
                 {
-                    if ((global::UtilitySetting.CURRENT_STAGE_INDEX) == 2)
+                    if ((UtilitySetting.CURRENT_STAGE_INDEX) == 2)
                     {
                         trackingEventName = string.Format("re_ad_video_friendship");
                     }
-                    else if ((global::UtilitySetting.CURRENT_STAGE_INDEX) == 3)
+                    else if ((UtilitySetting.CURRENT_STAGE_INDEX) == 3)
                     {
                         trackingEventName = string.Format("re_ad_video_division");
                     }
@@ -1138,6 +1138,6 @@ public class GameManager
         PreviousClearBossStageIndex = -1;
         _gameTimer = 0f;
 
-        changeState(global::UtilitySetting.E_GAME_STATE.INITIALIZE);
+        changeState(UtilitySetting.E_GAME_STATE.INITIALIZE);
     }
 }
